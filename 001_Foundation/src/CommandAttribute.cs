@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Listener signatures for zero to three arguments, shared by the message broadcast code.
+/// </summary>
+public delegate void Callback ();
+public delegate void Callback<T> (T arg1);
+public delegate void Callback<T,U> (T arg1, U arg2);
+public delegate void Callback<T,U,V> (T arg1, U arg2, V arg3);

@@ -1,0 +1,9 @@
+namespace Foundation
+{
+    public class ChatMessage
+    {
+        public Player Player;
+        public string Message;
+
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members and adds no behaviour when attached.
+/// </summary>
+public class GAManager : MonoBehaviour {
+}
