@@ -160,7 +160,7 @@ public class AircraftManager : MonoBehaviour {
 						}					
 								
 						// Add the gun flash of ships guns	
-						if( distance < aaRange && myObjectManager.submergedStatus == SubmergedStatusType.Surface ){
+						if( distance < aaRange && myObjectManager.submergedStatus == SubmergedStatusType.Surfaced ){
 							ParticleSystem[] gunFlashes = myObjectManager.myAAGuns;
 					
 							for( int x=0; x<gunFlashes.Length; x++ ){
@@ -322,7 +322,7 @@ public class AircraftManager : MonoBehaviour {
 				for( int k=0; k<planeArray.Length; k++ ){					
 					// Only the model whose index matches the current player's faction is shown;
 					// null slots are skipped.
-					if( k == SingletonPersistent<Globals>.Instance.playerList[ (int)BattleManager.Instance.currentPlayerIndex ].playerFaction ){
+					if( k == (int)SingletonPersistent<Globals>.Instance.playerList[ (int)BattleManager.Instance.currentPlayerIndex ].playerFaction ){
 						if( planeArray[ k ] != null ){
 							planeArray[ k ].SetActive( true );
 						}

@@ -73,7 +73,7 @@ public class ComponentManager : MonoBehaviour {
 				string componentText = string.Empty;
 				
 				// Check if turret or component
-				if( myComponentStats.componentType == ComponentType.Turret ){
+				if( myComponentStats.componentType == ComponentTypes.Turret ){
 					TurretStats stats = GetComponent<TurretManager>().myTurretStats;
 					// Localization keys are built from enum names, so renaming an enum value
 					// breaks the text lookup.
@@ -100,7 +100,7 @@ public class ComponentManager : MonoBehaviour {
 				string componentText = string.Empty;
 				
 				// Check if turret or component
-				if( myComponentStats.componentType == ComponentType.Turret ){
+				if( myComponentStats.componentType == ComponentTypes.Turret ){
 					TurretStats stats = GetComponent<TurretManager>().myTurretStats;
 					componentText = Mvvm.LocalizationService.Instance.Get( "turret" + stats.turretClass.ToString() );
 				}

@@ -18,7 +18,7 @@ public class GroundForceManager : ObjectManager {
 		mySelectionPackage.availableModes.Clear();
 		
 		if(BattleManager.Instance.currentOrderPackage.orderMode != ObjectModeType.Powerup) {
-			if(myObjectStatus == ObjectStatus.Ready) {
+			if(myObjectStatus == ObjectStatusType.Active) {
 				// With one ship per turn, only the current turn object may be offered Fire.
 				if(!SingletonPersistent<Globals>.Instance.oneShipPerTurn || (SingletonPersistent<Globals>.Instance.oneShipPerTurn && BattleManager.Instance.currentTurnObject == gameObject)) {
 					// Units without turrets are always offered Fire; others only until all turrets

@@ -305,7 +305,7 @@ public class ObjectManager : MonoBehaviour
 								flag = true;
 								break;
 							}
-							if (this.submergedStatus == SubmergedStatusType.Periscope || this.submergedStatus == SubmergedStatusType.Surface)
+							if (this.submergedStatus == SubmergedStatusType.Periscope || this.submergedStatus == SubmergedStatusType.Surfaced)
 							{
 								flag = true;
 								break;
@@ -685,7 +685,7 @@ public class ObjectManager : MonoBehaviour
 	{
 		// Destroyed units take no damage; depth charges miss surfaced units and shells miss fully
 		// submerged ones.
-		if (this.myObjectStatus == ObjectStatusType.Destroyed || (package.shellType == ShellType.DepthCharge && this.submergedStatus == SubmergedStatusType.Surface) || (package.shellType == ShellType.Shell && this.submergedStatus == SubmergedStatusType.Submerged))
+		if (this.myObjectStatus == ObjectStatusType.Destroyed || (package.shellType == ShellType.DepthCharge && this.submergedStatus == SubmergedStatusType.Surfaced) || (package.shellType == ShellType.Shell && this.submergedStatus == SubmergedStatusType.Submerged))
 		{
 			return;
 		}
@@ -778,7 +778,7 @@ public class ObjectManager : MonoBehaviour
 				HUDManager.Instance.UpdatePrestigePoints();
 				if (this.myObjectStats.objectType == ObjectType.Ship && Singleton<BattleManager>.Instance.isLocalPlayersTurn)
 				{
-					if (SingletonPersistent<Globals>.Instance.currentGameType == GameType.SinglePlayer)
+					if (SingletonPersistent<Globals>.Instance.currentGameType == GameType.SinglePlayerCampaign)
 					{
 						SingletonPersistent<Globals>.Instance.playerList[(int)Singleton<BattleManager>.Instance.currentPlayerIndex].playerCampaignShipsDestroyed[(int)this.myObjectStats.shipClass]++;
 					}

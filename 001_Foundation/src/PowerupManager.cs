@@ -186,10 +186,10 @@ public class PowerupManager : MonoBehaviour
 				}
 				
 				// The selection is cleared whether or not a target existed.
-				ObjectSelectionPackage osp = new ObjectSelectionPackage();
-				osp.isSelected = false;	
+				ObjectSelectionPackage clearOsp = new ObjectSelectionPackage();
+				clearOsp.isSelected = false;	
 					
-				Singleton<BattleManager>.Instance.ObjectSelected(osp);
+				Singleton<BattleManager>.Instance.ObjectSelected(clearOsp);
 		        break;
 			
 			case PowerupType.Recon:

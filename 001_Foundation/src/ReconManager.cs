@@ -31,7 +31,7 @@ public class ReconManager : MonoBehaviour
 				{
 					// Only enemy submersible ships still in battle and not fully submerged are
 					// made visible.
-					if(om.myObjectStatus != ObjectStatusType.Destroyed && om.myObjectStatus != ObjectStatusType.LeftBattle && om.myObjectStats.objectType == ObjectType.Ship && om.myObjectStats.objectIsSubmersible && om.submergedStatus != SubmergedStatusType.Full && SingletonPersistent<Globals>.Instance.playerList[om.myObjectStats.objectOwnerIndex].playerTeam != Singleton<BattleManager>.Instance.currentTeamIndex)
+					if(om.myObjectStatus != ObjectStatusType.Destroyed && om.myObjectStatus != ObjectStatusType.LeftBattle && om.myObjectStats.objectType == ObjectType.Ship && om.myObjectStats.objectIsSubmersible && om.submergedStatus != SubmergedStatusType.Submerged && SingletonPersistent<Globals>.Instance.playerList[om.myObjectStats.objectOwnerIndex].playerTeam != Singleton<BattleManager>.Instance.currentTeamIndex)
 					{
 						om.SendMessage("UpdateObjectVisibility", true, SendMessageOptions.DontRequireReceiver);
 					}

@@ -184,7 +184,7 @@ public class ShellManager : MonoBehaviour
 			}
 			
 			//turn off AI control and zero in for this ship
-			if(SingletonPersistent<Globals>.Instance.playerList[Singleton<BattleManager>.Instance.currentPlayerIndex].playerType == OwnerType.AI && SingletonPersistent<Globals>.Instance.difficulty != AIDifficultyType.Easy)
+			if(SingletonPersistent<Globals>.Instance.playerList[Singleton<BattleManager>.Instance.currentPlayerIndex].playerType == OwnerType.AI && SingletonPersistent<Globals>.Instance.difficulty != DifficultyType.Ensign)
 			{
 				AIControlManager.Instance.zeroedIn = true;
 				Singleton<BattleManager>.Instance.currentSelectedObject.GetComponent<ObjectManager>().zeroedInTargetShip = other.transform.root.gameObject;
@@ -227,7 +227,7 @@ public class ShellManager : MonoBehaviour
 		{
 			explosionRadius *= 0.7f;
 		}
-		else if(SingletonPersistent<Globals>.Instance.difficulty == AIDifficultyType.Easy)
+		else if(SingletonPersistent<Globals>.Instance.difficulty == DifficultyType.Ensign)
 		{
 			explosionRadius *= 1.5f;
 		}
@@ -316,7 +316,7 @@ public class ShellManager : MonoBehaviour
 				
 				if(SingletonPersistent<Globals>.Instance.playerList[Singleton<BattleManager>.Instance.currentPlayerIndex].playerType == OwnerType.AI)
 				{
-					if(SingletonPersistent<Globals>.Instance.difficulty != AIDifficultyType.Easy)
+					if(SingletonPersistent<Globals>.Instance.difficulty != DifficultyType.Ensign)
 					{
 						//turn off AI control and zero in for this ship
 						AIControlManager.Instance.zeroedIn = true;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using CodeStage.AntiCheat.ObscuredTypes;
 
 //makes sure this gameobject has these components
 [RequireComponent(typeof(TweenPosition))]

@@ -69,7 +69,7 @@ public class TankManager : ObjectManager
 
     // Nothing is offered while a powerup order is active or when the ship is not in the Normal
     // state, such as bridge disabled or left battle.
-    if (Singleton<BattleManager>.Instance.currentOrderPackage.orderMode != ObjectModeType.Powerup && myObjectStatus == ObjectStatusType.Normal)
+    if (Singleton<BattleManager>.Instance.currentOrderPackage.orderMode != ObjectModeType.Powerup && myObjectStatus == ObjectStatusType.Active)
 		{
       ComponentStatus status = engineComponent.myComponentStats.componentStatus;
 

@@ -58,7 +58,8 @@ public enum CameraViewType
 public enum CampaignType
 {
     PacificHistorical,
-    PacificCleanSlate
+    PacificCleanSlate,
+    Atlantic
 }
 
 public enum CaptainPerkType
@@ -186,7 +187,8 @@ public enum FactionType
 public enum FlightClassType
 {
     Bomber,
-    Seaplane
+    Seaplane,
+    NoneType
 }
 
 public enum FlightStatus
@@ -402,6 +404,7 @@ public enum TurretClassType
 /// </summary>
 public enum TurretOrientationType
 {
+    NoneType,
     Fore = 0,
     Port = 270,
     Starboard = 90,
@@ -420,7 +423,8 @@ public enum TurretSizeType
     Large,
     Tube,
     Fixed,
-	Deck
+	Deck,
+	NoneType
 }
 
 public enum ViewSynchronization {

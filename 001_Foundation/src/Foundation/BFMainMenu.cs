@@ -4,8 +4,6 @@ using System.Linq;
 
 using UnityEngine;
 
-using Upsight.Unity.Message;
-
 using CodeStage.AntiCheat.ObscuredTypes;
 
 using Mvvm;

@@ -1,0 +1,15 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using CodeStage.AntiCheat.ObscuredTypes;
+using Foundation;
+using UnityEngine;
+
+namespace Mvvm
+{
+    public sealed class ImportAttribute : System.Attribute
+    {
+    }
+
+}

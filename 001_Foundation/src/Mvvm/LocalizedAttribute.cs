@@ -1,0 +1,16 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using CodeStage.AntiCheat.ObscuredTypes;
+using Foundation;
+using UnityEngine;
+
+namespace Mvvm
+{
+    public sealed class LocalizedAttribute : System.Attribute
+    {
+        public LocalizedAttribute(string key) { }
+    }
+
+}
