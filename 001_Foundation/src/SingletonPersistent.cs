@@ -1,14 +1,8 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Foundation;
-using Mvvm;
 using UnityEngine;
 
-public class SingletonPersistent<T> : MonoBehaviour
+/// <summary>
+/// A Singleton kept across scene loads.
+/// </summary>
+public class SingletonPersistent<T> : Singleton<T> where T : MonoBehaviour
 {
-    public static T Instance { get; }
 }
-

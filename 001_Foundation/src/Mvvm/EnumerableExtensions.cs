@@ -1,16 +1,19 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Foundation;
-using UnityEngine;
+using System.Linq;
 
 namespace Mvvm
 {
     public static class EnumerableExtensions
     {
-        public static T Random<T>(this IEnumerable<T> source) { throw new NotImplementedException(); }
+        /// <summary>
+        /// A random element of the sequence, or the default value when it is empty.
+        /// </summary>
+        public static T Random<T>(this IEnumerable<T> source)
+        {
+            List<T> items = source.ToList();
+            if (items.Count == 0)
+                return default(T);
+            return items[UnityEngine.Random.Range(0, items.Count)];
+        }
     }
-
 }

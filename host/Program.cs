@@ -1,0 +1,39 @@
+// The start: plays the engine player's part. It loads the first scene, opens the game's debug
+// console as a player does (the back-quote key), and types each line read from standard input
+// into it, pressing Return. `wait N` runs N simulated seconds more; end of input or `quit` ends.
+using System;
+using Simple;
+using UnityEngine;
+
+public static class Program
+{
+    /// <summary>The simulated time run after each line, so what it started can finish.</summary>
+    private const float SettleSeconds = 1f;
+
+    public static int Main(string[] args)
+    {
+        SceneSetup.Register();
+        SimpleConsole.init();
+        SimpleConsole.AddCommand("ui", UiCommand.Description, UiCommand.Run);
+        PlayerLoop.LoadFirst("MainMenu");
+        PlayerLoop.RunFrames(2);
+        GUI.PressKey(KeyCode.BackQuote);
+        PlayerLoop.RunSeconds(SettleSeconds);
+
+        string line;
+        while (!PlayerLoop.quitRequested && (line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 2 && words[0] == "wait" && float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds))
+            {
+                PlayerLoop.RunSeconds(seconds);
+                continue;
+            }
+            GUI.Type(line);
+            GUI.PressKey(KeyCode.Return);
+            PlayerLoop.RunSeconds(SettleSeconds);
+        }
+        PlayerPrefs.Save();
+        return 0;
+    }
+}

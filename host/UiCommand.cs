@@ -1,0 +1,131 @@
+// The host's console command for the pointer: `ui View.Member [args]` calls a public method of the
+// first active component of that type, or sets a property or field, as a clicked button or an
+// edited field does; `ui View` prints that component's public properties.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using Simple;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class UiCommand
+{
+    public const string Description = "Clicks or edits the UI. Usage: ui View.Member [args] | ui View";
+
+    public static string Run(SimpleContainer args)
+    {
+        List<string> words = new List<string>();
+        foreach (SimpleObject o in args)
+        {
+            if (o.isInt())
+                words.Add(o.iData.ToString(CultureInfo.InvariantCulture));
+            else if (o.isFloat())
+                words.Add(o.fData.ToString(CultureInfo.InvariantCulture));
+            else if (o.isString())
+                words.Add(o.sData);
+        }
+        if (words.Count == 0)
+            return Description;
+        string[] target = words[0].Split(new[] { '.' }, 2);
+        Component view = Object.FindObjectsOfType(typeof(Component)).Cast<Component>().FirstOrDefault(c => c.GetType().Name == target[0]);
+        if (view == null)
+            return "No active " + target[0];
+        if (target.Length == 1)
+            return Describe(view);
+        try
+        {
+            return Apply(view, target[1], words.Skip(1).ToArray());
+        }
+        catch (TargetInvocationException e)
+        {
+            Debug.LogException(e.InnerException);
+            return "Failed: " + e.InnerException.Message;
+        }
+        catch (Exception e)
+        {
+            return "Failed: " + e.Message;
+        }
+    }
+
+    private static string Apply(Component view, string member, string[] values)
+    {
+        Type type = view.GetType();
+        MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            .Where(m => m.Name == member && m.GetParameters().Count(p => !p.IsOptional) <= values.Length && m.GetParameters().Length >= values.Length)
+            .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
+        if (method != null)
+        {
+            ParameterInfo[] parameters = method.GetParameters();
+            object[] converted = parameters.Select((p, i) => i < values.Length ? Convert(values[i], p.ParameterType) : p.DefaultValue).ToArray();
+            object result = method.Invoke(view, converted);
+            if (result is System.Collections.IEnumerator routine && view is MonoBehaviour behaviour)
+                behaviour.StartCoroutine(routine);
+            return type.Name + "." + member + " done";
+        }
+        if (values.Length != 1)
+            return "No method " + type.Name + "." + member + " taking " + values.Length + " arguments";
+        PropertyInfo property = type.GetProperty(member, BindingFlags.Public | BindingFlags.Instance);
+        if (property != null && property.CanWrite)
+        {
+            property.SetValue(view, Convert(values[0], property.PropertyType));
+            return type.Name + "." + member + " = " + property.GetValue(view);
+        }
+        FieldInfo field = type.GetField(member, BindingFlags.Public | BindingFlags.Instance);
+        if (field != null)
+        {
+            field.SetValue(view, Convert(values[0], field.FieldType));
+            return type.Name + "." + member + " = " + field.GetValue(view);
+        }
+        return "No member " + type.Name + "." + member;
+    }
+
+    private static string Describe(Component view)
+    {
+        IEnumerable<string> lines = view.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+            .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && p.DeclaringType.Assembly != typeof(Object).Assembly)
+            .Select(p => p.Name + " = " + Show(Read(p, view)));
+        return view.GetType().Name + "\n" + string.Join("\n", lines);
+    }
+
+    private static object Read(PropertyInfo property, object target)
+    {
+        try
+        {
+            return property.GetValue(target);
+        }
+        catch (TargetInvocationException e)
+        {
+            return "(" + e.InnerException.GetType().Name + ")";
+        }
+    }
+
+    private static string Show(object value)
+    {
+        if (value is string || value == null || !(value is System.Collections.IEnumerable items))
+            return value + "";
+        return "[" + string.Join(", ", items.Cast<object>().Select(i => i + "")) + "]";
+    }
+
+    private static object Convert(string value, Type type)
+    {
+        if (type == typeof(string))
+            return value;
+        if (type == typeof(GameObject))
+            return GameObject.Find(value);
+        if (type.IsEnum)
+            return Enum.Parse(type, value, true);
+        if (type == typeof(bool))
+            return value == "1" || value.Equals("true", StringComparison.OrdinalIgnoreCase);
+        if (type.IsPrimitive)
+            return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        foreach (Type plain in new[] { typeof(int), typeof(float), typeof(bool), typeof(string) })
+        {
+            MethodInfo implicitCast = type.GetMethod("op_Implicit", new[] { plain });
+            if (implicitCast != null && implicitCast.ReturnType == type)
+                return implicitCast.Invoke(null, new[] { Convert(value, plain) });
+        }
+        throw new ArgumentException("Cannot read '" + value + "' as " + type.Name);
+    }
+}
