@@ -2,15 +2,27 @@
 // console as a player does (the back-quote key), and types each line read from standard input
 // into it, pressing Return. `wait N` runs N simulated seconds more; end of input or `quit` ends.
 using System;
+using System.Globalization;
 using Simple;
 using UnityEngine;
 
 public static class Program
 {
     /// <summary>The simulated time run after each line, so what it started can finish.</summary>
-    private const float SettleSeconds = 1f;
+    public const float SettleSeconds = 1f;
 
     public static int Main(string[] args)
+    {
+        Start();
+        string line;
+        while (!PlayerLoop.quitRequested && (line = Console.ReadLine()) != null)
+            Enter(line);
+        PlayerPrefs.Save();
+        return 0;
+    }
+
+    /// <summary>Registers the scenes, makes the console, loads the main menu and opens the console.</summary>
+    public static void Start()
     {
         SceneSetup.Register();
         SimpleConsole.init();
@@ -19,21 +31,19 @@ public static class Program
         PlayerLoop.RunFrames(2);
         GUI.PressKey(KeyCode.BackQuote);
         PlayerLoop.RunSeconds(SettleSeconds);
+    }
 
-        string line;
-        while (!PlayerLoop.quitRequested && (line = Console.ReadLine()) != null)
+    /// <summary>Types a line into the console and presses Return, or runs `wait N`.</summary>
+    public static void Enter(string line)
+    {
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 2 && words[0] == "wait" && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
         {
-            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 2 && words[0] == "wait" && float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds))
-            {
-                PlayerLoop.RunSeconds(seconds);
-                continue;
-            }
-            GUI.Type(line);
-            GUI.PressKey(KeyCode.Return);
-            PlayerLoop.RunSeconds(SettleSeconds);
+            PlayerLoop.RunSeconds(seconds);
+            return;
         }
-        PlayerPrefs.Save();
-        return 0;
+        GUI.Type(line);
+        GUI.PressKey(KeyCode.Return);
+        PlayerLoop.RunSeconds(SettleSeconds);
     }
 }

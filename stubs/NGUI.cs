@@ -5,17 +5,64 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using UnityEngine;
 
+/// <summary>NGUI's list: size is the count, buffer the backing array.</summary>
 public class BetterList<T>
 {
+    public T[] buffer = new T[0];
     public int size;
-    public T this[int i] { get { throw new NotImplementedException(); } set { } }
-    public IEnumerator<T> GetEnumerator() { throw new NotImplementedException(); }
-    public void Add(T item) { }
-    public bool Remove(T item) { throw new NotImplementedException(); }
-    public bool Contains(T item) { throw new NotImplementedException(); }
-    public void Clear() { }
-    public void Release() { }
-    public T[] ToArray() { throw new NotImplementedException(); }
+
+    public T this[int i]
+    {
+        get { return buffer[i]; }
+        set { buffer[i] = value; }
+    }
+
+    public IEnumerator<T> GetEnumerator()
+    {
+        for (int i = 0; i < size; i++)
+            yield return buffer[i];
+    }
+
+    public void Add(T item)
+    {
+        if (size == buffer.Length)
+            Array.Resize(ref buffer, Math.Max(32, buffer.Length * 2));
+        buffer[size++] = item;
+    }
+
+    public bool Remove(T item)
+    {
+        int index = Array.IndexOf(buffer, item, 0, size);
+        if (index < 0)
+            return false;
+        size--;
+        Array.Copy(buffer, index + 1, buffer, index, size - index);
+        buffer[size] = default(T);
+        return true;
+    }
+
+    public bool Contains(T item)
+    {
+        return Array.IndexOf(buffer, item, 0, size) >= 0;
+    }
+
+    public void Clear()
+    {
+        size = 0;
+    }
+
+    public void Release()
+    {
+        size = 0;
+        buffer = new T[0];
+    }
+
+    public T[] ToArray()
+    {
+        T[] items = new T[size];
+        Array.Copy(buffer, items, size);
+        return items;
+    }
 }
 
 public static class NGUIText

@@ -304,7 +304,7 @@ namespace Simple {
                         // GetComponents<Component> includes the Transform.
                         Component[] comps = s_selectedObject.GetComponents<Component> ();
                         for (int i = 0; i < comps.Length; i++) {
-                                strCmps += comps [i].name + "\n";
+                                strCmps += comps [i].GetType ().Name + "\n";
                         }
                         return strCmps;
                 }
@@ -1085,6 +1085,9 @@ namespace Simple {
                         mCommands.Add ("object.position", new ConsoleObject ("Gets or sets the position of the selected GameObject.", obj_pos));
                         mCommands.Add ("object.rotation", new ConsoleObject ("Gets or sets the rotation of the selected GameObject.", obj_rot));
                         mCommands.Add ("object.scale", new ConsoleObject ("Gets or sets the scale of the selected GameObject.", obj_scale));
+                        mCommands.Add ("object.children", new ConsoleObject ("Retrieves the children of the selected GameObject.", obj_children));
+                        mCommands.Add ("object.comps", new ConsoleObject ("Retrieves the components of the selected GameObject.", obj_comps));
+                        mCommands.Add ("info", new ConsoleObject ("Retrieves the console's version, author and copyright.", consoleInfo));
 
                         MessageObject initMsg = new MessageObject ();
                         initMsg.AddText ("To get started, type: help");

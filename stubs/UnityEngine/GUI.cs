@@ -161,7 +161,8 @@ namespace UnityEngine
         {
             if (line.Count == 0)
                 return;
-            string text = string.Concat(line);
+            // Labels side by side stand apart by their margins: a space between them.
+            string text = line.Aggregate((a, b) => a.Length == 0 || b.Length == 0 || char.IsWhiteSpace(a[a.Length - 1]) || char.IsWhiteSpace(b[0]) ? a + b : a + " " + b);
             line.Clear();
             if (text.Trim().Length > 0)
                 Screen.Drawn(text);

@@ -207,25 +207,37 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Player settings kept in a file of the data folder, written on every change.</summary>
-    public sealed class PlayerPrefs
+    /// <summary>
+    /// A store of strings by key in a file of the data folder, one key, tab, value a line; read again
+    /// when the data folder changes.
+    /// </summary>
+    internal class KeyValueFile
     {
-        private static Dictionary<string, string> values;
+        private readonly string fileName;
+        private Dictionary<string, string> values;
+        private string loadedFrom;
 
-        private static string FilePath
+        internal KeyValueFile(string fileName)
         {
-            get { return Path.Combine(Application.dataFolder, "playerprefs.txt"); }
+            this.fileName = fileName;
         }
 
-        private static Dictionary<string, string> Values
+        private string FilePath
+        {
+            get { return Path.Combine(Application.dataFolder, fileName); }
+        }
+
+        public Dictionary<string, string> Values
         {
             get
             {
-                if (values == null)
+                string path = FilePath;
+                if (values == null || loadedFrom != path)
                 {
                     values = new Dictionary<string, string>();
-                    if (File.Exists(FilePath))
-                        foreach (string line in File.ReadAllLines(FilePath))
+                    loadedFrom = path;
+                    if (File.Exists(path))
+                        foreach (string line in File.ReadAllLines(path))
                         {
                             int tab = line.IndexOf('\t');
                             if (tab > 0)
@@ -236,9 +248,41 @@ namespace UnityEngine
             }
         }
 
-        internal static void Reload()
+        public void Save()
         {
-            values = null;
+            File.WriteAllLines(FilePath, Values.Select(p => Escape(p.Key) + "\t" + Escape(p.Value)));
+        }
+
+        private static string Escape(string s)
+        {
+            return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
+        }
+
+        private static string Unescape(string s)
+        {
+            StringBuilder b = new StringBuilder();
+            for (int i = 0; i < s.Length; i++)
+            {
+                if (s[i] == '\\' && i + 1 < s.Length)
+                {
+                    char n = s[++i];
+                    b.Append(n == 't' ? '\t' : n == 'n' ? '\n' : n == 'r' ? '\r' : n);
+                }
+                else
+                    b.Append(s[i]);
+            }
+            return b.ToString();
+        }
+    }
+
+    /// <summary>Player settings kept in a file of the data folder, written on every change.</summary>
+    public sealed class PlayerPrefs
+    {
+        private static readonly KeyValueFile store = new KeyValueFile("playerprefs.txt");
+
+        private static Dictionary<string, string> Values
+        {
+            get { return store.Values; }
         }
 
         public static int GetInt(string key)
@@ -295,29 +339,7 @@ namespace UnityEngine
 
         public static void Save()
         {
-            if (values != null)
-                File.WriteAllLines(FilePath, values.Select(p => Escape(p.Key) + "\t" + Escape(p.Value)));
-        }
-
-        internal static string Escape(string s)
-        {
-            return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-        }
-
-        internal static string Unescape(string s)
-        {
-            StringBuilder b = new StringBuilder();
-            for (int i = 0; i < s.Length; i++)
-            {
-                if (s[i] == '\\' && i + 1 < s.Length)
-                {
-                    char n = s[++i];
-                    b.Append(n == 't' ? '\t' : n == 'n' ? '\n' : n == 'r' ? '\r' : n);
-                }
-                else
-                    b.Append(s[i]);
-            }
-            return b.ToString();
+            store.Save();
         }
     }
 
