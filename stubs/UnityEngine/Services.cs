@@ -382,23 +382,24 @@ namespace UnityEngine
     {
     }
 
+    /// <summary>The quality level, kept by the player across starts as the engine does.</summary>
     public sealed class QualitySettings
     {
-        private static int level = 3;
+        private const string Key = "UnityGraphicsQuality";
 
         public static int GetQualityLevel()
         {
-            return level;
+            return PlayerPrefs.GetInt(Key, 3);
         }
 
         public static void SetQualityLevel(int index)
         {
-            level = index;
+            PlayerPrefs.SetInt(Key, index);
         }
 
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {
-            level = index;
+            PlayerPrefs.SetInt(Key, index);
         }
     }
 
