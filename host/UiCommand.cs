@@ -1,6 +1,8 @@
 // The host's console command for the pointer: `ui View.Member [args]` calls a public method of the
 // first active component of that type, or sets a property or field, as a clicked button or an
-// edited field does; `ui View` prints that component's public properties.
+// edited field does; `ui View` prints that component's public properties. A GameObject, component
+// or interface argument is found by its object's name, an item of a list the view shows by its
+// index.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -58,7 +60,7 @@ public static class UiCommand
         if (method != null)
         {
             ParameterInfo[] parameters = method.GetParameters();
-            object[] converted = parameters.Select((p, i) => i < values.Length ? Convert(values[i], p.ParameterType) : p.DefaultValue).ToArray();
+            object[] converted = parameters.Select((p, i) => i < values.Length ? Convert(values[i], p.ParameterType, view) : p.DefaultValue).ToArray();
             object result = method.Invoke(view, converted);
             if (result is System.Collections.IEnumerator routine && view is MonoBehaviour behaviour)
                 behaviour.StartCoroutine(routine);
@@ -69,13 +71,13 @@ public static class UiCommand
         PropertyInfo property = type.GetProperty(member, BindingFlags.Public | BindingFlags.Instance);
         if (property != null && property.CanWrite)
         {
-            property.SetValue(view, Convert(values[0], property.PropertyType));
+            property.SetValue(view, Convert(values[0], property.PropertyType, view));
             return type.Name + "." + member + " = " + property.GetValue(view);
         }
         FieldInfo field = type.GetField(member, BindingFlags.Public | BindingFlags.Instance);
         if (field != null)
         {
-            field.SetValue(view, Convert(values[0], field.FieldType));
+            field.SetValue(view, Convert(values[0], field.FieldType, view));
             return type.Name + "." + member + " = " + field.GetValue(view);
         }
         return "No member " + type.Name + "." + member;
@@ -108,12 +110,15 @@ public static class UiCommand
         return "[" + string.Join(", ", items.Cast<object>().Select(i => i + "")) + "]";
     }
 
-    private static object Convert(string value, Type type)
+    private static object Convert(string value, Type type, Component view)
     {
         if (type == typeof(string))
             return value;
         if (type == typeof(GameObject))
             return GameObject.Find(value);
+        // A component or an interface it implements: the one on the object of that name.
+        if (type.IsInterface || typeof(Component).IsAssignableFrom(type))
+            return Object.FindObjectsOfType(typeof(Component)).FirstOrDefault(c => type.IsInstanceOfType(c) && c.name == value);
         if (type.IsEnum)
             return Enum.Parse(type, value, true);
         if (type == typeof(bool))
@@ -124,7 +129,16 @@ public static class UiCommand
         {
             MethodInfo implicitCast = type.GetMethod("op_Implicit", new[] { plain });
             if (implicitCast != null && implicitCast.ReturnType == type)
-                return implicitCast.Invoke(null, new[] { Convert(value, plain) });
+                return implicitCast.Invoke(null, new[] { Convert(value, plain, view) });
+        }
+        // An item the view lists (a save slot, a level): by its index in that list.
+        foreach (PropertyInfo list in view.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (list.PropertyType.IsArray && type.IsAssignableFrom(list.PropertyType.GetElementType()) || list.PropertyType.IsGenericType && typeof(System.Collections.IList).IsAssignableFrom(list.PropertyType) && type.IsAssignableFrom(list.PropertyType.GetGenericArguments()[0]))
+            {
+                if (list.GetValue(view) is System.Collections.IList items && int.TryParse(value, out int index))
+                    return items[index];
+            }
         }
         throw new ArgumentException("Cannot read '" + value + "' as " + type.Name);
     }

@@ -1,14 +1,20 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Foundation;
-using Mvvm;
 using UnityEngine;
 
 public static class MonoBehaviourExt
 {
-    public static T GetComponenetInParent<T>(MonoBehaviour behaviour) where T : Component { throw new NotImplementedException(); }
+    /// <summary>
+    /// The nearest T on the behaviour's object or on one of its parents, or null.
+    /// </summary>
+    public static T GetComponenetInParent<T>(MonoBehaviour behaviour) where T : Component
+    {
+        for (Transform t = behaviour.transform; t != null; t = t.parent)
+        {
+            T found = t.GetComponent<T>();
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
 }
-

@@ -1,15 +1,17 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Foundation;
-using Mvvm;
 using UnityEngine;
 
+/// <summary>
+/// Booleans in PlayerPrefs, stored as the ints 1 and 0.
+/// </summary>
 public static class PlayerPrefsExt
 {
-    public static bool GetBool(string key, bool defaultValue) { throw new NotImplementedException(); }
-    public static void SetBool(string key, bool value) { }
-}
+    public static bool GetBool(string key, bool defaultValue)
+    {
+        return PlayerPrefs.GetInt(key, defaultValue ? 1 : 0) != 0;
+    }
 
+    public static void SetBool(string key, bool value)
+    {
+        PlayerPrefs.SetInt(key, value ? 1 : 0);
+    }
+}

@@ -1,4 +1,9 @@
+using System;
+using Foundation;
+using Foundation.Parse;
+using Foundation.Web;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// The scenes the game loads, as plain setup code in place of scene files: each makes the objects
@@ -6,13 +11,25 @@ using UnityEngine;
 /// </summary>
 public static class SceneSetup
 {
+    /// <summary>
+    /// The battle maps the game names (StatsManager.CreateTerritoryStats), each a level of its own.
+    /// </summary>
+    public static readonly string[] BattleMaps =
+    {
+        "MapOcean", "MapAleutianIslands", "MapLosAngeles", "MapHawaii", "MapMidway", "MapWake",
+        "MapGilbertIslands", "MapFiji", "MapSapporo", "MapJapan", "MapIwoJima", "MapOkinawa",
+        "MapTaiwan", "MapMarianaIslands", "MapLeyteGulf", "MapGuadalcanal", "MapAustralia", "MapJavaSea"
+    };
+
     public static void Register()
     {
         PlayerLoop.RegisterScene("MainMenu", MainMenu);
+        PlayerLoop.RegisterScene("CampaignCutsceneIntro", CampaignCutsceneIntro);
     }
 
     /// <summary>
-    /// Globals and StatsManager are made only once: they are kept across scene loads.
+    /// Globals, StatsManager and the lobby (views, services, levels) are made only once: they are
+    /// kept across scene loads.
     /// </summary>
     private static void MainMenu()
     {
@@ -20,5 +37,94 @@ public static class SceneSetup
             new GameObject("Globals").AddComponent<Globals>();
         if (Object.FindObjectsOfType(typeof(StatsManager)).Length == 0)
             new GameObject("StatsManager").AddComponent<StatsManager>();
+        if (GameObject.Find("Lobby") == null)
+            Lobby();
+    }
+
+    private static void Lobby()
+    {
+        GameObject lobby = new GameObject("Lobby");
+        Object.DontDestroyOnLoad(lobby);
+
+        GameObject levels = Child(lobby, "Levels");
+        Level(levels, "MainMenu", 0, true, "Main Menu");
+        for (int i = 0; i < BattleMaps.Length; i++)
+            Level(levels, BattleMaps[i], i + 1, false, BattleMaps[i].Substring(3));
+
+        GameObject services = Child(lobby, "Services");
+        Add<LevelService>(services);
+        Add<PhotonNetworkService>(services);
+        Add<CampaignService>(services);
+        Add<CensorService>(services);
+        Add<BadgeService>(services);
+        Add<PlayerService>(services);
+        Add<ParseUserService>(services);
+        Add<TournamentService>(services);
+        Add<ParseTerritoryList>(services);
+        Add<WWWTerritoryList>(services);
+        // The download addresses point at the bundled files on this machine.
+        Add<WWWCaptList>(services).Path = new Uri(System.IO.Path.Combine(Resources.folder, "Captains.csv")).AbsoluteUri;
+        Add<WWWShipNamesList>(services).Path = new Uri(System.IO.Path.Combine(Resources.folder, "ShipNames.csv")).AbsoluteUri;
+        SplashScreen splash = Add<SplashScreen>(services);
+        splash.label = Add<UILabel>(splash.gameObject);
+        splash.label.gameObject.SetActive(false);
+
+        GameObject views = Child(lobby, "Views");
+        Add<BFMainMenu>(views);
+        Add<BFOptionsMenu>(views);
+        Add<BFLevelMenu>(views);
+        Add<BFFleetMenu>(views);
+        Add<BFLoadCampaignMenu>(views);
+        Add<BFConfirmDialogView>(views);
+        Add<BFNoticeView>(views);
+        Add<BFNetworkNotices>(views);
+        Add<BFPlayerNotices>(views);
+        Add<BFAuthenticateView>(views);
+        Add<BFSubscribeView>(views);
+        Add<BFHostMenu>(views);
+    }
+
+    private static void Level(GameObject parent, string sceneId, int index, bool isMain, string name)
+    {
+        LevelInfoBase level = Child(parent, sceneId).AddComponent<LevelInfoBase>();
+        PlayerLoop.Set(level, "_id", sceneId);
+        PlayerLoop.Set(level, "_sceneId", sceneId);
+        PlayerLoop.Set(level, "_index", index);
+        PlayerLoop.Set(level, "_isMain", isMain);
+        PlayerLoop.Set(level, "_name", name);
+        PlayerLoop.Set(level, "_imageResourceKey", sceneId);
+        PlayerLoop.Set(level, "_color", Color.white);
+        PlayerLoop.Set(level, "_enabled", true);
+    }
+
+    /// <summary>
+    /// The campaign's intro: subtitles in turn, then the campaign map.
+    /// </summary>
+    private static void CampaignCutsceneIntro()
+    {
+        GameObject cutscene = new GameObject("CutsceneManager");
+        GameObject window = Child(cutscene, "MessageWindow");
+        UILabel label = Add<UILabel>(Child(window, "MessageLabel"));
+        window.SetActive(false);
+
+        CutsceneManager manager = cutscene.AddComponent<CutsceneManager>();
+        manager.messageWindow = window;
+        manager.messageWindowLabel = label;
+        manager.subtitleKeys = new[] { "cutsceneIntro1", "cutsceneIntro2", "cutsceneIntro3", "cutsceneIntro4" };
+        manager.subtitleStartTimes = new[] { 2f, 8f, 14f, 20f };
+        // The cutscene's timeline ends it.
+        manager.Invoke("EndCutscene", 26f);
+    }
+
+    private static GameObject Child(GameObject parent, string name)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        return child;
+    }
+
+    private static T Add<T>(GameObject parent) where T : Component
+    {
+        return Child(parent, typeof(T).Name).AddComponent<T>();
     }
 }

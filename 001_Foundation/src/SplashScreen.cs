@@ -1,14 +1,29 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
 using Foundation;
 using Mvvm;
 using UnityEngine;
 
-public class SplashScreen : MonoBehaviour
+/// <summary>
+/// The loading screen shown while a scene loads; it goes when the next scene has loaded.
+/// </summary>
+public class SplashScreen : LobbyBehaviour
 {
-    public void Show() { }
-}
+    public UILabel label;
 
+    public void Show()
+    {
+        if (label != null)
+        {
+            label.gameObject.SetActive(true);
+            label.text = LocalizationService.Instance.Get("splashLoading");
+        }
+    }
+
+    private void OnLevelWasLoaded(int level)
+    {
+        if (label != null)
+        {
+            label.text = "";
+            label.gameObject.SetActive(false);
+        }
+    }
+}

@@ -449,7 +449,7 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>A web request through HttpClient; a coroutine yielding it resumes when it is done.</summary>
+    /// <summary>A web request through HttpClient, or a file:// read; a coroutine yielding it resumes when it is done.</summary>
     public sealed class WWW
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
@@ -457,7 +457,8 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            request = client.GetStringAsync(url);
+            Uri address = new Uri(url);
+            request = address.IsFile ? File.ReadAllTextAsync(address.LocalPath) : client.GetStringAsync(address);
         }
 
         public bool isDone

@@ -1,15 +1,12 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Mvvm;
 using UnityEngine;
 
 namespace Foundation
 {
-    public class BFHostMenu : Foundation.LobbyViewBase
+    /// <summary>
+    /// The online host menu; the main menu opens it once the player is signed in.
+    /// </summary>
+    [AddComponentMenu("Foundation/Views/BFHostMenu")]
+    public class BFHostMenu : LobbyViewBase
     {
     }
-
 }

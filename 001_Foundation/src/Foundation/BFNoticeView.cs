@@ -40,6 +40,7 @@ namespace Foundation
 		protected override void Awake()
 		{
 			base.Awake();
+			Application.RegisterLogCallback(HandleLog);
 		}
 
 		[Mvvm.Subscribe]

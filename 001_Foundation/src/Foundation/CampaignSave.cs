@@ -183,12 +183,10 @@ namespace Foundation
                     // Each ship is recreated from its class with current stats, with the faction
                     // of its owning player; objectOwnerIndex must be a valid playerList index.
                     ObjectStats currentShipInList = SingletonPersistent<StatsManager>.Instance.CreateShipStats(SingletonPersistent<Globals>.Instance.campaignFleet[i].shipClass, false, SingletonPersistent<Globals>.Instance.playerList[SingletonPersistent<Globals>.Instance.campaignFleet[i].objectOwnerIndex].playerFaction);
-                    // Stored turrets are copied only when the turret count differs; with equal
-                    // counts the fresh defaults are kept.
-                    if (currentShipInList.turretClasses.Length != SingletonPersistent<Globals>.Instance.campaignFleet[i].turretClasses.Length)
+                    // Stored turrets are copied only when the turret count matches the class;
+                    // otherwise the fresh defaults are kept.
+                    if (currentShipInList.turretClasses.Length == SingletonPersistent<Globals>.Instance.campaignFleet[i].turretClasses.Length)
                     {
-                        // Loops over the saved turret count, so a saved ship with more turrets
-                        // than the new class would index past the new array.
                         for (int j = 0; j < SingletonPersistent<Globals>.Instance.campaignFleet[i].turretClasses.Length; j++)
                         {
                             currentShipInList.turretClasses[j] = SingletonPersistent<Globals>.Instance.campaignFleet[i].turretClasses[j];

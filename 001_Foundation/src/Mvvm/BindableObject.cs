@@ -1,16 +1,21 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Foundation;
-using UnityEngine;
+using Mvvm.Components;
 
 namespace Mvvm
 {
-    public class BindableObject
+    /// <summary>
+    /// A plain model object that tells its bindings when a member changes.
+    /// </summary>
+    public class BindableObject : IBindable
     {
-        protected void NotifyProperty(string memberName, object paramater) { }
-    }
+        public event Action<BindingMessage> OnBindingMessage;
 
+        protected void NotifyProperty(string memberName, object paramater)
+        {
+            if (OnBindingMessage != null)
+            {
+                OnBindingMessage(new BindingMessage(memberName, paramater));
+            }
+        }
+    }
 }

@@ -1,16 +1,14 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Foundation;
-using UnityEngine;
 
 namespace Mvvm
 {
-    public sealed class CachedMessageAttribute : System.Attribute
+    /// <summary>
+    /// Published messages of the marked type are kept and given to later subscribers; with
+    /// OnePerType only the latest one is kept.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Struct | AttributeTargets.Enum, Inherited = false)]
+    public sealed class CachedMessageAttribute : Attribute
     {
         public bool OnePerType { get; set; }
     }
-
 }

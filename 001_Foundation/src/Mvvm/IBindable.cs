@@ -1,15 +1,14 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Foundation;
-using UnityEngine;
+using Mvvm.Components;
 
 namespace Mvvm
 {
+    /// <summary>
+    /// A model binding elements listen to: it raises OnBindingMessage when one of its members
+    /// changes.
+    /// </summary>
     public interface IBindable
     {
+        event Action<BindingMessage> OnBindingMessage;
     }
-
 }

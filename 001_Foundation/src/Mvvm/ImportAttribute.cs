@@ -1,15 +1,12 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Foundation;
-using UnityEngine;
 
 namespace Mvvm
 {
-    public sealed class ImportAttribute : System.Attribute
+    /// <summary>
+    /// Filled by a LobbyBehaviour with the first export of the member's type.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
+    public sealed class ImportAttribute : Attribute
     {
     }
-
 }

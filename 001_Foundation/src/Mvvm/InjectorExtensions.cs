@@ -1,16 +1,13 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Foundation;
-using UnityEngine;
-
 namespace Mvvm
 {
     public static class InjectorExtensions
     {
-        public static T Resolve<T>(this object self) where T : class { throw new NotImplementedException(); }
+        /// <summary>
+        /// The first export of type T, or null; the same as Injector.GetFirst.
+        /// </summary>
+        public static T Resolve<T>(this object self) where T : class
+        {
+            return Injector.GetFirst<T>();
+        }
     }
-
 }

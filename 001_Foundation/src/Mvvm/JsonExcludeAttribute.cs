@@ -1,15 +1,12 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Foundation;
-using UnityEngine;
 
 namespace Mvvm
 {
-    public sealed class JsonExcludeAttribute : System.Attribute
+    /// <summary>
+    /// Keeps the member out of what the Serializer writes, reads and copies.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
+    public sealed class JsonExcludeAttribute : Attribute
     {
     }
-
 }

@@ -1,16 +1,19 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Foundation;
-using UnityEngine;
 
 namespace Mvvm
 {
-    public sealed class LocalizedAttribute : System.Attribute
+    /// <summary>
+    /// A LobbyBehaviour string member filled with the text of the key, and again when the language
+    /// changes.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
+    public sealed class LocalizedAttribute : Attribute
     {
-        public LocalizedAttribute(string key) { }
-    }
+        public LocalizedAttribute(string key)
+        {
+            Key = key;
+        }
 
+        public string Key { get; private set; }
+    }
 }

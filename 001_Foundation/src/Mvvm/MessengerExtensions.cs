@@ -1,17 +1,21 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Foundation;
-using UnityEngine;
-
 namespace Mvvm
 {
     public static class MessengerExtensions
     {
-        public static void Publish(this IMessengerObject message) { }
-        public static void RemoveCache(this IMessengerObject message) { }
-    }
+        /// <summary>
+        /// Sends the message to the handlers of its runtime type, base types and interfaces.
+        /// </summary>
+        public static void Publish(this IMessengerObject message)
+        {
+            MessageBus.Publish(typeof(IMessengerObject), message);
+        }
 
+        /// <summary>
+        /// Forgets the message, so later subscribers are not given it.
+        /// </summary>
+        public static void RemoveCache(this IMessengerObject message)
+        {
+            MessageBus.RemoveCache(message);
+        }
+    }
 }

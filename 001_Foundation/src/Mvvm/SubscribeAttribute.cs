@@ -1,15 +1,12 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Foundation;
-using UnityEngine;
 
 namespace Mvvm
 {
-    public sealed class SubscribeAttribute : System.Attribute
+    /// <summary>
+    /// A LobbyBehaviour method of one parameter that receives the messages of the parameter's type.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class SubscribeAttribute : Attribute
     {
     }
-
 }

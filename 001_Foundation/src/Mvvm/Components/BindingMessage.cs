@@ -1,16 +1,18 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Foundation;
-using Mvvm;
-using UnityEngine;
-
 namespace Mvvm.Components
 {
+    /// <summary>
+    /// A model member that changed, with its new value.
+    /// </summary>
     public class BindingMessage
     {
-    }
+        public BindingMessage(string memberName, object value)
+        {
+            MemberName = memberName;
+            Value = value;
+        }
 
+        public string MemberName { get; private set; }
+
+        public object Value { get; private set; }
+    }
 }
