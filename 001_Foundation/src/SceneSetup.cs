@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 /// The scenes the game loads, as plain setup code in place of scene files: each makes the objects
 /// the code finds or binds, with their field values.
 /// </summary>
-public static class SceneSetup
+public static partial class SceneSetup
 {
     /// <summary>
     /// The battle maps the game names (StatsManager.CreateTerritoryStats), each a level of its own.
@@ -25,6 +25,8 @@ public static class SceneSetup
     {
         PlayerLoop.RegisterScene("MainMenu", MainMenu);
         PlayerLoop.RegisterScene("CampaignCutsceneIntro", CampaignCutsceneIntro);
+        foreach (string map in BattleMaps)
+            PlayerLoop.RegisterScene(map, Battle);
     }
 
     /// <summary>
