@@ -1,9 +1,11 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Simple;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -44,6 +46,27 @@ public abstract class GameTest : IDisposable
     protected void Boot()
     {
         Program.Start();
+    }
+
+    /// <summary>Quits and starts again on the same data folder.</summary>
+    protected void Restart()
+    {
+        PlayerLoop.Reset();
+        ResetConsole();
+        Boot();
+    }
+
+    /// <summary>Types a `ui` line into the console, as a click or an edit; returns what it printed.</summary>
+    protected string Ui(string line)
+    {
+        Program.Enter("ui " + line);
+        return Shown();
+    }
+
+    /// <summary>The first active component of that type.</summary>
+    protected static T View<T>() where T : Component
+    {
+        return (T)Object.FindObjectsOfType(typeof(T)).FirstOrDefault();
     }
 
     /// <summary>What the screen printed since the last call.</summary>

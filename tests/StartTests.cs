@@ -37,5 +37,6 @@ public class StartTests : GameTest
         Assert.Equal(OwnerType.AI, globals.playerList[1].playerType);
         Assert.Equal(MissionType.SingleBattle, globals.currentMission.missionType);
         Assert.Contains(ShipClassType.Carrier, StatsManager.Instance.selectableShipClasses);
+        Assert.True(View<Foundation.BFMainMenu>().IsOpen);
     }
 }

@@ -2,6 +2,7 @@ using System;
 using Foundation;
 using Foundation.Parse;
 using Foundation.Web;
+using Mvvm.Components;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -71,6 +72,8 @@ public static partial class SceneSetup
         splash.label = Add<UILabel>(splash.gameObject);
         splash.label.gameObject.SetActive(false);
 
+        Add<AudioRegulatorConfig>(lobby);
+
         GameObject views = Child(lobby, "Views");
         Add<BFMainMenu>(views);
         Add<BFOptionsMenu>(views);
@@ -78,9 +81,17 @@ public static partial class SceneSetup
         Add<BFFleetMenu>(views);
         Add<BFLoadCampaignMenu>(views);
         Add<BFConfirmDialogView>(views);
-        Add<BFNoticeView>(views);
-        Add<BFNetworkNotices>(views);
-        Add<BFPlayerNotices>(views);
+        BFNoticeView notices = Add<BFNoticeView>(views);
+        notices.NormalClip = Clip("Notice");
+        notices.ErrorClip = Clip("NoticeError");
+        notices.WarningClip = Clip("NoticeWarning");
+        notices.SuccessClip = Clip("NoticeSuccess");
+        BFNetworkNotices networkNotices = Add<BFNetworkNotices>(views);
+        networkNotices.Connected = Clip("Connected");
+        networkNotices.Disconnected = Clip("Disconnected");
+        BFPlayerNotices playerNotices = Add<BFPlayerNotices>(views);
+        playerNotices.ConnectedClip = Clip("PlayerConnected");
+        playerNotices.DisconnectedClip = Clip("PlayerDisconnected");
         Add<BFAuthenticateView>(views);
         Add<BFSubscribeView>(views);
         Add<BFHostMenu>(views);
@@ -116,6 +127,12 @@ public static partial class SceneSetup
         manager.subtitleStartTimes = new[] { 2f, 8f, 14f, 20f };
         // The cutscene's timeline ends it.
         manager.Invoke("EndCutscene", 26f);
+    }
+
+    /// <summary>A blank sound: the audio is not here.</summary>
+    private static AudioClip Clip(string name)
+    {
+        return new AudioClip { name = name };
     }
 
     private static GameObject Child(GameObject parent, string name)

@@ -458,7 +458,7 @@ namespace UnityEngine
         public WWW(string url)
         {
             Uri address = new Uri(url);
-            request = address.IsFile ? File.ReadAllTextAsync(address.LocalPath) : client.GetStringAsync(address);
+            request = address.IsFile ? Task.FromResult(File.ReadAllText(address.LocalPath)) : client.GetStringAsync(address);
         }
 
         public bool isDone
