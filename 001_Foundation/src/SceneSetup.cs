@@ -78,7 +78,7 @@ public static partial class SceneSetup
         Add<BFMainMenu>(views);
         Add<BFOptionsMenu>(views);
         Add<BFLevelMenu>(views);
-        Add<BFFleetMenu>(views);
+        Add<BFFleetMenu>(views).FleetManagerPrefab = FleetSetupPrefab();
         Add<BFLoadCampaignMenu>(views);
         Add<BFConfirmDialogView>(views);
         BFNoticeView notices = Add<BFNoticeView>(views);
