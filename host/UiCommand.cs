@@ -1,8 +1,8 @@
 // The host's console command for the pointer: `ui View.Member [args]` calls a public method of the
 // first active component of that type, or sets a property or field, as a clicked button or an
-// edited field does; `ui View` prints that component's public properties. A GameObject, component
-// or interface argument is found by its object's name, an item of a list the view shows by its
-// index.
+// edited field does; `ui View` prints that component's public properties and fields. A GameObject,
+// component or interface argument is found by its object's name, an item of a list the view shows
+// by its index, a point as x,y,z.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -87,7 +87,10 @@ public static class UiCommand
     {
         IEnumerable<string> lines = view.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
             .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && p.DeclaringType.Assembly != typeof(Object).Assembly)
-            .Select(p => p.Name + " = " + Show(Read(p, view)));
+            .Select(p => p.Name + " = " + Show(Read(p, view)))
+            .Concat(view.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
+            .Where(f => f.DeclaringType.Assembly != typeof(Object).Assembly)
+            .Select(f => f.Name + " = " + Show(f.GetValue(view))));
         return view.GetType().Name + "\n" + string.Join("\n", lines);
     }
 
@@ -106,8 +109,17 @@ public static class UiCommand
     private static string Show(object value)
     {
         if (value is string || value == null || !(value is System.Collections.IEnumerable items))
+            return Text(value);
+        return "[" + string.Join(", ", items.Cast<object>().Select(Text)) + "]";
+    }
+
+    /// <summary>A value as text: an object that does not say what it is shows its first text property.</summary>
+    private static string Text(object value)
+    {
+        if (value == null || value.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(object))
             return value + "";
-        return "[" + string.Join(", ", items.Cast<object>().Select(i => i + "")) + "]";
+        PropertyInfo text = value.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(p => p.PropertyType == typeof(string) && p.GetIndexParameters().Length == 0);
+        return text != null ? text.GetValue(value) + "" : value.ToString();
     }
 
     private static object Convert(string value, Type type, Component view)
@@ -119,6 +131,12 @@ public static class UiCommand
         // A component or an interface it implements: the one on the object of that name.
         if (type.IsInterface || typeof(Component).IsAssignableFrom(type))
             return Object.FindObjectsOfType(typeof(Component)).FirstOrDefault(c => type.IsInstanceOfType(c) && c.name == value);
+        if (type == typeof(Vector3) || type == typeof(Vector2))
+        {
+            // A point as x,y,z (or x,y).
+            float[] xyz = value.Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+            return type == typeof(Vector3) ? (object)new Vector3(xyz[0], xyz[1], xyz[2]) : new Vector2(xyz[0], xyz[1]);
+        }
         if (type.IsEnum)
             return Enum.Parse(type, value, true);
         if (type == typeof(bool))

@@ -1,14 +1,18 @@
-// Stand-in for CameraPathAnimator.
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
+// Stand-in for Camera Path Animator: the camera's flight along a path, with no path to fly; Play
+// and Pause only say whether it runs.
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class CameraPathAnimator : MonoBehaviour
 {
-    public void Play() { }
-    public void Pause() { }
-}
+    public bool isPlaying { get; private set; } = true;
 
+    public void Play()
+    {
+        isPlaying = true;
+    }
+
+    public void Pause()
+    {
+        isPlaying = false;
+    }
+}

@@ -1,22 +1,17 @@
 // Stand-in for GameAnalytics: calls accepted, nothing sent.
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading.Tasks;
 using UnityEngine;
 
 public class GA : MonoBehaviour
 {
-    public static GA_API API { get; }
+    public static GA_API API { get; } = new GA_API();
 }
 
 public class GA_API
 {
-    public GA_Design Design { get; }
+    public GA_Design Design { get; } = new GA_Design();
 }
 
 public class GA_Design
 {
     public void NewEvent(string eventName) { }
 }
-

@@ -154,12 +154,20 @@ public class BattleManager : Singleton<BattleManager>
 	void OnEnable()
 	{
 		UnifyMessenger.Messenger.AddListener("check_event_keys", CheckEventKeys);
+		Simple.SimpleConsole.AddDebugCommand("ship.edit", "Lets a ship move again: ship.edit <index>", ConsoleEditShip);
+		Simple.SimpleConsole.AddDebugCommand("ship.sink", "Sinks a ship: ship.sink <index>", ConsoleSinkShip);
+		Simple.SimpleConsole.AddDebugCommand("fleet.sink", "Sinks a player's fleet: fleet.sink <player index>", ConsoleSinkFleet);
+		Simple.SimpleConsole.AddDebugCommand("ship.index", "Adds each unit's index to its name label", ConsoleShowIndex);
+		Simple.SimpleConsole.AddDebugCommand("achievements.reset", "Resets the achievements", ConsoleResetAchievements);
 	}
 
 
 	void OnDisable()
 	{
 		UnifyMessenger.Messenger.RemoveListener("check_event_keys", CheckEventKeys);
+		foreach (string command in new string[] { "ship.edit", "ship.sink", "fleet.sink", "ship.index", "achievements.reset" }){
+			Simple.SimpleConsole.RemoveCommand(command);
+		}
 	}
 
 
@@ -981,6 +989,7 @@ public class BattleManager : Singleton<BattleManager>
 						}
 					}
 					
+					gameOver = true;
 					if (superHighest){
 						EndBattle(-1);
 					}else{
@@ -1372,6 +1381,7 @@ public class BattleManager : Singleton<BattleManager>
 	
 	public void RestartBattle()
 	{
+		Injector.GetFirst<ILevelService>().ResetLevel();
 	}
 	
 	

@@ -492,6 +492,7 @@ public class FleetSetupMenuManager : MonoBehaviour
 	public void CaptainCustomizeButtonPressed ()
 	{
 		int captainXP = (int)selectedShips [currentShipIndex].objectCaptain.captainExperience;
+		captainCustomizeXPValue = captainXP;
 		// Opening the editor refunds what the captain's current XP and perks cost, so the confirm
 		// step can charge the full new total. Example: 40 XP at 10 XP per point is a cost of 4.
 		captainCustomizePrestigeXPCost = captainXP / (int)SingletonPersistent<Globals>.Instance.captainXPperPrestigePoint;
@@ -534,8 +535,7 @@ public class FleetSetupMenuManager : MonoBehaviour
 		availablePrestigePoints -= captainCustomizePrestigeXPCost + captainCustomizePrestigePerksCost;
 		FleetSetupUIManager.Instance.ShowPrestigePoints (true, availablePrestigePoints.ToString ());
 
-		// captainCustomizeXPValue is only set by the slider, so confirming without moving it
-		// writes whatever value was left from earlier.
+		// Without a slider move, captainCustomizeXPValue is still the XP the editor opened with.
 		selectedShips [currentShipIndex].objectCaptain.captainExperience = captainCustomizeXPValue;
 		selectedShips [currentShipIndex].objectCaptain.captainPerks = new List<CaptainPerkType> (captainCustomizePerksList);
 

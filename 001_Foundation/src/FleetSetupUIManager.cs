@@ -283,8 +283,8 @@ public class FleetSetupUIManager : MonoBehaviour {
 	}
 	
 	public void UpdateTurretButtonIcon(int turretIndex, TurretClassType newClass){
-		// This sets the sprite straight from the class name, without the TorpedoTube and DeckGun
-		// substitution AddTurretButtons uses.
+		// TorpedoTube and DeckGun borrow the Torpedo and Standard sprites, as in AddTurretButtons.
+		newClass = newClass == TurretClassType.TorpedoTube ? TurretClassType.Torpedo : newClass == TurretClassType.DeckGun ? TurretClassType.Standard : newClass;
 		turretButtonList[turretIndex].transform.Find("TurretIcon").GetComponent<UISprite>().spriteName = "HUD_Icon_"+newClass.ToString();
 	}
 	

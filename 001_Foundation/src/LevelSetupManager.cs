@@ -12,6 +12,7 @@ public class LevelSetupManager : MonoBehaviour {
     public GameObject flightPrefab;
     public GameObject powerupPrefab;
     public GameObject shipCreatorPrefab;
+    public GameObject objectHUDPrefab;
     public GameObject consolePrefab;
     public string[] availableTerrainNames;
     public string[] availablePositionMarkerNames;
@@ -23,8 +24,8 @@ public class LevelSetupManager : MonoBehaviour {
     public static DateTime LastStart;
 
     private void Awake() {
-        //create an object to hold the catched ship models
-        GameObject shipCreatorObject = GameObject.Find("ShipCreator");
+        //create an object to hold the catched ship models, once: the kept copy is named "ShipCreator(Clone)"
+        GameObject shipCreatorObject = GameObject.Find("ShipCreator(Clone)");
 
         if (shipCreatorObject == null) {
             Instantiate(shipCreatorPrefab);
@@ -626,6 +627,9 @@ public class LevelSetupManager : MonoBehaviour {
         }
         BattleManager.Instance.objectsInMission.Add(newObject);
         ObjectManager newManager = newObject.GetComponent<ObjectManager>();
+        // Each unit gets its HUD on the UI camera, kept over the unit on screen.
+        newManager.myHUD = NGUITools.AddChild(GameObject.Find("UICamera"), objectHUDPrefab).GetComponent<ObjectHUD>();
+        newManager.myHUD.target = newManager.myHUD.GetComponent<AnchorToObject>().target = newObject.transform;
         BattleManager.Instance.objectManagersInMission.Add(newManager);
         // The object's owner must be a valid index into lastSelectedObjectByPlayer, which is sized
         // to playerList.

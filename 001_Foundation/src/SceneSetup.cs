@@ -59,7 +59,25 @@ public static partial class SceneSetup
         Add<PhotonNetworkService>(services);
         Add<CampaignService>(services);
         Add<CensorService>(services);
-        Add<BadgeService>(services);
+        Add<ParseAuthenticationService>(services);
+        // A rank for each ExperienceRanks member, in order: the member's value is its prestige
+        // threshold, its name comes from the localization, the last one ends the progression.
+        ExperienceRanks[] ranks = (ExperienceRanks[])Enum.GetValues(typeof(ExperienceRanks));
+        BadgeService badges = Add<BadgeService>(services);
+        badges.Ranks = new BadgeService.RankInfo[ranks.Length];
+        for (int i = 0; i < ranks.Length; i++)
+        {
+            badges.Ranks[i] = new BadgeService.RankInfo
+            {
+                Id = i,
+                NameKey = "rank" + ranks[i],
+                Name = Mvvm.LocalizationService.Instance.Get("rank" + ranks[i]),
+                IsLocalized = true,
+                Prestige = (int)ranks[i],
+                Image = new Texture2D { name = ranks[i].ToString() }
+            };
+        }
+        badges.highestRankID = ranks.Length - 1;
         Add<PlayerService>(services);
         Add<ParseUserService>(services);
         Add<TournamentService>(services);

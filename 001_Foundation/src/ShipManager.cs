@@ -42,9 +42,6 @@ public class ShipManager : ObjectManager {
 		edgeWarningIssued = false;
 		inCollision = false;
 
-		//reset the AI move mode
-		myAIMoveMode = AIMoveType.None;
-		
 		//get a reference to the components
 		tweenPosition = gameObject.GetComponent<TweenPosition>();
 		tweenRotation = gameObject.GetComponent<TweenRotation>();
@@ -569,15 +566,11 @@ public class ShipManager : ObjectManager {
 			
 		}
 		
+		//removing the ship also ends its turn
 		RemoveObject();
 		
 		//check whether the battle has ended
 		Singleton<BattleManager>.Instance.CheckForBattleEnd();
-		
-		//if battle did not end, move along
-		if (Singleton<BattleManager>.Instance.gameOver == false) {
-			Singleton<BattleManager>.Instance.EndTurn();
-		}
 	}
 	
 	private void TurnOffFOWSystem() {

@@ -372,7 +372,7 @@ public class TankManager : ObjectManager
   {
     if (Terrain.activeTerrain != null)
     {
-      myTransform.Translate(new Vector3(0, Terrain.activeTerrain.SampleHeight(myTransform.position) - myTransform.position.y, 0));
+      myTransform.Translate(new Vector3(0, Terrain.activeTerrain.transform.position.y + Terrain.activeTerrain.SampleHeight(myTransform.position) - myTransform.position.y, 0));
     }
   }
   
@@ -460,15 +460,10 @@ public class TankManager : ObjectManager
 
 				myObjectStatus = ObjectStatusType.LeftBattle;
 
+        // Removing the ship also ends its turn.
         RemoveObject();
 
 		    Singleton<BattleManager>.Instance.CheckForBattleEnd();
-
-        // The turn ends only if removing the ship did not already finish the battle.
-        if (!Singleton<BattleManager>.Instance.gameOver)
-        {
-          Singleton<BattleManager>.Instance.EndTurn();
-        }
       }
       else
       {

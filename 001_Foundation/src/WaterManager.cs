@@ -82,11 +82,15 @@ public class WaterManager : MonoBehaviour
 	private void OnEnable()
 	{
 		OceanGridController.onOceanGridToggle += OceanGridToggled;
+		SimpleConsole.AddDebugCommand("water.cycle", "Shows the next water type", ConsoleCycleWaterTypes);
+		SimpleConsole.AddDebugCommand("water.toggle", "Shows or hides the water", ConsoleToggleWater);
 	}
 
 	private void OnDisable()
 	{
 		OceanGridController.onOceanGridToggle -= OceanGridToggled;
+		SimpleConsole.RemoveCommand("water.cycle");
+		SimpleConsole.RemoveCommand("water.toggle");
 	}
 
 	private void OceanGridToggled(bool gridIsActive)

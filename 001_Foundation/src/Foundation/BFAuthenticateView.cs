@@ -230,6 +230,10 @@ namespace Foundation
             {
                 ErrorMessage = fb.Message;
             }
+            else
+            {
+                Close();
+            }
 
             IsBusy = false;
         }

@@ -38,13 +38,13 @@ namespace Foundation
         public UnityTask Save(TournamentRecord record)
         {
             var dto = WriteDto(record);
-            // The coroutine starts before SaveTask is cleared; this works because the save always
-            // takes at least a frame to finish.
-            StartCoroutine(SaveAsync(dto));
 
             // start task
             SaveTask.Clear();
             SaveTask.IsBusy = true;
+            // The coroutine starts after SaveTask is cleared, as a save that finishes at once
+            // returns the task before StartCoroutine does.
+            StartCoroutine(SaveAsync(dto));
             return SaveTask;
         }
 
@@ -108,9 +108,8 @@ namespace Foundation
             {
                 // Logged as an error even though this is the success path.
                 Debug.LogError("Load Tournament");
-                // The projection is lazy, so ReadDto runs only when LoadTask.Return reads the
-                // sequence.
-                var result = task.Result.Select(o => ReadDto(o));
+                // Read into an array, the type LoadTask.Result casts to.
+                var result = task.Result.Select(o => ReadDto(o)).ToArray();
                 LoadTask.Return(result);
             }
         }
@@ -150,7 +149,7 @@ namespace Foundation
             else
             {
                 Debug.LogError("Load Tournament");
-                var result = task.Result.Select(o => ReadDto(o));
+                var result = task.Result.Select(o => ReadDto(o)).ToArray();
                 LoadTask.Return(result);
             }
         }
