@@ -26,6 +26,7 @@ public static partial class SceneSetup
     {
         PlayerLoop.RegisterScene("MainMenu", MainMenu);
         PlayerLoop.RegisterScene("CampaignCutsceneIntro", CampaignCutsceneIntro);
+        PlayerLoop.RegisterScene("CampaignMap", CampaignMap);
         foreach (string map in BattleMaps)
             PlayerLoop.RegisterScene(map, Battle);
     }
