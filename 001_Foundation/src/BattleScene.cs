@@ -274,6 +274,8 @@ public static partial class SceneSetup
             unit.turretPositions = Slots(go, "Turret", turrets, length, 0f);
             unit.aaGunPositions = Slots(go, "AAGun", aaGuns, length * 0.5f, radius * 0.6f);
             unit.flightPositions = Slots(go, "Flight", flights, length * 0.5f, -radius * 0.5f);
+            // Along the hull by ComponentTypes: engine aft, bridge forward, rudder at the stern, then
+            // ammunition, flight deck and fire control amidships.
             float[] places = { -0.25f, 0.15f, -0.45f, 0.05f, 0f, 0.2f };
             foreach (ComponentTypes type in systems)
             {
@@ -294,7 +296,7 @@ public static partial class SceneSetup
         capsule.radius = radius;
     }
 
-    /// <summary>count slots spread from bow to stern over 80% of span, x alternating side to side.</summary>
+    /// <summary>Slots spread from bow to stern over 80% of span, x to alternate sides.</summary>
     private static Transform[] Slots(GameObject unit, string name, int count, float span, float x)
     {
         Transform[] slots = new Transform[count];
