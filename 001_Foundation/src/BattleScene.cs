@@ -29,6 +29,7 @@ public static partial class SceneSetup
         GameObject managers = new GameObject("GameManagers");
         managers.AddComponent<BattleManager>();
         managers.AddComponent<AIControlManager>();
+        managers.AddComponent<ControlManager>();
         LevelSetupManager levelSetup = managers.AddComponent<LevelSetupManager>();
         levelSetup.shipCreatorPrefab = shipCreatorPrefab;
         levelSetup.powerupPrefab = powerupPrefab;

@@ -26,8 +26,15 @@ namespace UnityEngine
             get { return 768; }
         }
 
-        /// <summary>Writes a line of text that has just appeared on screen.</summary>
+        private static readonly List<string> printed = new List<string>();
+
+        /// <summary>Shows a line of text that has just appeared on screen; it is written at the end of the frame.</summary>
         public static void Print(string text)
+        {
+            printed.Add(text);
+        }
+
+        private static void Write(string text)
         {
             output.WriteLine(text);
             output.Flush();
@@ -38,7 +45,10 @@ namespace UnityEngine
             shownThisFrame.Add(line);
         }
 
-        /// <summary>Prints the GUI lines drawn this frame that were not drawn the frame before.</summary>
+        /// <summary>
+        /// Writes the GUI lines drawn this frame that were not drawn the frame before, then the other
+        /// text that appeared during the frame.
+        /// </summary>
         internal static void EndFrame()
         {
             List<string> previous = shownLastFrame.ToList();
@@ -46,16 +56,20 @@ namespace UnityEngine
             {
                 if (previous.Remove(line))
                     continue;
-                Print(line);
+                Write(line);
             }
             shownLastFrame = shownThisFrame;
             shownThisFrame = new List<string>();
+            foreach (string text in printed)
+                Write(text);
+            printed.Clear();
         }
 
         internal static void Reset()
         {
             shownLastFrame = new List<string>();
             shownThisFrame = new List<string>();
+            printed.Clear();
         }
     }
 
