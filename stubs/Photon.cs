@@ -1,6 +1,7 @@
 // Stand-in for Photon Unity Networking (classic): an offline game server. Connecting and joining
 // make one local room with the local player as master client; RPCs to All run locally, to Others
-// reach nobody. Callbacks (OnJoinedRoom...) are sent at once to every active MonoBehaviour.
+// reach nobody. Callbacks (OnJoinedRoom...) are sent at once to every active MonoBehaviour. What
+// the client sends in a room is kept in PhotonNetwork.sentRPCs, as no server takes it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +27,7 @@ public static class PhotonNetwork
     private static bool isConnected;
     private static bool isInLobby;
     private static Room currentRoom;
+    private static readonly List<SentRPC> sent = new List<SentRPC>();
 
     public static bool connected
     {
@@ -81,6 +83,19 @@ public static class PhotonNetwork
     public static Room room
     {
         get { return currentRoom; }
+    }
+
+    /// <summary>
+    /// The RPCs this client has sent in rooms, oldest first, whoever they reached.
+    /// </summary>
+    public static IList<SentRPC> sentRPCs
+    {
+        get { return sent.AsReadOnly(); }
+    }
+
+    internal static void Record(SentRPC rpc)
+    {
+        sent.Add(rpc);
     }
 
     public static bool ConnectUsingSettings(string gameVersion)
@@ -194,6 +209,7 @@ public static class PhotonNetwork
         localPlayer.ID = -1;
         autoJoinLobby = true;
         isMessageQueueRunning = true;
+        sent.Clear();
     }
 
     private static bool Connect()
@@ -265,6 +281,17 @@ public class PhotonPlayer
     public int ID { get; internal set; } = -1;
 }
 
+/// <summary>
+/// An RPC as it left this client: to a target group, or to one player (target is then null).
+/// </summary>
+public class SentRPC
+{
+    public string methodName;
+    public PhotonTargets? target;
+    public PhotonPlayer targetPlayer;
+    public object[] parameters;
+}
+
 public enum PhotonTargets
 {
     All = 0,
@@ -282,6 +309,7 @@ public class PhotonView : MonoBehaviour
         {
             return;
         }
+        PhotonNetwork.Record(new SentRPC { methodName = methodName, target = target, parameters = parameters ?? new object[0] });
         // The local player is the room's only player and its master client.
         if (target == PhotonTargets.All || target == PhotonTargets.AllBuffered || target == PhotonTargets.MasterClient)
         {
@@ -295,6 +323,7 @@ public class PhotonView : MonoBehaviour
         {
             return;
         }
+        PhotonNetwork.Record(new SentRPC { methodName = methodName, targetPlayer = targetPlayer, parameters = parameters ?? new object[0] });
         if (targetPlayer == PhotonNetwork.player)
         {
             Execute(methodName, parameters ?? new object[0]);

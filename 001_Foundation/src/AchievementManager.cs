@@ -71,10 +71,12 @@ public class AchievementManager : SingletonPersistent<AchievementManager>
         PlayerPrefs.Save();
     }
 
-    /// <summary>Game Center's achievements screen (the online issue); only its absence is told here.</summary>
+    /// <summary>Game Center's achievements screen, when Game Center is on.</summary>
     public void OpenAchievementsUI()
     {
         if (!SingletonPersistent<Globals>.Instance.useGameCenter)
             Debug.Log("Game Center is off: no achievements screen");
+        else
+            Social.ShowAchievementsUI();
     }
 }

@@ -195,6 +195,12 @@ public class AircraftManager : MonoBehaviour {
 								
 								// Only shoot down the fighter 1 time
 								if( aaInterceptors == 1 ){
+									// If the fighter will be shot down: checked before SendDamage, which
+									// offline takes the damage off defenderStats at once
+									if( ( defenderStats.componentHealth - interceptorDamage ) <= 0 ){
+										numberOfAirDefendersDestroyed++;
+									}
+									
 									// Send the damage
 									DamagePackage package = new DamagePackage();
 									package.damageAmount = interceptorDamage;
@@ -204,11 +210,6 @@ public class AircraftManager : MonoBehaviour {
 									package.allowDamageMessage = false;
 									package.allowDamageSmoke = false;
 									BattleManager.Instance.SendDamage( package );
-									
-									// If the fighter has been shot down
-									if( ( defenderStats.componentHealth - interceptorDamage ) <= 0 ){
-										numberOfAirDefendersDestroyed++;
-									}
 								}
 							}
 						}

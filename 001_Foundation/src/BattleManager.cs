@@ -1237,9 +1237,11 @@ public class BattleManager : Singleton<BattleManager>
 				}
 				break;
 			case GameType.MultiPlayerOnline:
-				if (currentPlayerIndex == 0){
+				// Online the local player is the one quitting, whoever's turn it is; the opponent is told.
+				if (SingletonPersistent<Globals>.Instance.MultiplayerInstance.PlayerService.LocalPlayer.Index == 0){
 					winningTeam = 1;
 				}
+				SingletonPersistent<Globals>.Instance.MultiplayerInstance.Surrender();
 				break;
 			case GameType.SinglePlayerCampaign:
 				if (currentPlayerIndex == 0){
@@ -1277,6 +1279,7 @@ public class BattleManager : Singleton<BattleManager>
 			if (SingletonPersistent<Globals>.Instance.currentGameType == GameType.SinglePlayerCampaign){
 				PlayerStats stats = SingletonPersistent<Globals>.Instance.playerList[i];
 				stats.playerCampaignTotalPrestige += prestigePointsEarnedByPlayer[i];
+				stats.playerPrestigePoints += prestigePointsEarnedByPlayer[i];
 			}
 		}
 		

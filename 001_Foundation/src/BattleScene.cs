@@ -18,7 +18,7 @@ public static partial class SceneSetup
     private const int MarkersPerGroup = 24;
     private const float MapLimit = 4000f;
 
-    private static GameObject shipCreatorPrefab, powerupPrefab, objectHUDPrefab, planePrefab, airstrikePathPrefab, reconPrefab;
+    private static GameObject shipCreatorPrefab, powerupPrefab, objectHUDPrefab, planePrefab, airstrikePathPrefab, downedPathPrefab, reconPrefab;
     private static GameObject explosionPrefab, splashPrefab, smokePrefab, flakPrefab;
 
     private static void Battle()
@@ -133,8 +133,8 @@ public static partial class SceneSetup
         aircraft.planeOffsets = new[] { new Vector3(-30f, 0f, 0f), new Vector3(30f, 0f, 20f) };
         aircraft.airstrikePaths = new[] { airstrikePathPrefab };
         aircraft.airstrikeFailedPaths = new[] { airstrikePathPrefab };
-        aircraft.airstrikeDestroyedPaths = new[] { airstrikePathPrefab };
-        aircraft.airstrikeFailedDestroyedPaths = new[] { airstrikePathPrefab };
+        aircraft.airstrikeDestroyedPaths = new[] { downedPathPrefab };
+        aircraft.airstrikeFailedDestroyedPaths = new[] { downedPathPrefab };
     }
 
     private static void BattlePrefabs()
@@ -204,21 +204,36 @@ public static partial class SceneSetup
             go.AddComponent<CapsuleCollider>().radius = 30f;
         });
 
+        // The faction models fly in the "Plane" child, which a plane shot down hides; the manager
+        // that picks them stays on the root, where the next flight finds it.
         planePrefab = PlayerLoop.Prefab("Plane", go =>
         {
             GameObject model = Child(go, "Plane");
-            AircraftModelManager models = model.AddComponent<AircraftModelManager>();
+            AircraftModelManager models = go.AddComponent<AircraftModelManager>();
             models.modelsByFaction = new GameObject[Enum.GetValues(typeof(FactionType)).Length];
             for (int i = 1; i < models.modelsByFaction.Length; i++)
                 models.modelsByFaction[i] = Child(model, ((FactionType)i).ToString());
         });
-        airstrikePathPrefab = PlayerLoop.Prefab("AirstrikePath", go => go.AddComponent<AirplanePath>());
+        // The planes' paths, points in the plane's space (heading +z, the flight's height at 0): a
+        // level pass over the target as far as the flight goes (800), and one shot down into the sea.
+        airstrikePathPrefab = PathPrefab("AirstrikePath", Vector3.zero, new Vector3(0f, 0f, 400f), new Vector3(0f, 0f, 800f));
+        downedPathPrefab = PathPrefab("AirstrikeDownedPath", Vector3.zero, new Vector3(0f, -20f, 300f), new Vector3(0f, -150f, 600f));
         reconPrefab = PlayerLoop.Prefab("ReconPosition", go =>
         {
             go.AddComponent<FOWRevealer>().range = new Vector2(2f, 1500f);
             go.AddComponent<ReconManager>();
         });
         objectHUDPrefab = ObjectHUDPrefab();
+    }
+
+    private static GameObject PathPrefab(string name, params Vector3[] points)
+    {
+        return PlayerLoop.Prefab(name, go =>
+        {
+            go.AddComponent<AirplanePath>();
+            for (int i = 0; i < points.Length; i++)
+                Child(go, "Point" + i).transform.localPosition = points[i];
+        });
     }
 
     private static GameObject ShellPrefab(string name, bool torpedo)

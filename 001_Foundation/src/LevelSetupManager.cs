@@ -603,6 +603,9 @@ public class LevelSetupManager : MonoBehaviour {
             BattleManager.Instance.powerupsList.Add(powerups[i]);
         }
 
+        //the first turn's player may already hold powerups (captain perks); EndTurn shows the button from the next turn on
+        HUDManager.Instance.ShowPowerupButton(BattleManager.Instance.isLocalPlayersTurn && SingletonPersistent<Globals>.Instance.playerList[BattleManager.Instance.currentPlayerIndex].playerPowerups.size > 0);
+
         //in a multiplayer game, the owner must send out the object positions
         if (SingletonPersistent<Globals>.Instance.currentGameType == GameType.MultiPlayerOnline) {
             SingletonPersistent<Globals>.Instance.MultiplayerInstance.SendPowerupSetup();

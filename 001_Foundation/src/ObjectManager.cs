@@ -373,6 +373,8 @@ public class ObjectManager : MonoBehaviour
 					{
 						this.myObjectStats.objectVisible = false;
 						this.myFOWRenderers.isHiddenOverride = true;
+						// Its layer and HUD follow, as after a move, so the hidden submarine cannot be selected.
+						this.UpdateObjectVisibility(false);
 					}
 				}
 				else

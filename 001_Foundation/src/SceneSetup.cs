@@ -80,6 +80,8 @@ public static partial class SceneSetup
         }
         badges.highestRankID = ranks.Length - 1;
         Add<PlayerService>(services);
+        // The online battle's messages: kept with the lobby, it watches each battle level loaded.
+        Add<MultiplayerManager>(services);
         Add<ParseUserService>(services);
         Add<TournamentService>(services);
         Add<ParseTerritoryList>(services);

@@ -449,10 +449,28 @@ namespace UnityEngine
     {
     }
 
+    /// <summary>
+    /// The social platform in use (Active, Game Center's stand-in unless one is set) answers for
+    /// the local user, scores and the achievements screen.
+    /// </summary>
     public static class Social
     {
-        public static UnityEngine.SocialPlatforms.ILocalUser localUser { get; }
-        public static void ReportScore(long score, string board, Action<bool> callback) { }
+        public static UnityEngine.SocialPlatforms.ISocialPlatform Active { get; set; } = new UnityEngine.SocialPlatforms.GameCenterPlatform();
+
+        public static UnityEngine.SocialPlatforms.ILocalUser localUser
+        {
+            get { return Active.localUser; }
+        }
+
+        public static void ReportScore(long score, string board, Action<bool> callback)
+        {
+            Active.ReportScore(score, board, callback);
+        }
+
+        public static void ShowAchievementsUI()
+        {
+            Active.ShowAchievementsUI();
+        }
     }
 
     public enum SystemLanguage
