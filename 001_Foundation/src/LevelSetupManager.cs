@@ -24,8 +24,8 @@ public class LevelSetupManager : MonoBehaviour {
     public static DateTime LastStart;
 
     private void Awake() {
-        //create an object to hold the catched ship models, once: the kept copy is named "ShipCreator(Clone)"
-        GameObject shipCreatorObject = GameObject.Find("ShipCreator(Clone)");
+        //create an object to hold the catched ship models
+        GameObject shipCreatorObject = GameObject.Find("ShipCreator");
 
         if (shipCreatorObject == null) {
             Instantiate(shipCreatorPrefab);
