@@ -105,10 +105,10 @@ namespace Foundation
         {
             foreach (MemberInfo member in MembersOf(GetType()).Imports)
             {
-                object export = Injector.GetFirst(TypeOf(member));
+                object export = Injector.GetFirst(Serializer.TypeOf(member));
                 if (export != null)
                 {
-                    SetValue(member, this, export);
+                    Serializer.SetValue(member, this, export);
                 }
             }
         }
@@ -126,10 +126,10 @@ namespace Foundation
                 }
                 foreach (MemberInfo member in MembersOf(behaviour.GetType()).Imports)
                 {
-                    object current = GetValue(member, behaviour);
-                    if (TypeOf(member).IsInstanceOfType(export) && (current == null || FrameworkState.IsDestroyed(current)))
+                    object current = Serializer.GetValue(member, behaviour);
+                    if (Serializer.TypeOf(member).IsInstanceOfType(export) && (current == null || FrameworkState.IsDestroyed(current)))
                     {
-                        SetValue(member, behaviour, Injector.GetFirst(TypeOf(member)));
+                        Serializer.SetValue(member, behaviour, Injector.GetFirst(Serializer.TypeOf(member)));
                     }
                 }
             }
@@ -139,7 +139,7 @@ namespace Foundation
         {
             foreach (KeyValuePair<MemberInfo, string> localized in MembersOf(GetType()).Localized)
             {
-                SetValue(localized.Key, this, LocalizationService.Instance.Get(localized.Value));
+                Serializer.SetValue(localized.Key, this, LocalizationService.Instance.Get(localized.Value));
             }
         }
 
@@ -290,7 +290,7 @@ namespace Foundation
                     }
 
                     LocalizedAttribute attribute = (LocalizedAttribute)Attribute.GetCustomAttribute(member, typeof(LocalizedAttribute));
-                    if (attribute != null && TypeOf(member) == typeof(string))
+                    if (attribute != null && Serializer.TypeOf(member) == typeof(string))
                     {
                         localized.Add(new KeyValuePair<MemberInfo, string>(member, attribute.Key));
                     }
@@ -331,28 +331,6 @@ namespace Foundation
         private static bool Overrides(Type type, string name)
         {
             return type.GetMethod(name, BindingFlags.Instance | BindingFlags.Public).DeclaringType != typeof(LobbyBehaviour);
-        }
-
-        private static Type TypeOf(MemberInfo member)
-        {
-            return member is FieldInfo ? ((FieldInfo)member).FieldType : ((PropertyInfo)member).PropertyType;
-        }
-
-        private static object GetValue(MemberInfo member, object target)
-        {
-            return member is FieldInfo ? ((FieldInfo)member).GetValue(target) : ((PropertyInfo)member).GetValue(target, null);
-        }
-
-        private static void SetValue(MemberInfo member, object target, object value)
-        {
-            if (member is FieldInfo)
-            {
-                ((FieldInfo)member).SetValue(target, value);
-            }
-            else
-            {
-                ((PropertyInfo)member).SetValue(target, value, null);
-            }
         }
 
         #endregion

@@ -470,17 +470,17 @@ namespace Mvvm
                 .Any(o => o != null && Attribute.IsDefined(o, typeof(JsonExcludeAttribute)));
         }
 
-        private static Type TypeOf(MemberInfo member)
+        internal static Type TypeOf(MemberInfo member)
         {
             return member is FieldInfo ? ((FieldInfo)member).FieldType : ((PropertyInfo)member).PropertyType;
         }
 
-        private static object GetValue(MemberInfo member, object target)
+        internal static object GetValue(MemberInfo member, object target)
         {
             return member is FieldInfo ? ((FieldInfo)member).GetValue(target) : ((PropertyInfo)member).GetValue(target, null);
         }
 
-        private static void SetValue(MemberInfo member, object target, object value)
+        internal static void SetValue(MemberInfo member, object target, object value)
         {
             if (member is FieldInfo)
             {
