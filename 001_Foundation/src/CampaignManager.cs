@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading.Tasks;
-using CodeStage.AntiCheat.ObscuredTypes;
 using Foundation;
 using Mvvm;
 using UnityEngine;
