@@ -7,32 +7,6 @@ using Xunit;
 public class CampaignMenuTests : GameTest
 {
     [Fact]
-    public void LoadCampaignMenuListsTheSlotsAndLoadsTheChosenOne()
-    {
-        Boot();
-        Globals globals = Globals.Instance;
-        globals.campaignMap = Enumerable.Range(0, 30).Select(StatsManager.Instance.CreateTerritoryStats).ToArray();
-        globals.campaignCurrentTurnNumber = 7;
-        globals.difficulty = DifficultyType.Captain;
-        CampaignSave slot = Injector.GetFirst<ICampaignSaveService>().Saves[2];
-        slot.ReadFromGlobals();
-        slot.Save();
-
-        Restart();
-        Ui("BFMainMenu.ContinueCampaign");
-        BFLoadCampaignMenu menu = View<BFLoadCampaignMenu>();
-        Assert.Equal(5, menu.Saves.Count);
-        Assert.True(menu.Saves[0].IsEmpty);
-        Assert.False(menu.Saves[2].IsEmpty);
-
-        Ui("BFLoadCampaignMenu.Select 2");
-        Assert.Equal(7, (int)Globals.Instance.campaignCurrentTurnNumber);
-        Assert.Equal(DifficultyType.Captain, Globals.Instance.difficulty);
-        Assert.Equal("Hawaii", Globals.Instance.campaignMap[5].territoryName);
-        Assert.Equal(GameType.SinglePlayerCampaign, Globals.Instance.currentGameType);
-    }
-
-    [Fact]
     public void AnEmptySlotIsRefused()
     {
         Boot();

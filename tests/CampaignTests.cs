@@ -109,11 +109,16 @@ public class CampaignTests : GameTest
         PlayerLoop.RunSeconds(3f);
         int[] owners = G.campaignMap.Select(t => t.territoryOwnerIndex).ToArray();
         int ships = G.campaignFleet.Count;
+        DifficultyType difficulty = G.difficulty;
 
         Restart();
         Ui("BFMainMenu.ContinueCampaign");
+        Assert.Equal(5, View<BFLoadCampaignMenu>().Saves.Count);
+        Assert.True(View<BFLoadCampaignMenu>().Saves[0].IsEmpty);
         Assert.False(View<BFLoadCampaignMenu>().Saves[1].IsEmpty);
         string shown = Ui("BFLoadCampaignMenu.Select 1");
+        Assert.Equal(difficulty, G.difficulty);
+        Assert.Equal(GameType.SinglePlayerCampaign, G.currentGameType);
 
         Assert.Equal("CampaignMap", Application.loadedLevelName);
         Assert.Contains("Player 1\nTurn 2", shown);
