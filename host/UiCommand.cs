@@ -1,6 +1,7 @@
 // The host's console command for the pointer: `ui View.Member [args]` calls a public method of the
 // first active component of that type, or sets a property or field, as a clicked button or an
-// edited field does; `ui View` prints that component's public properties and fields. A GameObject,
+// edited field does, and prints what the method returns (a task's result or error once it has
+// ended); `ui View` prints that component's public properties and fields. A GameObject,
 // component or interface argument is found by its object's name, an item of a list the view shows
 // by its index, a point as x,y,z.
 using System;
@@ -8,6 +9,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using Foundation;
 using Simple;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -62,9 +64,14 @@ public static class UiCommand
             ParameterInfo[] parameters = method.GetParameters();
             object[] converted = parameters.Select((p, i) => i < values.Length ? Convert(values[i], p.ParameterType, view) : p.DefaultValue).ToArray();
             object result = method.Invoke(view, converted);
+            if (result is UnityTask task && view is MonoBehaviour owner)
+            {
+                owner.StartCoroutine(Report(task, type.Name + "." + member));
+                return type.Name + "." + member + " started";
+            }
             if (result is System.Collections.IEnumerator routine && view is MonoBehaviour behaviour)
                 behaviour.StartCoroutine(routine);
-            return type.Name + "." + member + " done";
+            return type.Name + "." + member + (method.ReturnType == typeof(void) || result is System.Collections.IEnumerator ? " done" : " = " + Show(result));
         }
         if (values.Length != 1)
             return "No method " + type.Name + "." + member + " taking " + values.Length + " arguments";
@@ -83,13 +90,33 @@ public static class UiCommand
         return "No member " + type.Name + "." + member;
     }
 
+    /// <summary>Prints a task's result, each item of an array on a line, or its error, once it has ended.</summary>
+    private static System.Collections.IEnumerator Report(UnityTask task, string call)
+    {
+        yield return task;
+        if (task.Error)
+            Screen.Print(call + " failed: " + task.Message);
+        else if (task.ResultObject is Array items)
+            Screen.Print(call + ":" + string.Concat(items.Cast<object>().Select(i => "\n" + Item(i))));
+        else
+            Screen.Print(call + ": " + Item(task.ResultObject));
+    }
+
+    /// <summary>An item as text: one that does not say what it is shows its public properties.</summary>
+    private static string Item(object value)
+    {
+        if (value == null || value.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(object))
+            return value + "";
+        return string.Join(", ", value.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Select(p => p.Name + " = " + Show(p.GetValue(value))));
+    }
+
     private static string Describe(Component view)
     {
         IEnumerable<string> lines = view.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
-            .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && p.DeclaringType.Assembly != typeof(Object).Assembly)
+            .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && p.DeclaringType.Namespace != typeof(Object).Namespace)
             .Select(p => p.Name + " = " + Show(Read(p, view)))
             .Concat(view.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
-            .Where(f => f.DeclaringType.Assembly != typeof(Object).Assembly)
+            .Where(f => f.DeclaringType.Namespace != typeof(Object).Namespace)
             .Select(f => f.Name + " = " + Show(f.GetValue(view))));
         return view.GetType().Name + "\n" + string.Join("\n", lines);
     }

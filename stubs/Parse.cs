@@ -297,6 +297,13 @@ namespace Parse
         }
     }
 
+    /// <summary>Signs in with a Facebook account: the store's user linked to its id.</summary>
+    public static class ParseFacebookUtils
+    {
+        public static Task<ParseUser> LogInAsync(string userId, string accessToken, DateTime tokenExpiration) => ParseStore.Run(() =>
+            ParseStore.LogInWithFacebook(userId));
+    }
+
     /// <summary>
     /// The store: rows by class, each row the fields plus "objectId", "createdAt", "updatedAt",
     /// "ACL" and, for users, the password hash; written to parse.json on every change and read
@@ -305,7 +312,7 @@ namespace Parse
     internal static class ParseStore
     {
         internal static readonly object Sync = new object();
-        private static readonly string[] reserved = { "objectId", "createdAt", "updatedAt", "ACL", "_password" };
+        private static readonly string[] reserved = { "objectId", "createdAt", "updatedAt", "ACL", "_password", "_facebookId" };
         private static readonly Regex emailPattern = new Regex(@"^[^@\s]+@[^@\s]+\.[^@\s]+$");
         private static Dictionary<string, List<Dictionary<string, object>>> classes;
         private static string currentUserId;
@@ -424,19 +431,42 @@ namespace Parse
                 throw new ParseException(ParseException.ErrorCode.PasswordMissing, "Cannot sign up user with an empty password.");
             CheckUnique(user, null);
             var values = user.Fields.ToDictionary(p => p.Key, p => Normalize(p.Value));
-            Dictionary<string, object> row = NewRow("_User");
+            Dictionary<string, object> row = NewUserRow();
             foreach (var pair in values.Where(p => !reserved.Contains(p.Key)))
                 row[pair.Key] = pair.Value;
             row["_password"] = Hash((string)row["objectId"], user.Password);
+            user.ObjectId = (string)row["objectId"];
+            user.ACL = ((ParseACL)row["ACL"]).Copy();
+            user.Password = null;
+            currentUserId = user.ObjectId;
+            Write();
+        }
+
+        /// <summary>Signs in the user linked to the Facebook id, made with a name of its own at the first sign-in.</summary>
+        internal static ParseUser LogInWithFacebook(string facebookId)
+        {
+            Refresh();
+            Dictionary<string, object> row = Rows("_User").FirstOrDefault(r => r.TryGetValue("_facebookId", out object v) && (string)v == facebookId);
+            if (row == null)
+            {
+                row = NewUserRow();
+                row["username"] = row["objectId"];
+                row["_facebookId"] = facebookId;
+            }
+            currentUserId = (string)row["objectId"];
+            Write();
+            return (ParseUser)Load("_User", row, typeof(ParseUser));
+        }
+
+        /// <summary>A new user's row: everyone reads it, only the user writes it.</summary>
+        private static Dictionary<string, object> NewUserRow()
+        {
+            Dictionary<string, object> row = NewRow("_User");
             var acl = new ParseACL { PublicReadAccess = true };
             acl.Writers.Add((string)row["objectId"]);
             acl.Readers.Add((string)row["objectId"]);
             row["ACL"] = acl;
-            user.ObjectId = (string)row["objectId"];
-            user.ACL = acl.Copy();
-            user.Password = null;
-            currentUserId = user.ObjectId;
-            Write();
+            return row;
         }
 
         internal static ParseUser LogIn(string username, string password)

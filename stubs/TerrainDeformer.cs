@@ -1,4 +1,5 @@
-// Stand-in for TerrainDeformer.
+// Stand-in for TerrainDeformer: digs a crater in the terrain of its object, which the Terrain
+// stand-in's SampleHeight answers.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +10,9 @@ using CodeStage.AntiCheat.ObscuredTypes;
 public class TerrainDeformer : MonoBehaviour
 {
     public float craterSize;
-    public void Damage(Vector3 position, float depth) { }
+    public void Damage(Vector3 position, float depth)
+    {
+        GetComponent<Terrain>().Lower(position, craterSize, depth);
+    }
 }
 

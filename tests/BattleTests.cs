@@ -264,6 +264,17 @@ public class BattleTests : GameTest
     }
 
     [Fact]
+    public void AShellOnTheIslandDigsACrater()
+    {
+        QuickBattle();
+        Fire(PlayersTurn(), GameObject.Find("Island"));
+        Settle();
+        // The ground where the shell landed, as the shot's impact line shows it, is lowered.
+        System.Text.RegularExpressions.Match impact = System.Text.RegularExpressions.Regex.Match(Shown(), @"Impact at \((-?\d+), (-?\d+)\)");
+        Assert.True(Terrain.activeTerrain.SampleHeight(new Vector3(float.Parse(impact.Groups[1].Value), 0f, float.Parse(impact.Groups[2].Value))) < 0f);
+    }
+
+    [Fact]
     public void DebugCommandsWorkWhileABattleLivesAndGoWithIt()
     {
         QuickBattle(400);

@@ -198,6 +198,23 @@ public class CampaignTests : GameTest
     }
 
     [Fact]
+    public void ABattleAgainstGroundForcesAloneEndsWhenTheyAreDestroyed()
+    {
+        OpenMap();
+        G.campaignFleet.RemoveAll(s => s.campaignTerritoryIndex == 10);
+        Territory(10).shipsInTerritory.Clear();
+        Select(9, 10);
+        Order("Attack", 0);
+        PlayerLoop.RunFrames(2);
+        Assert.Equal(3, G.playerList[1].playerShips.size);
+        SinkInBattle(1);
+
+        Assert.True(BattleManager.Instance.gameOver);
+        Ui("BattleManager.ReturnToMainMenu");
+        Assert.Equal(0, Territory(10).ownerIndex);
+    }
+
+    [Fact]
     public void TheMapFollowsTheFactionAndTheDifficulty()
     {
         OpenMap("ToggleFaction JP", "ToggleDifficulty Captain");

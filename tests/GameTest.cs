@@ -23,6 +23,7 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(dataFolder);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataFolder);
         Environment.SetEnvironmentVariable("GAME_SEED", "7");
+        FB.testUserId = null;
         PlayerLoop.Reset();
         ResetConsole();
         Screen.output = screen;

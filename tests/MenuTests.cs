@@ -77,7 +77,7 @@ public class MenuTests : GameTest
         Ui("BFOptionsMenu.WaterQuality Low");
         Ui("BFOptionsMenu.Quality Fast");
         Ui("BFOptionsMenu.Music 0.25");
-        Ui("BFOptionsMenu.Language English");
+        Ui("BFOptionsMenu.Language German");
         Assert.False(Globals.Instance.useFOWEffect);
         Assert.Equal(0.25f, MasterAudio.PlaylistMasterVolume);
         Ui("BFOptionsMenu.Close");
@@ -90,6 +90,7 @@ public class MenuTests : GameTest
         Assert.Equal(0, globals.waterQuality);
         Assert.Equal((int)GraphicsQuality.Fast, globals.deviceQualityLevel);
         Assert.Equal(0.25f, globals.musicVolume);
-        Assert.Equal("English", View<BFOptionsMenu>().Language);
+        Assert.Equal("German", View<BFOptionsMenu>().Language);
+        Assert.Equal("OK", Mvvm.LocalizationService.Instance.Get("bOk"));
     }
 }

@@ -89,6 +89,25 @@ public class OnlineTests : GameTest
         Assert.Equal("ann", Auth.UserName);
     }
 
+    [Fact]
+    public void FacebookSignsInTheAccountOfThatFacebookUser()
+    {
+        Boot();
+        BFAuthenticateView view = View<BFAuthenticateView>();
+        FB.testUserId = "1001";
+        Ui("BFAuthenticateView.Open");
+        Ui("BFAuthenticateView.Facebook");
+        Assert.False(view.IsOpen);
+        Assert.True(Auth.IsAuthenticated);
+        string user = Auth.UserId;
+
+        Ui("BFAuthenticateView.Open");
+        Ui("BFAuthenticateView.Back");
+        Ui("BFAuthenticateView.Open");
+        Ui("BFAuthenticateView.Facebook");
+        Assert.Equal(user, Auth.UserId);
+    }
+
     // Job 20
     [Fact]
     public void ProfileIsCreatedSavedAndRankedFromPrestige()

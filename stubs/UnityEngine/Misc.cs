@@ -475,7 +475,47 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
+        Afrikaans = 0,
+        Arabic = 1,
+        Basque = 2,
+        Belarusian = 3,
+        Bulgarian = 4,
+        Catalan = 5,
+        Chinese = 6,
+        Czech = 7,
+        Danish = 8,
+        Dutch = 9,
         English = 10,
+        Estonian = 11,
+        Faroese = 12,
+        Finnish = 13,
+        French = 14,
+        German = 15,
+        Greek = 16,
+        Hebrew = 17,
+        Hugarian = 18,
+        Icelandic = 19,
+        Indonesian = 20,
+        Italian = 21,
+        Japanese = 22,
+        Korean = 23,
+        Latvian = 24,
+        Lithuanian = 25,
+        Norwegian = 26,
+        Polish = 27,
+        Portuguese = 28,
+        Romanian = 29,
+        Russian = 30,
+        SerboCroatian = 31,
+        Slovak = 32,
+        Slovenian = 33,
+        Spanish = 34,
+        Swedish = 35,
+        Thai = 36,
+        Turkish = 37,
+        Ukrainian = 38,
+        Vietnamese = 39,
+        Unknown = 40,
     }
 
     /// <summary>
@@ -495,7 +535,19 @@ namespace UnityEngine
 
         public float SampleHeight(Vector3 worldPosition)
         {
-            return height;
+            float lowered = height;
+            foreach ((Vector3 centre, float radius, float depth) in craters)
+                if (new Vector2(worldPosition.x - centre.x, worldPosition.z - centre.z).magnitude <= radius)
+                    lowered -= depth;
+            return lowered;
+        }
+
+        private readonly List<(Vector3, float, float)> craters = new List<(Vector3, float, float)>();
+
+        /// <summary>Lowers the ground by depth within radius of the point.</summary>
+        internal void Lower(Vector3 point, float radius, float depth)
+        {
+            craters.Add((point, radius, depth));
         }
     }
 }

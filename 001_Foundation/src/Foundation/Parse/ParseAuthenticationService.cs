@@ -58,13 +58,18 @@ namespace Foundation.Parse
         }
 
         /// <summary>
-        /// Facebook's answer is the only one: its stand-in never signs anybody in, and the Parse
-        /// stand-in has no Facebook link, so the task always ends with Facebook's error.
+        /// Signs in with Facebook, then with the Parse account of that Facebook user, as SignIn does.
         /// </summary>
         public UnityTask SignInFB()
         {
             var task = new UnityTask { IsBusy = true };
-            FB.Init(() => FB.Login("email", result => task.ReturnError(string.IsNullOrEmpty(result.Error) ? FacebookError : result.Error)));
+            FB.Init(() => FB.Login("email", result =>
+            {
+                if (FB.IsLoggedIn)
+                    StartCoroutine(WaitAsync(task, ParseFacebookUtils.LogInAsync(FB.UserId, FB.AccessToken, FB.AccessTokenExpiresAt), true));
+                else
+                    task.ReturnError(string.IsNullOrEmpty(result.Error) ? FacebookError : result.Error);
+            }));
             return task;
         }
 
