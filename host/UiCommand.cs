@@ -108,7 +108,7 @@ public static class UiCommand
 
     private static string Show(object value)
     {
-        if (value is string || value == null || !(value is System.Collections.IEnumerable items))
+        if (value is string || value == null || value is Object || !(value is System.Collections.IEnumerable items))
             return Text(value);
         return "[" + string.Join(", ", items.Cast<object>().Select(Text)) + "]";
     }

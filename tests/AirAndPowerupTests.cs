@@ -225,6 +225,15 @@ public class AirAndPowerupTests : GameTest
     }
 
     [Fact]
+    public void FlightShotDownIsListedAsDestroyed()
+    {
+        QuickBattle(300, ShipClassType.Cruiser);
+        // Its planes shot down in an earlier fight, its turns of waiting over.
+        Flight(Turn, 1).myFlightStats.componentStatus = ComponentStatus.Destroyed;
+        Assert.Contains("1. " + Text("componentFlight") + " " + Flight(Turn, 1).myFlightStats.flightClass + ": " + Text("damageDestroyed"), Ui("BattleManager.FireMode"));
+    }
+
+    [Fact]
     public void ReconRevealsItsAreaForTwoRounds()
     {
         QuickBattle(300, ShipClassType.Cruiser);
@@ -297,7 +306,7 @@ public class AirAndPowerupTests : GameTest
     }
 
     [Fact]
-    public void RepairsMendAndRangekeeperEquipsTheChosenShip()
+    public void RepairsMendAndRangekeeperShowsWhereTheChosenShipsShellsLand()
     {
         QuickBattle(300, ShipClassType.Cruiser);
         ObjectManager unit = Turn;
@@ -311,11 +320,23 @@ public class AirAndPowerupTests : GameTest
         battle.SelectObject(unit.gameObject);
         Assert.Contains("Hull: 200/250", Ui("BattleManager.Engage"));
 
-        Assert.False(unit.hasAdvancedRangeFinder);
+        Assert.DoesNotContain("Lands at", AimTurret());
+        Ui("BattleManager.CancelOrder");
         UsePowerup(PowerupType.AdvancedRangekeeper, unit.gameObject);
         Assert.True(unit.hasAdvancedRangeFinder);
-        Assert.True(battle.currentObjectHasAdvancedRangefinder);
         Assert.Equal(0, Globals.Instance.playerList[battle.currentPlayerIndex].playerPowerups.size);
+        // Its turret aimed, the HUD shows where the shells will land.
+        Vector3 landing = unit.transform.position + unit.transform.forward * 0.5f * unit.myTurrets[0].myTurretStats.turretRange;
+        Assert.Contains("Lands at (" + Mathf.RoundToInt(landing.x) + ", " + Mathf.RoundToInt(landing.z) + ")", AimTurret());
+
+        // The enemy's turn: its aim shows no landing point.
+        EndTurn();
+        Assert.DoesNotContain("Lands at", AimTurret());
+    }
+
+    private string AimTurret()
+    {
+        return Ui("BattleManager.FireMode") + Ui("BattleManager.TurretSelected 0") + Ui("BattleManager.PowerChanged 0.5");
     }
 
     [Fact]

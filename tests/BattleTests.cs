@@ -243,6 +243,25 @@ public class BattleTests : GameTest
     }
 
     [Fact]
+    public void AimControlsFollowTheUnitWhileItsOrderIsAimed()
+    {
+        QuickBattle();
+        ObjectManager unit = PlayersTurn();
+        Transform controls = View<AimControlsHUD>().controls;
+        Ui("BattleManager.MoveMode");
+        Assert.Contains("target = " + unit.transform, Ui("AimControlsHUD"));
+        Vector3 aimed = controls.position;
+        Ui("CameraControlManager.PanCamera 200.0,100.0");
+        Assert.NotEqual(aimed, controls.position);
+
+        // Cancelled, they stay where they were.
+        Ui("BattleManager.CancelOrder");
+        aimed = controls.position;
+        Ui("CameraControlManager.PanCamera 200.0,100.0");
+        Assert.Equal(aimed, controls.position);
+    }
+
+    [Fact]
     public void WaterIsChosenByQualityAndGivesWayToTheOceanGrid()
     {
         Boot();

@@ -57,9 +57,10 @@ public static partial class SceneSetup
         uiCamera.layer = globals.layerUI2D;
         uiCamera.AddComponent<Camera>();
         uiCamera.AddComponent<UICamera>();
-        Child(uiCamera, "HUDManager").AddComponent<HUDManager>();
+        HUDManager hud = Child(uiCamera, "HUDManager").AddComponent<HUDManager>();
         AimControlsHUD aimControls = Child(uiCamera, "AimControls").AddComponent<AimControlsHUD>();
         aimControls.controls = Child(aimControls.gameObject, "Controls").transform;
+        hud.aimControls = aimControls;
 
         // Two facing groups of markers, rows going back from the front line.
         for (int g = 0; g < 2; g++)

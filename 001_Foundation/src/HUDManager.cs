@@ -14,6 +14,7 @@ public class HUDManager : MonoBehaviour
 {
     public static HUDManager Instance;
     public bool objectOrderListMinimized;
+    public AimControlsHUD aimControls;
 
     public bool SelectionHighlightShown { get; private set; }
     public Color SelectionHighlightColor { get; private set; }
@@ -29,11 +30,11 @@ public class HUDManager : MonoBehaviour
     {
         "NextTurnWindow", "MessageWindow", "DisconnectWindow", "GameOverWindow", "OptionsWindow",
         "SelectedObject", "DetailStats", "ComponentStats", "LastShot", "TurretButtons", "FlightButtons",
-        "OrderControls", "Angle", "Power", "SalvoButton", "DepthButton", "DamageText", "ImpactLocation",
+        "OrderControls", "Angle", "Power", "Rangefinder", "SalvoButton", "DepthButton", "DamageText", "ImpactLocation",
         "Prestige", "ObjectOrderList", "PowerupButton", "PowerupCards", "PowerupWindow", "PowerupControls",
         "MultiplayerTimer", "EndTurnButton"
     };
-    private static readonly string[] OrderControls = { "OrderControls", "Angle", "Power", "SalvoButton", "TurretButtons", "FlightButtons", "PowerupControls", "PowerupCards" };
+    private static readonly string[] OrderControls = { "OrderControls", "Angle", "Power", "Rangefinder", "SalvoButton", "TurretButtons", "FlightButtons", "PowerupControls", "PowerupCards" };
 
     private readonly Dictionary<string, UILabel> labels = new Dictionary<string, UILabel>();
     private readonly List<KeyValuePair<ObjectManager, UILabel>> orderList = new List<KeyValuePair<ObjectManager, UILabel>>();
@@ -137,6 +138,11 @@ public class HUDManager : MonoBehaviour
         return "Distance: " + Mathf.RoundToInt(distance);
     }
 
+    private static string Point(Vector3 position)
+    {
+        return "(" + Mathf.RoundToInt(position.x) + ", " + Mathf.RoundToInt(position.z) + ")";
+    }
+
     private void ShowAim(string order)
     {
         OrderPackage current = Singleton<BattleManager>.Instance.currentOrderPackage;
@@ -145,6 +151,30 @@ public class HUDManager : MonoBehaviour
         Say("OrderControls", LocalTurn, order);
         Say("Angle", LocalTurn, Angle(current.angle));
         Say("Power", LocalTurn, Distance(current.powerDistance));
+        string landing = Landing(current.angle, current.powerDistance);
+        Say("Rangefinder", LocalTurn && landing != null, landing);
+        AnchorAimControls();
+    }
+
+    /// <summary>The aim controls follow the selected unit while its order is aimed at this screen.</summary>
+    private void AnchorAimControls()
+    {
+        aimControls.target = Singleton<BattleManager>.Instance.currentSelectedObject.transform;
+        aimControls.ChangeEnabled(LocalTurn);
+    }
+
+    /// <summary>
+    /// The advanced rangefinder's reading while a turret of its unit is aimed: where the shells will
+    /// land, at the aimed angle (from the unit's heading) and distance from the unit.
+    /// </summary>
+    private static string Landing(float angle, float distance)
+    {
+        BattleManager battle = Singleton<BattleManager>.Instance;
+        GameObject turret = battle.currentOrderPackage.orderMode == ObjectModeType.Fire ? battle.currentSelectedTurret : null;
+        if (turret == null || !battle.currentObjectHasAdvancedRangefinder)
+            return null;
+        Transform unit = turret.transform.root;
+        return "Lands at " + Point(unit.position + Quaternion.Euler(0f, unit.eulerAngles.y + angle, 0f) * Vector3.forward * distance);
     }
 
     // Turn and messages
@@ -279,7 +309,7 @@ public class HUDManager : MonoBehaviour
     public void AddFlightButtons(FlightManager[] flights, bool flag)
     {
         string text = string.Join("\n", flights.Select((f, i) => i + ". " + Get("componentFlight") + " " + (f.myFlightStats != null ? f.myFlightStats.flightClass.ToString() : string.Empty) + ": "
-            + (flag && f.myFlightStatus == FlightStatus.Ready ? "ready" : "not available")));
+            + (f.myComponentStats.componentStatus == ComponentStatus.Destroyed ? Get("damageDestroyed") : flag && f.myFlightStatus == FlightStatus.Ready ? "ready" : "not available")));
         Say("FlightButtons", LocalTurn && flights.Length > 0, text);
     }
 
@@ -294,6 +324,7 @@ public class HUDManager : MonoBehaviour
         Say("TurretButtons", false);
         Say("FlightButtons", false);
         Say("OrderControls", true, Get("componentFlight") + " " + (flight != null && flight.myFlightStats != null ? flight.myFlightStats.flightClass.ToString() : string.Empty) + ": air strike, recon or air defense");
+        AnchorAimControls();
     }
 
     public void FlightAirstrikeSelected()
@@ -329,12 +360,14 @@ public class HUDManager : MonoBehaviour
     public void AngleChanged(float angle)
     {
         labels["Angle"].text = Angle(angle);
+        labels["Rangefinder"].text = Landing(angle, Singleton<BattleManager>.Instance.currentOrderPackage.powerDistance);
     }
 
     public void PowerChanged(float power)
     {
         PowerBarHighlighted = false;
         labels["Power"].text = Distance(power);
+        labels["Rangefinder"].text = Landing(Singleton<BattleManager>.Instance.currentOrderPackage.angle, power);
     }
 
     public void UpdatePowerBarSlider(float value)
@@ -351,6 +384,7 @@ public class HUDManager : MonoBehaviour
     {
         foreach (string name in OrderControls)
             Say(name, false);
+        aimControls.ChangeEnabled(false);
     }
 
     public void CancelOrder()
@@ -370,7 +404,7 @@ public class HUDManager : MonoBehaviour
     public void AddImpactLocation(Vector3 position, float spreadRange, float fireDistance)
     {
         ImpactLocations.Add(position);
-        Say("ImpactLocation", true, "Impact at (" + Mathf.RoundToInt(position.x) + ", " + Mathf.RoundToInt(position.z) + "), " + Mathf.RoundToInt(fireDistance) + " away");
+        Say("ImpactLocation", true, "Impact at " + Point(position) + ", " + Mathf.RoundToInt(fireDistance) + " away");
     }
 
     /// <summary>The prestige each player in the battle has earned in it.</summary>
