@@ -13,6 +13,8 @@ public static class Program
 
     public static int Main(string[] args)
     {
+        if (args.Length > 0 && args[0] == "controls")
+            return Controls.Run();
         Start();
         string line;
         while (!PlayerLoop.quitRequested && (line = Console.ReadLine()) != null)
