@@ -6,7 +6,7 @@ namespace Mvvm
 {
     /// <summary>
     /// Plays 2D sounds. Nothing can be heard here, so each request is kept (the latest ones in
-    /// Played, the last in Last) with its volume scaled by the layer's volume.
+    /// Played, the last in Last) with its volume scaled by the layer's volume, and logged.
     /// </summary>
     public static class Audio2DListener
     {
@@ -48,6 +48,7 @@ namespace Mvvm
             {
                 Played.RemoveAt(0);
             }
+            Debug.Log("Sound " + clip.name + " at volume " + Last.Volume);
         }
 
         public static void PlayUI(AudioClip clip, float volume = 1, float pitch = 1)
