@@ -67,8 +67,14 @@ public class OnlineBattleTests : GameTest
         return Battle.objectsInMission[index].GetComponent<ObjectManager>();
     }
 
-    /// <summary>Signed in (ann) and in a room, which bob joins.</summary>
-    private void SignInAndMeetBob()
+    /// <summary>Each unit's name and place.</summary>
+    private static string[] Ships()
+    {
+        return Battle.objectsInMission.Select((o, i) => Unit(i).myObjectStats.objectName + o.transform.position).ToArray();
+    }
+
+    /// <summary>Signed in (ann), her profile loaded.</summary>
+    private void SignIn()
     {
         Boot();
         Ui("BFAuthenticateView.Open");
@@ -77,6 +83,12 @@ public class OnlineBattleTests : GameTest
         Ui("BFAuthenticateView.Email ann@example.com");
         Ui("BFAuthenticateView.Register");
         Ui("ParseUserService.LoadAsync");
+    }
+
+    /// <summary>Signed in (ann) and in a room, which bob joins.</summary>
+    private void SignInAndMeetBob()
+    {
+        SignIn();
         UnityTask join = Injector.GetFirst<INetworkService>().ConnectRandom();
         PlayerLoop.RunFrames(3);
         Assert.False(join.IsBusy || join.Error, join.Message);
@@ -175,6 +187,36 @@ public class OnlineBattleTests : GameTest
         Assert.Contains("bob has left the battle.", shown);
         Assert.Contains("The United States fleet is victorious!", shown);
         Assert.True(Battle.gameOver);
+    }
+
+    // Job 26: the host menu starts the battle; the opponent builds it from the one message he gets.
+    [Fact]
+    public void HostMenuStartsTheBattleTheOpponentBuildsTheSameAndItsEndIsRecorded()
+    {
+        SignIn();
+        Ui("BFHostMenu.Open");
+        Ui("BFHostMenu.Host");
+        Ui("BFHostMenu.StartBattle");
+        Assert.True(Noticed("The opponent is missing."));
+        ReceivePublished(new PlayerService.PlayerSyncRPC { Data = Serializer.Serialize(bob) });
+        Ui("BFHostMenu.StartBattle");
+        Ui("BFLevelMenu.LoadLevel MapMidway");
+        Ui("BFLevelMenu.Continue");
+        PlayerLoop.RunSeconds(3);
+        Assert.Equal((GameType.MultiPlayerOnline, "MapMidway"), (Globals.Instance.currentGameType, Application.loadedLevelName));
+        Assert.Equal(new[] { (1, "ann"), (2, "bob") }, Globals.Instance.playerList.Select(p => (p.connectionId, p.playerName)));
+        string[] ships = Ships();
+
+        // Bob's client: the setup, sent to him alone, builds the same ships on the same markers.
+        SentRPC setup = Assert.Single(PhotonNetwork.sentRPCs, o => o.target == PhotonTargets.Others && string.Concat(o.parameters).Contains("BattleSetupRPC"));
+        Receive((Component)Injector.GetFirst<INetworkService>(), "PublishRPC", setup.parameters);
+        PlayerLoop.RunSeconds(3);
+        Assert.Equal(ships, Ships());
+
+        Ui("BattleManager.QuitMission");
+        UnityTask<TournamentRecord[]> matches = Injector.GetFirst<ITournamentService>().GetAllMatches(10, 0);
+        PlayerLoop.RunFrames(3);
+        Assert.Equal("MapMidway", Assert.Single(matches.Result).MapName);
     }
 
     // The opponent's input is replayed through BattleManager on this client, and not sent back.

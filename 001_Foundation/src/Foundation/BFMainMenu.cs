@@ -927,6 +927,19 @@ namespace Foundation
             if (null == levelMenu.LevelInfo)
                 yield break;
 
+            // Game info, players and fleets
+            SetUpQuickBattle();
+
+             // Load level
+            StartCoroutine(LoadLevel(levelMenu.LevelInfo));
+        }
+
+        /// <summary>
+        /// The quick battle's game info and players, both fleets made at random within PrestigePoints;
+        /// the host menu sets up an online battle with it too.
+        /// </summary>
+        public void SetUpQuickBattle()
+        {
             // Game info
             Globals.Instance.difficulty = Difficulty;
             Globals.Instance.currentGameType = GameType.SinglePlayerBattle;
@@ -988,9 +1001,6 @@ namespace Foundation
                         }
                     }
             }
-
-             // Load level
-            StartCoroutine(LoadLevel(levelMenu.LevelInfo));
         }
 
         public IEnumerator StartCampaign()
