@@ -105,7 +105,7 @@ public static class UiCommand
     /// <summary>An item as text: one that does not say what it is shows its public properties.</summary>
     private static string Item(object value)
     {
-        if (value == null || value.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(object))
+        if (value == null || SaysWhatItIs(value))
             return value + "";
         return string.Join(", ", value.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Select(p => p.Name + " = " + Show(p.GetValue(value))));
     }
@@ -143,10 +143,16 @@ public static class UiCommand
     /// <summary>A value as text: an object that does not say what it is shows its first text property.</summary>
     private static string Text(object value)
     {
-        if (value == null || value.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(object))
+        if (value == null || SaysWhatItIs(value))
             return value + "";
         PropertyInfo text = value.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(p => p.PropertyType == typeof(string) && p.GetIndexParameters().Length == 0);
         return text != null ? text.GetValue(value) + "" : value.ToString();
+    }
+
+    /// <summary>Whether the value's type gives its own ToString.</summary>
+    private static bool SaysWhatItIs(object value)
+    {
+        return value.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(object);
     }
 
     private static object Convert(string value, Type type, Component view)

@@ -88,10 +88,9 @@ namespace Foundation
                 yield break;
 
             // The level, as for a quick battle
+            IsHidden = true;
             var levelMenu = this.Resolve<BFLevelMenu>();
-            IsHidden = true; {
-                yield return StartCoroutine(levelMenu.OpenAsync());
-            }
+            yield return StartCoroutine(levelMenu.OpenAsync());
             IsHidden = false;
             if (null == levelMenu.LevelInfo)
                 yield break;
