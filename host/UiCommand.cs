@@ -71,7 +71,7 @@ public static class UiCommand
             }
             if (result is System.Collections.IEnumerator routine && view is MonoBehaviour behaviour)
                 behaviour.StartCoroutine(routine);
-            return type.Name + "." + member + (method.ReturnType == typeof(void) || result is System.Collections.IEnumerator ? " done" : " = " + Show(result));
+            return type.Name + "." + member + (method.ReturnType == typeof(void) || result is System.Collections.IEnumerator ? " done" : " = " + (result is System.Collections.IEnumerable && !(result is string) ? Show(result) : Item(result)));
         }
         if (values.Length != 1)
             return "No method " + type.Name + "." + member + " taking " + values.Length + " arguments";
@@ -102,23 +102,28 @@ public static class UiCommand
             Screen.Print(call + ": " + Item(task.ResultObject));
     }
 
-    /// <summary>An item as text: one that does not say what it is shows its public properties.</summary>
+    /// <summary>An item as text: one that does not say what it is shows its public properties and fields.</summary>
     private static string Item(object value)
     {
         if (value == null || SaysWhatItIs(value))
             return value + "";
-        return string.Join(", ", value.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Select(p => p.Name + " = " + Show(p.GetValue(value))));
+        return string.Join(", ", Members(value));
     }
 
     private static string Describe(Component view)
     {
-        IEnumerable<string> lines = view.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+        return view.GetType().Name + "\n" + string.Join("\n", Members(view));
+    }
+
+    /// <summary>Each public property (no indexers) and field as "Name = value", the engine's own left out.</summary>
+    private static IEnumerable<string> Members(object target)
+    {
+        return target.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
             .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && p.DeclaringType.Namespace != typeof(Object).Namespace)
-            .Select(p => p.Name + " = " + Show(Read(p, view)))
-            .Concat(view.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
+            .Select(p => p.Name + " = " + Show(Read(p, target)))
+            .Concat(target.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
             .Where(f => f.DeclaringType.Namespace != typeof(Object).Namespace)
-            .Select(f => f.Name + " = " + Show(f.GetValue(view))));
-        return view.GetType().Name + "\n" + string.Join("\n", lines);
+            .Select(f => f.Name + " = " + Show(f.GetValue(target))));
     }
 
     private static object Read(PropertyInfo property, object target)

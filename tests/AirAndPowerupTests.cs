@@ -328,6 +328,14 @@ public class AirAndPowerupTests : GameTest
         // Its turret aimed, the HUD shows where the shells will land.
         Vector3 landing = unit.transform.position + unit.transform.forward * 0.5f * unit.myTurrets[0].myTurretStats.turretRange;
         Assert.Contains("Lands at (" + Mathf.RoundToInt(landing.x) + ", " + Mathf.RoundToInt(landing.z) + ")", AimTurret());
+        // Aimed farther than a turret of shorter range reaches, that turret shows its own range.
+        Ui("BattleManager.PowerChanged 1");
+        Ui("BattleManager.CancelOrder");
+        int shorter = System.Array.FindIndex(unit.myTurrets, t => t.myTurretStats.turretRange > 1000 && t.myTurretStats.turretRange < unit.myTurrets[0].myTurretStats.turretRange);
+        float range = unit.myTurrets[shorter].myTurretStats.turretRange;
+        string aimed = Ui("BattleManager.FireMode") + Ui("BattleManager.TurretSelected " + shorter);
+        landing = unit.transform.position + Quaternion.Euler(0f, unit.transform.eulerAngles.y + battle.currentOrderPackage.angle, 0f) * Vector3.forward * range;
+        Assert.Contains("Distance: " + range + "\nLands at (" + Mathf.RoundToInt(landing.x) + ", " + Mathf.RoundToInt(landing.z) + ")", aimed);
 
         // The enemy's turn: its aim shows no landing point.
         EndTurn();

@@ -130,6 +130,9 @@ public class OnlineTests : GameTest
         Assert.Equal(("Petty Officer", "Chief Petty Officer", 500), (profile.RankName, profile.RankNextName, profile.PrestigeNext));
         Assert.NotNull(profile.Badge);
         Assert.Equal(250, Injector.GetFirst<IPlayerService>().LocalPlayer.Prestige);
+        // Asked through the ui lines, a profile and a rank show their properties and fields.
+        Assert.Contains("UserName = ann, Prestige = 250", Ui("ParseUserService.GetProfiles an 10 0"));
+        Assert.Contains("Name = Petty Officer", Ui("BadgeService.CalcRank 250"));
     }
 
     // Job 21
@@ -146,6 +149,8 @@ public class OnlineTests : GameTest
         Assert.Equal(("m1", "Midway", 12, "ann"), (record.MatchId, record.MapName, record.Turns, record.WinnerId));
         Assert.Equal(new[] { "ann", "bob" }, record.Players.Select(p => p.UserId));
         Assert.Equal("m1", Wait(tournaments.GetPlayerMatches("bob", 10, 0)).Single().MatchId);
+        // A listing that succeeds raises no error notice.
+        Assert.DoesNotContain(View<BFNoticeView>().Notices, n => n.Style == NoticeStyle.Error);
     }
 
     // Job 25

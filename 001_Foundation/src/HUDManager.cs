@@ -38,6 +38,8 @@ public class HUDManager : MonoBehaviour
 
     private readonly Dictionary<string, UILabel> labels = new Dictionary<string, UILabel>();
     private readonly List<KeyValuePair<ObjectManager, UILabel>> orderList = new List<KeyValuePair<ObjectManager, UILabel>>();
+    // The distance the selected unit was last given (the turret's range caps it), the one it will travel.
+    private float shownDistance;
 
     private void Awake()
     {
@@ -150,8 +152,8 @@ public class HUDManager : MonoBehaviour
         Say("FlightButtons", false);
         Say("OrderControls", LocalTurn, order);
         Say("Angle", LocalTurn, Angle(current.angle));
-        Say("Power", LocalTurn, Distance(current.powerDistance));
-        string landing = Landing(current.angle, current.powerDistance);
+        Say("Power", LocalTurn, Distance(shownDistance));
+        string landing = Landing(current.angle, shownDistance);
         Say("Rangefinder", LocalTurn && landing != null, landing);
         AnchorAimControls();
     }
@@ -360,12 +362,13 @@ public class HUDManager : MonoBehaviour
     public void AngleChanged(float angle)
     {
         labels["Angle"].text = Angle(angle);
-        labels["Rangefinder"].text = Landing(angle, Singleton<BattleManager>.Instance.currentOrderPackage.powerDistance);
+        labels["Rangefinder"].text = Landing(angle, shownDistance);
     }
 
     public void PowerChanged(float power)
     {
         PowerBarHighlighted = false;
+        shownDistance = power;
         labels["Power"].text = Distance(power);
         labels["Rangefinder"].text = Landing(Singleton<BattleManager>.Instance.currentOrderPackage.angle, power);
     }

@@ -106,8 +106,7 @@ namespace Foundation
             }
             else
             {
-                // Logged as an error even though this is the success path.
-                Debug.LogError("Load Tournament");
+                Debug.Log("Load Tournament");
                 // Read into an array, the type LoadTask.Result casts to.
                 var result = task.Result.Select(o => ReadDto(o)).ToArray();
                 LoadTask.Return(result);
@@ -148,7 +147,7 @@ namespace Foundation
             }
             else
             {
-                Debug.LogError("Load Tournament");
+                Debug.Log("Load Tournament");
                 var result = task.Result.Select(o => ReadDto(o)).ToArray();
                 LoadTask.Return(result);
             }
