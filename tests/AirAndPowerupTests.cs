@@ -456,6 +456,23 @@ public class AirAndPowerupTests : GameTest
         Assert.True(sub.myObjectStats.objectVisible);
     }
 
+    [Fact]
+    public void SubmergedMoveGoesTheDistanceTheHudShows()
+    {
+        QuickBattle(200, ShipClassType.Submarine);
+        ObjectManager sub = Turn;
+        sub.submergedStatus = SubmergedStatusType.Submerged;
+        Vector3 start = sub.transform.position;
+        Ui("BattleManager.MoveMode");
+        // The full submerged distance shown, then one less typed in.
+        Assert.Contains("Distance: " + sub.myObjectStats.shipMaxSpeed / 2, Ui("BattleManager.PowerChanged 1"));
+        Ui("BattleManager.IncrementPower false -1");
+        float distance = sub.myObjectStats.shipMaxSpeed / 2f - 1f;
+        Ui("BattleManager.Engage");
+        Wait(5f);
+        Assert.InRange((sub.transform.position - start).magnitude, distance * 0.97f, distance + 1f);
+    }
+
     /// <summary>The sub placed that far ahead of the hunter, which is turned to face it.</summary>
     private static void Approach(ObjectManager sub, ObjectManager hunter, float distance)
     {

@@ -221,9 +221,13 @@ public class BattleTests : GameTest
     [Fact]
     public void UnitHudFollowsItsUnitThroughTheCameraAndPointsAtItFromTheEdge()
     {
-        QuickBattle();
-        ObjectManager unit = PlayersTurn();
+        Boot();
+        OpenQuickBattle(300);
+        // Each side's first unit starts far out to sea, off screen.
+        ContinueIntoMission(marker => marker.transform.position += new Vector3(9000f, 0f, 0f));
         Camera game = GameObject.Find("MainCamera").GetComponent<Camera>(), hud = GameObject.Find("UICamera").GetComponent<Camera>();
+        Assert.All(Battle.objectManagersInMission.ToArray(), u => Assert.Equal(game.WorldToViewportPoint(u.transform.position).y < 1f, u.myHUD.nameLabel.enabled));
+        ObjectManager unit = PlayersTurn();
         Transform anchor = unit.myHUD.transform;
         Vector3 before = anchor.position;
 
@@ -253,6 +257,10 @@ public class BattleTests : GameTest
         Vector3 aimed = controls.position;
         Ui("CameraControlManager.PanCamera 200.0,100.0");
         Assert.NotEqual(aimed, controls.position);
+
+        // The unit far off to the right: they wait at the right limit.
+        Ui("CameraControlManager.PanCamera 5000.0,0.0");
+        Assert.True(controls.position.x > 0f);
 
         // Cancelled, they stay where they were.
         Ui("BattleManager.CancelOrder");
@@ -529,9 +537,12 @@ public class BattleTests : GameTest
             marker.objectType = ObjectType.Tank;
             marker.shipClass = ShipClassType.Frigate;
             marker.playerIndex = 0;
+            // A ground force marker for tanks places no second one.
+            GameObject.FindWithTag("GroundForceMarker").GetComponent<ObjectPositionMarker>().objectType = ObjectType.Tank;
         });
 
-        TankManager tank = Assert.IsType<TankManager>(PlayersTurn());
+        TankManager tank = Assert.IsType<TankManager>(Assert.Single(Units(0)));
+        Assert.Same(tank, PlayersTurn());
         // The map's terrain lies at the sea floor, below 0.
         float ground = Terrain.activeTerrain.transform.position.y + Terrain.activeTerrain.SampleHeight(tank.transform.position);
         Assert.True(ground < 0f);

@@ -207,6 +207,7 @@ public class CampaignTests : GameTest
         Order("Attack", 0);
         PlayerLoop.RunFrames(2);
         Assert.Equal(3, G.playerList[1].playerShips.size);
+        Assert.Equal(0, BattleManager.Instance.shipsInMissionByPlayer[1].size);
         SinkInBattle(1);
 
         Assert.True(BattleManager.Instance.gameOver);
@@ -239,6 +240,9 @@ public class CampaignTests : GameTest
         Select(1, 9);
         Assert.Same(Territory(9), Campaign.originTerritoryManager);
         Assert.Null(Campaign.destinationTerritoryManager);
+        // An enemy neighbour as destination: the origin's rows go.
+        Select(10);
+        Assert.Equal(0, View<CampaignUIManager>().territoryObjectListGrid.transform.childCount);
 
         // An enemy territory as origin only shows what is known of it.
         Select(9, 10);

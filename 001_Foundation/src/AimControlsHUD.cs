@@ -11,7 +11,7 @@ public class AimControlsHUD : MonoBehaviour {
 	public float bottomYLimit = 0.35f;
 	public float topYLimit = 0.8f;
 	public float leftXLimit = 0.2f;
-	public float rightXLimit = 0.2f;
+	public float rightXLimit = 0.8f;
 
 	private float modifiedBottomYLimit;
 

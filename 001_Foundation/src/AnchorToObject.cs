@@ -16,7 +16,7 @@ public class AnchorToObject : MonoBehaviour {
 	public float bottomYLimit = 0.35f;
 	public float topYLimit = 0.8f;
 	public float leftXLimit = 0.2f;
-	public float rightXLimit = 0.2f;
+	public float rightXLimit = 0.8f;
 	
 	private Transform myTransform;
 	private float modifiedBottomYLimit;
@@ -25,7 +25,7 @@ public class AnchorToObject : MonoBehaviour {
 	private Transform gameCameraTransform;
 	private Camera hudCamera;
 	private Vector3 currentPosition;
-	private bool isVisible;
+	private bool isVisible = true; // as the widgets start, so an offscreen target disables them at once
 	private Vector3 alwaysOnScreenPos;
 	
 	private UIWidget[] widgets;

@@ -553,8 +553,8 @@ public class BattleManager : Singleton<BattleManager>
 
 		
 		if (currentOrderPackage.orderMode == ObjectModeType.Fire){
-			// Both names refer to the same package from here on, so later changes to
-			// currentOrderPackage also show up in lastOrderPackage.
+			// OrderPackage is a struct, so this copies the order: resetting currentOrderPackage
+			// later keeps the last angle and power (only the shellOffsets array is shared).
 			lastOrderPackage = currentOrderPackage;
 
 			// The side that issues the shot works out the aim point and shell scatter; the remote

@@ -274,20 +274,19 @@ public class CampaignUIManager : MonoBehaviour {
 		territoryObjectList.SetActive(show);
 		
 		if(show){
+			// Old rows are destroyed and the list released before rebuilding, so reopening the
+			// panel on another territory never leaves stale rows behind.
+			if(territoryObjectListList.size != 0){
+				foreach(GameObject itemObject in territoryObjectListList){
+					DestroyImmediate(itemObject);
+				}
+				territoryObjectListList.Release();
+			}
 			// The full contents are listed only for a territory owned by the current player's team
 			// or one that has been reconned. For an unreconned enemy territory, only a "forces
 			// present" label is shown, and only when it holds ships.
 			if(Globals.Instance.playerList[manager.myTerritoryStats.territoryOwnerIndex].playerTeam == Globals.Instance.playerList[(int)Globals.Instance.campaignCurrentPlayerIndex].playerTeam || manager.myTerritoryStats.territoryHasBeenReconed){ 
 				territoryObjectListEnemyForceLabel.enabled = false;
-
-				// Old rows are destroyed and the list released before rebuilding, so reopening the
-				// panel on another territory never leaves stale rows behind.
-				if(territoryObjectListList.size != 0){
-					foreach(GameObject itemObject in territoryObjectListList){
-						DestroyImmediate(itemObject);
-					}
-					territoryObjectListList.Release();
-				}
 
 				for(int i = 0; i < manager.shipsInTerritory.Count; i++){
 					AddTerritoryObjectListItem(manager.shipsInTerritory[i]);

@@ -322,7 +322,8 @@ public class LevelSetupManager : MonoBehaviour {
             for (int j = 0; j < playerList[i].playerShips.size; j++) {
                 //add the captain perks as powerups
                 //look for ground forces
-                if (playerList[i].playerShips[j].objectType != ObjectType.Ship) {
+                //ground forces made from position markers are already in the mission
+                if (playerList[i].playerShips[j].objectType != ObjectType.Ship && !BattleManager.Instance.objectManagersInMission.ToArray().Any(m => m.myObjectStats == playerList[i].playerShips[j])) {
                     groundForces.Add(playerList[i].playerShips[j]);
                 }
 
@@ -383,11 +384,10 @@ public class LevelSetupManager : MonoBehaviour {
                 BetterList<GameObject> shipList = new BetterList<GameObject>();
 
                 for (int j = 0; j < BattleManager.Instance.objectManagersInMission.size; j++) {
-                    if (BattleManager.Instance.objectManagersInMission[j].myObjectStats.objectOwnerIndex == i) {
-                        // shipsInMission and objectManagersInMission share index j here. That only
-                        // holds while every object placed is a ship or tank, because other types
-                        // go into objectManagersInMission but not shipsInMission.
-                        shipList.Add(BattleManager.Instance.shipsInMission[j]);
+                    if (BattleManager.Instance.objectManagersInMission[j].myObjectStats.objectOwnerIndex == i && BattleManager.Instance.shipsInMission.Contains(BattleManager.Instance.objectsInMission[j])) {
+                        // objectsInMission shares index j with objectManagersInMission; only ships
+                        // and tanks are also in shipsInMission.
+                        shipList.Add(BattleManager.Instance.objectsInMission[j]);
                     }
                 }
 

@@ -173,9 +173,10 @@ public class ShipManager : ObjectManager {
 			} else {
 				powerDistance = Mathf.Min(myObjectStats.shipMaxSpeed, Singleton<BattleManager>.Instance.currentOrderPackage.powerDistance);
 			}
-			// Power is stored as a fraction of max speed, so a zero shipMaxSpeed (destroyed
-			// engine) divides by zero here.
-			Singleton<BattleManager>.Instance.currentOrderPackage.power = (powerDistance / myObjectStats.shipMaxSpeed);
+			// Power is stored as a fraction of the speed at this depth (half when submerged), as
+			// ReceivePower and the move read it, so a zero shipMaxSpeed (destroyed engine) divides
+			// by zero here.
+			Singleton<BattleManager>.Instance.currentOrderPackage.power = (powerDistance / myObjectStats.shipMaxSpeed) * (submergedStatus == SubmergedStatusType.Submerged ? 2f : 1f);
 			
 			// Forward slider maps power 0..1 onto 0.25..1 of the bar, e.g. power 0.5 gives 0.625;
 			// the lowest quarter of the bar is kept for reverse.
@@ -191,7 +192,7 @@ public class ShipManager : ObjectManager {
 				powerDistance = Mathf.Max(myObjectStats.shipMaxSpeed / 2f * -1f, Singleton<BattleManager>.Instance.currentOrderPackage.powerDistance);
 			}
 			
-			Singleton<BattleManager>.Instance.currentOrderPackage.power = (powerDistance / myObjectStats.shipMaxSpeed);
+			Singleton<BattleManager>.Instance.currentOrderPackage.power = (powerDistance / myObjectStats.shipMaxSpeed) * (submergedStatus == SubmergedStatusType.Submerged ? 2f : 1f);
 			
 			// Reverse power is at most -0.5, so power*2*0.25 spans -0.25..0 and the bar lands in
 			// 0..0.25; e.g. power -0.25 gives 0.125.

@@ -282,9 +282,8 @@ public class StatsManager : SingletonPersistent<StatsManager> {
 				newShipStats.objectPrestigeValue = 400;
 				newShipStats.objectViewRange = 5000;
                 newShipStats.objectFlightsPerTurnLimit = 1;
-				// This is left as default-valued sizes. AddRandomTurrets matches no case for them,
-				// so with randomTurrets the carrier's classes come back as the enum default rather
-				// than the Standard guns listed here.
+				// This is left as default-valued sizes, which are Small, so with randomTurrets the
+				// carrier rolls Standard guns or AA (never torpedoes) in place of those listed here.
 				newShipStats.turretSlotSizes        = new TurretSizeType[3];
 				newShipStats.turretOrientations     = new TurretOrientationType[3]{TurretOrientationType.Fore, TurretOrientationType.Fore, TurretOrientationType.Aft};
 				newShipStats.turretSelectorPositions = new Vector2   [3]{new Vector2(140, 280), new Vector2(140, 140), new Vector2(140, -140)};
@@ -503,8 +502,8 @@ public class StatsManager : SingletonPersistent<StatsManager> {
 	}
 
 	/// <summary>
-	/// Picks any captain of the faction, ignoring experience. When the array is missing or empty,
-	/// an unnamed default captain is returned. Perks are always reset to an empty list.
+	/// Picks any captain of the faction, ignoring experience. When the array is missing, empty or
+	/// without a captain of the faction, an unnamed default captain is returned. Perks are always reset to an empty list.
 	/// </summary>
 	public CaptainStats CreateCaptainStats(FactionType faction)
 	{
@@ -513,7 +512,7 @@ public class StatsManager : SingletonPersistent<StatsManager> {
 
 		if (Globals.Instance.captainStats != null && Globals.Instance.captainStats.Length > 0) 
 		{
-			captainStats = Globals.Instance.captainStats.Where(o => o.faction== faction).Random();
+			captainStats = Globals.Instance.captainStats.Where(o => o.faction== faction).Random() ?? captainStats;
 		}
 
 		// Random() returns an entry from the shared Globals array, so this overwrites that entry's

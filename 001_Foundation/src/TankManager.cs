@@ -190,9 +190,9 @@ public class TankManager : ObjectManager
         distance = Mathf.Min((ObscuredInt)myObjectStats.shipMaxSpeed, (float)(ObscuredFloat)Singleton<BattleManager>.Instance.currentOrderPackage.powerDistance);
       }
 
-      // Power stays relative to the full max speed even when submerged, so a submerged full move
-      // stores 0.5.
-      Singleton<BattleManager>.Instance.currentOrderPackage.power = distance / myObjectStats.shipMaxSpeed;
+      // Power is relative to the speed at this depth (half when submerged), as ReceivePower and
+      // the move read it, so a submerged full move stores 1.
+      Singleton<BattleManager>.Instance.currentOrderPackage.power = distance / myObjectStats.shipMaxSpeed * (submergedStatus == SubmergedStatusType.Submerged ? 2f : 1f);
       // Forward power fills the top three quarters of the slider: power 1 maps to 1.0 and power 0
       // to 0.25.
       HUDManager.Instance.UpdatePowerBarSlider((float)(ObscuredFloat)Singleton<BattleManager>.Instance.currentOrderPackage.power * 0.75f + 0.25f);
@@ -208,7 +208,7 @@ public class TankManager : ObjectManager
         distance = Mathf.Max((ObscuredInt)myObjectStats.shipMaxSpeed / 2f * -1f, (float)(ObscuredFloat)Singleton<BattleManager>.Instance.currentOrderPackage.powerDistance);
       }
 
-      Singleton<BattleManager>.Instance.currentOrderPackage.power = distance / myObjectStats.shipMaxSpeed;
+      Singleton<BattleManager>.Instance.currentOrderPackage.power = distance / myObjectStats.shipMaxSpeed * (submergedStatus == SubmergedStatusType.Submerged ? 2f : 1f);
       // Reverse power fills the bottom quarter: power -0.5 maps to 0 and power 0 to 0.25.
       HUDManager.Instance.UpdatePowerBarSlider(0.25f + (float)(ObscuredFloat)Singleton<BattleManager>.Instance.currentOrderPackage.power * 2f * 0.25f);
     }

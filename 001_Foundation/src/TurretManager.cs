@@ -283,9 +283,9 @@ public class TurretManager : ComponentManager
         // Make sure the order is valid
         if(BattleManager.Instance.currentSelectedTurret == this.gameObject)    // If the turret is the currentSelectedTurret (which is only true before it has been fired) then do the safety checks
         {
-            // The selected turret derives distance from swipe power (0 to 1) times range times the
-            // global multiplier.
-            distanceToTarget    = (float)order.power * this.myTurretStats.turretRange * SingletonPersistent<Globals>.Instance.distanceMultiplier;
+            // The selected turret derives distance from swipe power (0 to 1) times range, the same
+            // unscaled distance the range check and the salvo branch use.
+            distanceToTarget    = (float)order.power * this.myTurretStats.turretRange;
         }
         else    // Otherwise this is a moveOrder and should not do the safety checks as this has already been done at setFiringActions() 
         {
