@@ -1,3 +1,4 @@
+using System.Globalization;
 using Simple;
 using UnityEngine;
 using Xunit;
@@ -122,6 +123,68 @@ public class ConsoleTests : GameTest
         GUI.PressKey(KeyCode.Tab);
         PlayerLoop.RunFrames(3);
         Assert.Equal("history", SimpleConsole.cmdLineText);
+    }
+
+    [Fact]
+    public void KeysWorkWhileTheConsoleIsForcedOpen()
+    {
+        Boot();
+        SimpleConsole.displayConsole(true);
+        Assert.Contains("To get a list of commands", Enter("help"));
+        GUI.PressKey(KeyCode.UpArrow);
+        PlayerLoop.RunFrames(3);
+        Assert.Equal("help", SimpleConsole.cmdLineText);
+    }
+
+    [Fact]
+    public void SlashCommandsRunWhenTheSlashIsRequired()
+    {
+        Boot();
+        SimpleConsole.RequireSlash(true);
+        Assert.Contains("object.children", Enter("/help -list"));
+        Assert.Contains("Commands require a beginning slash", Enter("help"));
+        Enter("/clear");
+        for (int i = 0; i < 2; i++)
+        {
+            GUI.PressKey(KeyCode.BackQuote);
+            PlayerLoop.RunFrames(3);
+        }
+        Assert.DoesNotContain("object.children", Shown());
+    }
+
+    [Fact]
+    public void UnclosedQuotesAndDecimalPointsParseInAnyCulture()
+    {
+        Boot();
+        Assert.Contains("Could not find the object: \"Globals", Enter("object.select \"Globals"));
+        new GameObject("2.5");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Contains("2.5 has been selected.", Enter("object.select 2.5"));
+            Enter("object.position 1.5 0 0");
+            Assert.Equal(1.5f, GameObject.Find("2.5").transform.position.x);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void ASecondConsoleGivesWayToTheFirst()
+    {
+        Boot();
+        new GameObject("__ConsoleObject").AddComponent<SimpleConsole>();
+        PlayerLoop.RunFrames(2);
+        Assert.Single(Object.FindObjectsOfType(typeof(SimpleConsole)));
+        Assert.Contains("To get a list of commands", Enter("help"));
+        Object.Destroy(GameObject.Find("__ConsoleObject"));
+        PlayerLoop.RunFrames(1);
+        new GameObject("__ConsoleObject").AddComponent<SimpleConsole>();
+        PlayerLoop.RunFrames(2);
+        Assert.DoesNotContain("Exception", Shown());
     }
 
     [Fact]

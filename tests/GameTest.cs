@@ -34,7 +34,7 @@ public abstract class GameTest : IDisposable
     {
         foreach (string name in new[] { "mCommands", "mOutput", "mCmdHistory" })
             Field(name).GetType().GetMethod("Clear").Invoke(Field(name), null);
-        foreach (string name in new[] { "mInit", "mOpen" })
+        foreach (string name in new[] { "mInit", "mOpen", "mForceDisplay", "mRequireSlash" })
             typeof(SimpleConsole).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
     }
 

@@ -105,7 +105,7 @@ namespace Simple {
                         if (obj.isInt ())
                                 s += obj.iData;
                         if (obj.isFloat ())
-                                s += obj.fData;
+                                s += obj.fData.ToString (System.Globalization.CultureInfo.InvariantCulture);
                         if (obj.isString ())
                                 s += obj.sData;
 
@@ -639,8 +639,8 @@ namespace Simple {
 
                         // Only the bare word matches, in any case, with nothing after it. It is
                         // checked before the slash rule and the command table, so it works
-                        // whatever requireSlash is set to.
-                        if (cmdLine.ToLower ().Equals ("clear")) {
+                        // whatever requireSlash is set to; with requireSlash "/clear" works too.
+                        if (cmdLine.ToLower ().Equals ("clear") || requireSlash && cmdLine.ToLower ().Equals ("/clear")) {
                                 mOutput.Clear ();
                                 mCmdHistory.Insert (0, "clear");
                                 return;
@@ -660,7 +660,7 @@ namespace Simple {
                                 mOutput.Add (newMessage);
                                 return;
                         } else
-                                cmd = cmdLine.Split (new char[] { ' ' }) [0];
+                                cmd = cmdLine.Split (new char[] { ' ' }) [0].Substring (requireSlash ? 1 : 0);
 
                         // Every line that passes the slash check is recorded, unknown commands
                         // included, newest first.
@@ -690,7 +690,7 @@ namespace Simple {
                         // Arguments are everything after the first space. Example:
                         // "object.position 1 2 3" gives cmd "object.position" (15 characters) and
                         // args "1 2 3" from index 16. A line with no space gives empty args.
-                        string args = (cmdLine.Length != cmd.Length) ? cmdLine.Substring (cmd.Length + 1, cmdLine.Length - (cmd.Length + 1)) : string.Empty;
+                        string args = (cmdLine.IndexOf (' ') >= 0) ? cmdLine.Substring (cmdLine.IndexOf (' ') + 1) : string.Empty;
                         cmdMessage.AddText (args + "\n", Color.white);
                         // if attached to a method, invoke the method
                         if (consoleObj != null && consoleObj.method != null)
@@ -1009,6 +1009,14 @@ namespace Simple {
                         if (isDisabled)
                                 return;
 
+                        // A console kept from an earlier load is live already: this one goes,
+                        // disabled first so its OnEnable/OnDisable leave the log callback alone.
+                        if (FindObjectsOfType (typeof(SimpleConsole)).Length > 1) {
+                                enabled = false;
+                                Destroy (gameObject);
+                                return;
+                        }
+
                         // Keeps the console across scene loads.
                         UnityEngine.Object.DontDestroyOnLoad (this);
                 }
@@ -1069,6 +1077,11 @@ namespace Simple {
                         resetKeys ();
                         updateCaret = false;
 
+                        // The table is static: a console started before this one has added
+                        // the built-ins already.
+                        if (mCommands.ContainsKey ("clear"))
+                                return;
+
                         // Built-ins go in with Dictionary.Add, which throws on a duplicate key.
                         // checkInternals keeps AddCommand from taking these names even before
                         // Start runs. "clear" has no method because eval handles it directly.
@@ -1116,9 +1129,11 @@ namespace Simple {
 
                         // While mForceDisplay is set this runs every frame and keeps mOpen true,
                         // so the toggle key cannot close the console. Closing empties the command
-                        // line. Opening copies mCaretPosition into scrollPosition.
+                        // line. Opening copies mCaretPosition into scrollPosition. Only the toggle
+                        // key drops the other keys, so forced open they are still handled below.
                         if (hasHitBackQuote || mForceDisplay) {
-                                resetKeys ();
+                                if (hasHitBackQuote)
+                                        resetKeys ();
                                 mOpen = (mForceDisplay || !mOpen);
                                 if (!mOpen)
                                         mCmdLineText = string.Empty;

@@ -49,9 +49,10 @@ namespace Simple {
                 public IEnumerator GetEnumerator()
                 {
                         // Enumeration runs to the end of the chain and does not stop at size, so
-                        // it can yield untyped nodes.
-                        for (mCurrent = mFirst; mCurrent != null; mCurrent = mCurrent.next) {
-                                yield return mCurrent;
+                        // it can yield untyped nodes. The cursor is local, so walks do not disturb
+                        // each other.
+                        for (SimpleObject obj = mFirst; obj != null; obj = obj.next) {
+                                yield return obj;
                         }
                 }
 

@@ -32,9 +32,10 @@ namespace Simple {
 			//
 			if( String.Empty.Equals(args) == false ) {
 				//
-				// Check to see if the first character is a '"'
+				// Check to see if the first character is a '"' that has a closing '"'; an unclosed
+				// one is read as part of a plain argument
 				//
-				bool bractdone = args.Substring(0, 1).Equals("\"");
+				bool bractdone = args.Substring(0, 1).Equals("\"") && args.IndexOf("\"", 1) > 0;
 				string next_arg = String.Empty;
 
 				//
@@ -86,7 +87,7 @@ namespace Simple {
 				//
 				if( hasNoType() == true ) {
 					try {
-						float ftryresult = float.Parse(iorf);
+						float ftryresult = float.Parse(iorf, System.Globalization.CultureInfo.InvariantCulture);
 						m_FData = ftryresult;
 						mType = DataType.FLOAT;
 					} catch (Exception) {}
