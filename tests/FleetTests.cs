@@ -140,6 +140,27 @@ public class FleetTests : GameTest
     }
 
     [Fact]
+    public void CaptainPerksAndExperienceTogetherStayWithinThePrestigeAndPerksShowOnReopening()
+    {
+        FleetSetupMenuManager fleet = OpenFleetSetup(160, "OpenCustomBattle");
+        Buy(0);
+        Ui("FleetSetupMenuManager.EditShipButtonSelected");
+        Ui("FleetSetupMenuManager.CaptainCustomizeButtonPressed");
+        Ui("FleetSetupMenuManager.SelectCaptainPerk " + (int)CaptainPerkType.Airstrike);
+        Ui("FleetSetupMenuManager.SelectCaptainPerk " + (int)CaptainPerkType.Sabotage);
+        Ui("FleetSetupMenuManager.CaptainCustomizeConfirmButtonPressed");
+        Assert.Equal(10, fleet.availablePrestigePoints);
+
+        Ui("FleetSetupMenuManager.CaptainCustomizeButtonPressed");
+        Assert.True(FleetSetupUIManager.Instance.captainCustomizePerkGrid.transform.Find("1").GetComponent<UIToggle>().value);
+        Ui("FleetSetupMenuManager.SelectCaptainPerk " + (int)CaptainPerkType.Airstrike);
+        Ui("FleetSetupMenuManager.SelectCaptainPerk " + (int)CaptainPerkType.Recon);
+        Ui("UISlider.value 0.9");
+        Ui("FleetSetupMenuManager.CaptainCustomizeConfirmButtonPressed");
+        Assert.Equal((0, 80), (fleet.availablePrestigePoints, (int)fleet.selectedShips[0].objectCaptain.captainExperience));
+    }
+
+    [Fact]
     public void TurretsFitTheSlotAndTubesAndDeckGunsKeepTheirIcons()
     {
         FleetSetupMenuManager fleet = OpenFleetSetup(800, "OpenCustomBattle");

@@ -80,10 +80,13 @@ public class OnlineTests : GameTest
         Assert.True(Auth.IsAuthenticated);
         Assert.False(view.IsOpen);
 
+        // Remember-me keeps the name and the region, never the password.
+        Assert.DoesNotContain("secret1", System.IO.File.ReadAllText(System.IO.Path.Combine(dataFolder, "playerprefs.txt")));
         Restart();
         Ui("BFAuthenticateView.Open");
         view = View<BFAuthenticateView>();
-        Assert.Equal(("ann", "secret1", CloudServerRegion.EU), (view.Username, view.Password, view.CloudRegion));
+        Assert.Equal(("ann", "", CloudServerRegion.EU), (view.Username, view.Password, view.CloudRegion));
+        Ui("BFAuthenticateView.Password secret1");
         Ui("BFAuthenticateView.SignIn");
         Assert.True(Auth.IsAuthenticated);
         Assert.Equal("ann", Auth.UserName);
@@ -244,6 +247,11 @@ public class OnlineTests : GameTest
             Assert.NotNull(badges.CalcRank((int)rank).Image);
         }
         Assert.Equal("Seaman Recruit", badges.CalcRank(49).Name);
+
+        // A service left with its four listed ranks and the top rank id of 14 ends at Masters.
+        Player master = new Player { Prestige = 1000 };
+        new GameObject("Badges").AddComponent<BadgeService>().GetRank(master);
+        Assert.Equal(("Masters", true, 0), (master.RankName, master.IsRankComplete, master.PrestigeNext));
     }
 
     [Fact]

@@ -517,9 +517,9 @@ public class FleetSetupMenuManager : MonoBehaviour
 	public void CaptainCuztomizeXPSliderChanged ()
 	{
 		captainCustomizeXPValue = (int)(UIProgressBar.current.value * 100);
-		// XP is capped at 100 and at what the available prestige can pay for; 3 points at 10 XP
-		// per point caps it at 30.
-		captainCustomizeXPValue = Mathf.Clamp (captainCustomizeXPValue, 0, Mathf.Min (100, availablePrestigePoints * (int)SingletonPersistent<Globals>.Instance.captainXPperPrestigePoint));
+		// XP is capped at 100 and at what the available prestige less the pending perks can pay
+		// for; 3 points at 10 XP per point caps it at 30.
+		captainCustomizeXPValue = Mathf.Clamp (captainCustomizeXPValue, 0, Mathf.Min (100, (availablePrestigePoints - captainCustomizePrestigePerksCost) * (int)SingletonPersistent<Globals>.Instance.captainXPperPrestigePoint));
 
 		// Integer division makes partial steps free: 35 XP at 10 per point costs 3 points.
 		captainCustomizePrestigeXPCost = captainCustomizeXPValue / (int)SingletonPersistent<Globals>.Instance.captainXPperPrestigePoint;
@@ -549,7 +549,7 @@ public class FleetSetupMenuManager : MonoBehaviour
 		if (int.TryParse (sender.name, out perkNumber)) {
 			if (!captainCustomizePerksList.Contains ((CaptainPerkType)perkNumber)) {
 
-				if (availablePrestigePoints >= SingletonPersistent<Globals>.Instance.captainPerkCosts [(CaptainPerkType)perkNumber]) {
+				if (availablePrestigePoints - captainCustomizePrestigeXPCost - captainCustomizePrestigePerksCost >= SingletonPersistent<Globals>.Instance.captainPerkCosts [(CaptainPerkType)perkNumber]) {
 					captainCustomizePrestigePerksCost += SingletonPersistent<Globals>.Instance.captainPerkCosts [(CaptainPerkType)perkNumber];
 					captainCustomizePerksList.Add ((CaptainPerkType)perkNumber);
 					FleetSetupUIManager.Instance.UpdateCustomCaptainPrestigeCost (captainCustomizePrestigePerksCost + captainCustomizePrestigeXPCost);

@@ -60,6 +60,10 @@ public class FleetSetupUIManager : MonoBehaviour {
 		turretSelectionList = new BetterList<GameObject>();
 		captainSelectionList = new BetterList<GameObject>();
 		captainCustomizePerksList = new BetterList<GameObject>();
+		// The perk toggles are the perk grid's children, in CaptainPerkType order.
+		foreach(Transform perkToggle in captainCustomizePerkGrid.transform){
+			captainCustomizePerksList.Add(perkToggle.gameObject);
+		}
 		
 	}
 	

@@ -114,7 +114,8 @@ namespace Foundation
             {
                 PlayerPrefs.SetString("Username", Username);
                 PlayerPrefs.SetInt("CloudRegion", (int)CloudRegion);
-                PlayerPrefs.SetString("Password", Password);
+                // The password is never kept on the device; one kept by an earlier version goes.
+                PlayerPrefs.DeleteKey("Password");
                 PlayerPrefs.SetString("Email", Email);
                 PlayerPrefsExt.SetBool("RememberMe", RememberMe);
                 PlayerPrefsExt.SetBool("SubscribeToggle", SubscribeToggle);

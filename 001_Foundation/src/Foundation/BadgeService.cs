@@ -101,8 +101,9 @@ namespace Foundation
             var earned = CalcRank(user.Prestige);
             user.Badge = earned.Image;
             user.RankName = earned.Name;
-			// At the top rank there is no next rank, so the next-rank fields are cleared.
-			if (earned.Id == this.highestRankID)
+			// At the top rank, or with no rank above the earned one, there is no next rank, so the
+			// next-rank fields are cleared.
+			if (earned.Id == this.highestRankID || GetRank(earned.Id + 1) == null)
             {
                 user.IsRankComplete = true;
                 user.PrestigeNext = 0;
@@ -110,8 +111,7 @@ namespace Foundation
             }
             else
             {
-                // The next rank is found by Id plus one; with no such rank, next is null and the
-                // following lines throw.
+                // The next rank is found by Id plus one.
                 var next = Ranks.FirstOrDefault(o => o.Id == earned.Id + 1);
                 user.IsRankComplete = false;
                 user.PrestigeNext = next.Prestige;

@@ -74,13 +74,13 @@ namespace Foundation
             }
 
             // Pads short lists so there are always at least Slots entries; existing entries are
-            // kept.
+            // kept, and the padding ids follow theirs.
             if (Saves.Count < Slots)
             {
                 var maxAdd = Slots - Saves.Count;
                 for (int i = 0; i < maxAdd; i++)
                 {
-                    _saves.Add(new CampaignSave() { Id = i, IsEmpty = true });
+                    _saves.Add(new CampaignSave() { Id = _saves.Count, IsEmpty = true });
                 }
             }
         }

@@ -96,8 +96,8 @@ namespace Foundation
         protected override void Awake()
         {
             base.Awake();
-            // Loads from "Censor" rather than CensorFileName; the file must exist or Awake throws.
-            var file = Resources.Load<TextAsset>("Censor");
+            // Loads from CensorFileName; the file must exist or Awake throws.
+            var file = Resources.Load<TextAsset>(CensorFileName);
             // Splitting on both \r and \n handles either line ending; blank entries are dropped.
             Words = file.text.Split('\r', '\n').Where(o => !string.IsNullOrEmpty(o)).ToArray();
         }

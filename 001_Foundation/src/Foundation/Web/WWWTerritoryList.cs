@@ -18,7 +18,7 @@ namespace Foundation.Web
 
 			yield return 1;
 			if(DisableDownload)  yield break;
-			if (Application.internetReachability == NetworkReachability.NotReachable) yield break;
+			if (Application.internetReachability == NetworkReachability.NotReachable) { ReadLocal(); yield break; }
 
 			var task = new WWW(Path);
 			yield return task;
