@@ -314,16 +314,19 @@ public class OnlineBattleTests : GameTest
         SignInAndMeetBob();
         StartBattle();
         Play(7);
+        Receive(Multiplayer, "SendPowerupSetupRPC", Serializer.Serialize(new[] { new PowerupDTO { PowerupType = (int)PowerupType.EmergencyRepairs, OwnerID = 1 } }));
         Battle.currentTurnObject = Battle.objectsInMission[0];
         Vector3 position = Unit(1).transform.position;
         Multiplayer.SyncGameState();
         string[] state = PhotonNetwork.sentRPCs.Last(o => o.methodName == "SyncGameStateRPC").parameters.Cast<string>().ToArray();
 
-        // This client went astray: another hull, another place, another unit's turn.
+        // This client went astray: another hull, another place, another unit's turn, bob without his powerup.
         Battle.currentTurnObject = Battle.objectsInMission[1];
         Unit(0).myObjectStats.objectCurrentHullHP = 90;
         Unit(1).transform.position = position + new Vector3(0f, 0f, -300f);
+        Globals.Instance.playerList[1].playerPowerups = new BetterList<PowerupManager>();
         Receive(Multiplayer, "SyncGameStateRPC", state);
+        Assert.Equal(PowerupType.EmergencyRepairs, Assert.Single(Globals.Instance.playerList[1].playerPowerups.ToArray()).myPowerupType);
         Assert.Equal(150, (int)Unit(0).myObjectStats.objectCurrentHullHP);
         Assert.Equal(position, Unit(1).transform.position);
         Assert.Equal(Battle.objectsInMission[0], Battle.currentTurnObject);
@@ -361,6 +364,22 @@ public class OnlineBattleTests : GameTest
         Play(7);
         Assert.False(Multiplayer.ConnectionError);
         Assert.Contains("bob", Players.GetPlayers().Select(o => o.UserName));
+    }
+
+    [Fact]
+    public void AnErrorClearedAndSetAgainStartsTheRejoinTriesAfresh()
+    {
+        SignInAndMeetBob();
+        StartBattle();
+        Play(7);
+        PlayerLoop.RunSeconds(100);
+        // As the poll does when bob is heard from once, while the reconnect loop waits.
+        Multiplayer.ConnectionError = false;
+        Multiplayer.ConnectionError = true;
+        PlayerLoop.RunSeconds(300);
+        Assert.False(Battle.gameOver);
+        PlayerLoop.RunSeconds(60);
+        Assert.True(Battle.gameOver);
     }
 
     [Fact]

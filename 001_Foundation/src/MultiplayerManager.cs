@@ -76,11 +76,11 @@ public class MultiplayerManager : LobbyBehaviour
 
             if ( value )
             {
-                StartCoroutine( PollAsync() ) ;
+                StartCoroutine( "PollAsync" ) ;
             }
             else
             {
-                StopCoroutine( PollAsync() ) ;
+                StopCoroutine( "PollAsync" ) ;
             }
         }
     }
@@ -122,11 +122,11 @@ public class MultiplayerManager : LobbyBehaviour
 
             if ( value )
             {
-                StartCoroutine( ReconnectAsync() ) ;
+                StartCoroutine( "ReconnectAsync" ) ;
             }
             else
             {
-                StopCoroutine( ReconnectAsync() ) ;
+                StopCoroutine( "ReconnectAsync" ) ;
             }
         }
     }
@@ -773,7 +773,7 @@ public class MultiplayerManager : LobbyBehaviour
             {
                 for ( var j = 0 ; j < playerSyncStates[ i ].powerupIndexes.Length ; j++ )
                 {
-                    if ( Globals.Instance.playerList[ i ].playerPowerups[ j ] == null )
+                    if ( j >= Globals.Instance.playerList[ i ].playerPowerups.size || Globals.Instance.playerList[ i ].playerPowerups[ j ] == null )
                     {
                         var powerupIndex = playerSyncStates[ i ].powerupIndexes[ j ] ;
 
