@@ -371,6 +371,22 @@ public class BattleTests : GameTest
         Assert.True(unit.objectHasMoved);
     }
 
+    [Fact]
+    public void UnitReversingIntoAShipDamagesBoth()
+    {
+        QuickBattle();
+        ObjectManager unit = PlayersTurn();
+        // The enemy lies across the stern, beyond the 20 the order looks behind it.
+        ObjectManager other = Units(1)[0];
+        other.transform.position = unit.transform.position - unit.transform.forward * (unit.GetComponent<CapsuleCollider>().height / 2f + 60f);
+        other.transform.rotation = Quaternion.Euler(0f, unit.transform.eulerAngles.y + 90f, 0f);
+        int[] hulls = { unit.myObjectStats.objectCurrentHullHP, other.myObjectStats.objectCurrentHullHP };
+
+        Move(0f, 0f);
+
+        Assert.True(unit.myObjectStats.objectCurrentHullHP < hulls[0] && other.myObjectStats.objectCurrentHullHP < hulls[1]);
+    }
+
     // Rules: firing and damage
 
     /// <summary>Hits (5 each, as shells landing on it) one of the unit's systems until it is destroyed, at most that many times.</summary>
@@ -517,21 +533,25 @@ public class BattleTests : GameTest
         Assert.Equal("Island", ship.myAIChaseTarget.name);
     }
 
-    [Fact]
-    public void TankKeepsTheTerrainsHeightWhenItMoves()
+    /// <summary>A quick battle whose player's fleet is the mission's own: a tank (a marker's tank is a Sherman, whatever class it names).</summary>
+    private TankManager TankBattle()
     {
         Boot();
         OpenQuickBattle(300);
         ContinueIntoMission(marker =>
         {
-            // The player's fleet is the mission's own: a tank (a marker's tank is a Sherman, whatever class it names).
             Globals.Instance.currentMission.usePositionMarkerShipsForPlayer[0] = true;
             marker.objectType = ObjectType.Tank;
             marker.shipClass = ShipClassType.Frigate;
             marker.playerIndex = 0;
         });
+        return Assert.IsType<TankManager>(PlayersTurn());
+    }
 
-        TankManager tank = Assert.IsType<TankManager>(PlayersTurn());
+    [Fact]
+    public void TankKeepsTheTerrainsHeightWhenItMoves()
+    {
+        TankManager tank = TankBattle();
         // The map's terrain lies at the sea floor, below 0.
         float ground = Terrain.activeTerrain.transform.position.y + Terrain.activeTerrain.SampleHeight(tank.transform.position);
         Assert.True(ground < 0f);
@@ -542,5 +562,28 @@ public class BattleTests : GameTest
 
         Assert.InRange(Flat(tank.transform.position - start), tank.myObjectStats.shipMaxSpeed * 0.97f, tank.myObjectStats.shipMaxSpeed + 1f);
         Assert.Equal(ground, tank.transform.position.y, 3);
+    }
+
+    [Fact]
+    public void TankReversingIntoAShipDamagesIt()
+    {
+        TankManager tank = TankBattle();
+        ObjectManager other = Units(1)[0];
+        other.transform.position = tank.transform.position - tank.transform.forward * (tank.GetComponent<CapsuleCollider>().height / 2f + 40f);
+        other.transform.rotation = Quaternion.Euler(0f, tank.transform.eulerAngles.y + 90f, 0f);
+        int hull = other.myObjectStats.objectCurrentHullHP;
+
+        Move(0f, 0f);
+
+        Assert.True(other.myObjectStats.objectCurrentHullHP < hull);
+    }
+
+    [Fact]
+    public void MissionWithoutMarkerShipFlagsIsSetUpFromTheFleets()
+    {
+        Boot();
+        OpenQuickBattle(300);
+        ContinueIntoMission(marker => Globals.Instance.currentMission.usePositionMarkerShipsForPlayer = null);
+        Assert.Equal(new[] { 2, 1 }, new[] { Units(0).Length, Units(1).Length });
     }
 }

@@ -176,9 +176,9 @@ public class LevelSetupManager : MonoBehaviour {
 
             Transform[] presetMarkers = null;
 
-            // This is indexed by row i rather than by player index. The check at 128 guards
-            // against null, but this line does not.
-            if (SingletonPersistent<Globals>.Instance.currentMission.usePositionMarkerShipsForPlayer[i]) {
+            // This is indexed by row i rather than by player index. As in the check above, a
+            // null array means no player uses the markers' ships.
+            if (SingletonPersistent<Globals>.Instance.currentMission.usePositionMarkerShipsForPlayer != null && SingletonPersistent<Globals>.Instance.currentMission.usePositionMarkerShipsForPlayer[i]) {
                 //In some mission files, shipsInMission can be set by a campaign.  If so, we need to clear those values out
                 if (SingletonPersistent<Globals>.Instance.playerList[playerIndex].playerShips != null && SingletonPersistent<Globals>.Instance.playerList[playerIndex].playerShips.size > 0) {
                     // The player's ship list is rebuilt from the markers below, so any ships a

@@ -510,7 +510,8 @@ public class ShipManager : ObjectManager {
 				//has been gone for too long
 				RetreatFromBattle();
 
-			} else {
+			} else if ((Mathf.Abs(currentPosition.x) <= CameraControlManager.Instance.gameMapXLimit) 
+			           && (Mathf.Abs(currentPosition.z) <= CameraControlManager.Instance.gameMapZLimit)) {
 
 				//object has slipped back into the map boundaries - cancel the exit
 				edgeWarningIssued = false;
@@ -591,7 +592,7 @@ public class ShipManager : ObjectManager {
 		
 		// Collision damage scales with the current order power, up to a quarter of max hull HP;
 		// e.g. power 0.8 and 400 HP gives 80.
-		damage = (int)(Singleton<BattleManager>.Instance.currentOrderPackage.power * (myObjectStats.objectMaxHullHP / 4));
+		damage = (int)(Mathf.Abs(Singleton<BattleManager>.Instance.currentOrderPackage.power) * (myObjectStats.objectMaxHullHP / 4));
 		
 		//build damage package
 		DamagePackage package = new DamagePackage();

@@ -484,7 +484,7 @@ public class TankManager : ObjectManager
   void OnShipCollision(Collider other)
   {
     // Island contacts are ignored here; only ship-to-ship contacts deal damage.
-    if (Singleton<BattleManager>.Instance.gameOver || myObjectStatus == ObjectStatusType.Destroyed || myObjectStatus == ObjectStatusType.LeftBattle || other.CompareTag("Island"))
+    if ((inCollision && moving) || Singleton<BattleManager>.Instance.gameOver || myObjectStatus == ObjectStatusType.Destroyed || myObjectStatus == ObjectStatusType.LeftBattle || other.CompareTag("Island"))
     {
       return;
     }
@@ -492,8 +492,8 @@ public class TankManager : ObjectManager
     Debug.Log("collision " + other.name);
 
     // Damage scales with power, up to a quarter of max hull HP at full power. Power 0.5 on 400 HP
-    // gives 50. Reverse power gives negative damage.
-    int collisionDamage = (int)((float)Singleton<BattleManager>.Instance.currentOrderPackage.power * ((ObscuredInt)myObjectStats.objectMaxHullHP / 4));		// 1/4 damage, but is affected by speed
+    // gives 50. Reverse power deals the same damage as forward power.
+    int collisionDamage = (int)(Mathf.Abs((float)Singleton<BattleManager>.Instance.currentOrderPackage.power) * ((ObscuredInt)myObjectStats.objectMaxHullHP / 4));		// 1/4 damage, but is affected by speed
 
     bool shakeCamera = true;
 
