@@ -186,6 +186,8 @@ public class BattleManager : Singleton<BattleManager>
 				}else if (SingletonPersistent<Globals>.Instance.currentMission.objectives[i].objectiveOptional){
 					minimumConditionAmount++;
 				}
+			}else{
+				minimumConditionAmount++;
 			}
 		}
 

@@ -89,9 +89,8 @@ public class ShellManager : MonoBehaviour
 			else
 			{
 				//increment for next shell
-				int nextShell = shellID++;
-				// nextShell never reaches the length after the outer check, so this wrap does not
-				// trigger.
+				int nextShell = shellID + 1;
+				// The last shell wraps to the first offset.
 				if(nextShell >= Singleton<BattleManager>.Instance.currentOrderPackage.shellOffsets.Length)
 				{
 					nextShell = 0;

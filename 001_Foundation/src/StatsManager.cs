@@ -676,8 +676,7 @@ public class StatsManager : SingletonPersistent<StatsManager> {
 		turretStats.turretClass = turretClass;
 		turretStats.componentType = ComponentTypes.Turret;
 		turretStats.componentHealth = 20;
-		// Max is copied before the switch, so Heavy's later componentHealth of 40 exceeds its
-		// componentHealthMax of 20.
+		// Max is copied before the switch; Heavy, whose componentHealth is 40, copies it again.
 		turretStats.componentHealthMax = turretStats.componentHealth;
 		turretStats.componentStatus = ComponentStatus.Functional;
 		turretStats.componentName = turretClass.ToString();
@@ -708,6 +707,7 @@ public class StatsManager : SingletonPersistent<StatsManager> {
 			break;
 		case TurretClassType.Heavy:
 			turretStats.componentHealth = 40;
+			turretStats.componentHealthMax = turretStats.componentHealth;
 			turretStats.turretDamage = 40;
 			turretStats.turretCanSalvo = true;
 			turretStats.turretExplosionRadius = 60;
