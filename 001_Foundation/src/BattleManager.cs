@@ -100,19 +100,19 @@ public class BattleManager : Singleton<BattleManager>
 		waitingForAnimationToComplete = false;
 		
 		currentOrderPackage = new OrderPackage();
-		currentOrderPackage.angle = (ObscuredFloat)0f;
-		currentOrderPackage.power = (ObscuredFloat)0f;
+		currentOrderPackage.angle = 0f;
+		currentOrderPackage.power = 0f;
 		currentOrderPackage.orderMode = ObjectModeType.Deselected;
-		currentOrderPackage.salvoFire = (ObscuredBool)false;
-		currentOrderPackage.targetPosition = (ObscuredVector3)Vector3.zero;
-		currentOrderPackage.postAngleTargetPosition = (ObscuredVector3)Vector3.zero;
-		currentOrderPackage.placeholderTargetPosition = (ObscuredVector3)Vector3.zero;
+		currentOrderPackage.salvoFire = false;
+		currentOrderPackage.targetPosition = Vector3.zero;
+		currentOrderPackage.postAngleTargetPosition = Vector3.zero;
+		currentOrderPackage.placeholderTargetPosition = Vector3.zero;
 		currentOrderPackage.shellOffsets = new ObscuredVector2[(int)SingletonPersistent<Globals>.Instance.maxTurretShellCount];
 		currentOrderPackage.depth = SubmergedStatusType.Surfaced;
 		
 		lastOrderPackage = new OrderPackage();
-		lastOrderPackage.angle = (ObscuredFloat)0f;
-		lastOrderPackage.power = (ObscuredFloat)0f;
+		lastOrderPackage.angle = 0f;
+		lastOrderPackage.power = 0f;
 		lastOrderPackage.shellOffsets = new ObscuredVector2[(int)SingletonPersistent<Globals>.Instance.maxTurretShellCount];
 	}
 	
@@ -179,7 +179,7 @@ public class BattleManager : Singleton<BattleManager>
 				if (missionEventKeys.ContainsKey(SingletonPersistent<Globals>.Instance.currentMission.objectives[i].objectiveEventTrigger)){
 					// An objective is complete once its event key count reaches the trigger
 					// amount. Optional objectives with no key yet also count toward the total.
-					if (missionEventKeys[SingletonPersistent<Globals>.Instance.currentMission.objectives[i].objectiveEventTrigger] >= (int)SingletonPersistent<Globals>.Instance.currentMission.objectives[i].eventTriggerAmount){
+					if (missionEventKeys[SingletonPersistent<Globals>.Instance.currentMission.objectives[i].objectiveEventTrigger] >= SingletonPersistent<Globals>.Instance.currentMission.objectives[i].eventTriggerAmount){
 						SingletonPersistent<Globals>.Instance.currentMission.objectives[i].objectiveCompleted = true;
 						minimumConditionAmount++;
 					}
@@ -362,7 +362,7 @@ public class BattleManager : Singleton<BattleManager>
 	
 	public void SendAngle(float angle)
 	{
-		currentOrderPackage.angle = (ObscuredFloat)angle;
+		currentOrderPackage.angle = angle;
 		
 		if (currentOrderPackage.orderMode == ObjectModeType.Move){ //sends angle to move automation
 			if (currentSelectedObject != null){
@@ -429,15 +429,15 @@ public class BattleManager : Singleton<BattleManager>
 	{
 		if (currentOrderPackage.orderMode == ObjectModeType.Fire || currentOrderPackage.orderMode == ObjectModeType.LaunchFlight){
 			// Turrets and flights take the raw slider value with no reverse zone.
-			currentOrderPackage.power = (ObscuredFloat)value;
+			currentOrderPackage.power = value;
 			currentSelectedTurret.SendMessage("ReceivePower");
 		}else{
 			// For movement the slider is split at 0.25: above it maps to forward 0..1, below it
 			// maps to reverse 0..-0.5. For example 0.625 gives 0.5, and 0.125 gives -0.25.
 			if (value >= 0.25f){
-				currentOrderPackage.power = (ObscuredFloat)((value - 0.25f) / (1f - 0.25f));
+				currentOrderPackage.power = (value - 0.25f) / (1f - 0.25f);
 			}else{
-				currentOrderPackage.power = (ObscuredFloat)(((0.25f - value) / 0.25f) * (-0.5f));
+				currentOrderPackage.power = ((0.25f - value) / 0.25f) * (-0.5f);
 			}
 			
 			currentSelectedObject.SendMessage("ReceivePower");
@@ -447,7 +447,7 @@ public class BattleManager : Singleton<BattleManager>
 	
 	void PowerDistanceChanged(float value)
 	{
-		currentOrderPackage.powerDistance = (ObscuredFloat)value;
+		currentOrderPackage.powerDistance = value;
 		
 		if (currentOrderPackage.orderMode == ObjectModeType.Fire || currentOrderPackage.orderMode == ObjectModeType.LaunchFlight){
 			if (currentSelectedTurret != null){
@@ -468,8 +468,8 @@ public class BattleManager : Singleton<BattleManager>
 			toggleObjectHUD(false);
 		}
 		
-		currentOrderPackage.angle = (ObscuredFloat)0f;
-		currentOrderPackage.power = (ObscuredFloat)0f;
+		currentOrderPackage.angle = 0f;
+		currentOrderPackage.power = 0f;
 	
 		currentOrderPackage.orderMode = ObjectModeType.Move;
 		HUDManager.Instance.MoveModeSelected();
@@ -529,7 +529,7 @@ public class BattleManager : Singleton<BattleManager>
 		if (currentOrderPackage.orderMode == ObjectModeType.Fire && currentSelectedTurret == null && isLocalPlayersTurn){
 			HUDManager.Instance.ShowMessageWindow(true, "mNoTurret");
 			return;
-		}else if (currentOrderPackage.power == (ObscuredFloat)0f && currentOrderPackage.orderMode != ObjectModeType.Powerup && currentOrderPackage.orderMode != ObjectModeType.LaunchFlight){
+		}else if (currentOrderPackage.power == 0f && currentOrderPackage.orderMode != ObjectModeType.Powerup && currentOrderPackage.orderMode != ObjectModeType.LaunchFlight){
 			// On the opponent's mirrored orders the zero-power check still aborts, but shows no
 			// message.
 			if (isLocalPlayersTurn){
@@ -550,7 +550,7 @@ public class BattleManager : Singleton<BattleManager>
 			
 			HUDManager.Instance.EngageOrder();
 
-			currentOrderPackage.postAngleTargetPosition = (ObscuredVector3)CameraControlManager.Instance.cameraOffsetTransform.position;
+			currentOrderPackage.postAngleTargetPosition = CameraControlManager.Instance.cameraOffsetTransform.position;
 		}
 
 		
@@ -570,7 +570,7 @@ public class BattleManager : Singleton<BattleManager>
 				placeholderTarget.transform.position = currentSelectedTurret.transform.position;
 				placeholderTarget.transform.rotation = currentSelectedTurret.transform.rotation;
 				placeholderTarget.Translate(new Vector3(0f, 0f, distanceToIntended));
-				currentOrderPackage.placeholderTargetPosition = (ObscuredVector3)placeholderTarget.position;
+				currentOrderPackage.placeholderTargetPosition = placeholderTarget.position;
 				
 				float spreadAmount = 0f;
 				// Scatter grows with distance and shell count, with a minimum: a 1000-unit shot
@@ -596,7 +596,7 @@ public class BattleManager : Singleton<BattleManager>
 					currentOrderPackage.shellOffsets[i] = randomOffsetValue;
 				}
 			}else{
-				placeholderTarget.position = (Vector3)currentOrderPackage.placeholderTargetPosition;
+				placeholderTarget.position = currentOrderPackage.placeholderTargetPosition;
 			}
 		}
 		
@@ -655,15 +655,15 @@ public class BattleManager : Singleton<BattleManager>
 	public void TargetSet(Vector3 position)
 	{
 		powerupTargetTracker.position = position;
-		currentOrderPackage.targetPosition = (ObscuredVector3)position;
+		currentOrderPackage.targetPosition = position;
 	}
 	
 	
 	public void ResetOrderValues()
 	{				
-		currentOrderPackage.angle = (ObscuredFloat)0f;
-		currentOrderPackage.power = (ObscuredFloat)0f;
-		currentOrderPackage.powerDistance = (ObscuredFloat)0f;
+		currentOrderPackage.angle = 0f;
+		currentOrderPackage.power = 0f;
+		currentOrderPackage.powerDistance = 0f;
 		HUDManager.Instance.UpdatePowerBarSlider(currentOrderPackage.power);
 		HUDManager.Instance.PowerChanged(0f);
 		HUDManager.Instance.AngleChanged(0f);
@@ -714,8 +714,8 @@ public class BattleManager : Singleton<BattleManager>
 		}
 		
 		currentOrderPackage.orderMode = ObjectModeType.LaunchFlight;
-		currentOrderPackage.salvoFire = (ObscuredBool)false;
-		currentOrderPackage.angle = (ObscuredFloat)0f;
+		currentOrderPackage.salvoFire = false;
+		currentOrderPackage.angle = 0f;
 		
 		currentSelectedTurret = currentSelectedObjectManager.FlightSelected(selectedFlightIndex);
 
@@ -892,13 +892,13 @@ public class BattleManager : Singleton<BattleManager>
 		
 		switch(toggleName){
 			case "SlowSpeedButton":
-				SingletonPersistent<Globals>.Instance.gameSpeed = (ObscuredFloat)SingletonPersistent<Globals>.Instance.possibleGameSpeeds[0];
+				SingletonPersistent<Globals>.Instance.gameSpeed = SingletonPersistent<Globals>.Instance.possibleGameSpeeds[0];
 				break;
 			case "NormalSpeedButton":
-				SingletonPersistent<Globals>.Instance.gameSpeed = (ObscuredFloat)SingletonPersistent<Globals>.Instance.possibleGameSpeeds[1];
+				SingletonPersistent<Globals>.Instance.gameSpeed = SingletonPersistent<Globals>.Instance.possibleGameSpeeds[1];
 				break;
 			case "FastSpeedButton":
-				SingletonPersistent<Globals>.Instance.gameSpeed = (ObscuredFloat)SingletonPersistent<Globals>.Instance.possibleGameSpeeds[2];
+				SingletonPersistent<Globals>.Instance.gameSpeed = SingletonPersistent<Globals>.Instance.possibleGameSpeeds[2];
 				break;
 		}
 		
@@ -975,24 +975,24 @@ public class BattleManager : Singleton<BattleManager>
 				if (currentTurnNumber >= SingletonPersistent<Globals>.Instance.battleTurnLimit){
 					ObscuredInt currentWinner = 0;
 					int currentHighest = 0;
-					bool superHighest = false;
+					bool isTie = false;
 					for (int i = 0; i < prestigePointsEarnedByPlayer.Length; i++){
 						// Only scores above zero can win, so if nobody earned prestige
 						// currentHighest stays 0, every player counts as a tie and EndBattle gets
 						// -1.
 						if (prestigePointsEarnedByPlayer[i] > currentHighest){
 							currentWinner = i;
-							currentHighest = (int)prestigePointsEarnedByPlayer[i];
+							currentHighest = prestigePointsEarnedByPlayer[i];
 							// A new strict leader clears any earlier tie. With scores 5, 5, 7 the
 							// tie from the second 5 is cleared by the 7, and player 2 wins.
-							superHighest = false;
+							isTie = false;
 						}else if (prestigePointsEarnedByPlayer[i] == currentHighest){
-							superHighest = true;
+							isTie = true;
 						}
 					}
 					
 					gameOver = true;
-					if (superHighest){
+					if (isTie){
 						EndBattle(-1);
 					}else{
 						EndBattle(SingletonPersistent<Globals>.Instance.playerList[currentWinner].playerTeam);
@@ -1043,7 +1043,7 @@ public class BattleManager : Singleton<BattleManager>
 			}
 			
 			currentFaction = SingletonPersistent<Globals>.Instance.playerList[currentPlayerIndex].playerFaction;
-			currentTeamIndex = (int)SingletonPersistent<Globals>.Instance.playerList[currentPlayerIndex].playerTeam;
+			currentTeamIndex = SingletonPersistent<Globals>.Instance.playerList[currentPlayerIndex].playerTeam;
 
 			// The player's last selected ship is gone, so the camera goes to the first of their
 			// ships still in the list; if none remain, lastTurnPosition stays at the origin.
@@ -1095,7 +1095,6 @@ public class BattleManager : Singleton<BattleManager>
 		while (!nextObjectSelected){
 			// Sentinel below any captain experience, so the first eligible object always beats it.
 			int lastSelectedExperience = -1000;
-			int lastSelectedRepublic = 0;
 			for (int i = 0; i < objectsInMission.Count; i++){ //look through objects for an active one and use it as context below
 				if (objectsInMission[i] != null){
 					// Only objects at or below the current experience tier are candidates; the
@@ -1106,12 +1105,11 @@ public class BattleManager : Singleton<BattleManager>
 						if (objectsInMissionByExperience[i] > lastSelectedExperience){
 							ObjectManager manager = objectsInMission[i].GetComponent<ObjectManager>();
 							if (manager.myObjectStatus != ObjectStatusType.Destroyed && manager.myObjectStatus != ObjectStatusType.LeftBattle && manager.objectAvailableThisTurn == true){
-								lastSelectedRepublic = objectsInMissionByExperience[i];
 								lastSelectedExperience = objectsInMissionByExperience[i];
 								currentTurnObject = objectsInMission[i];
 								currentPlayerIndex = manager.myObjectStats.objectOwnerIndex;
 								currentFaction = SingletonPersistent<Globals>.Instance.playerList[currentPlayerIndex].playerFaction;
-								currentTeamIndex = (int)SingletonPersistent<Globals>.Instance.playerList[currentPlayerIndex].playerTeam;
+								currentTeamIndex = SingletonPersistent<Globals>.Instance.playerList[currentPlayerIndex].playerTeam;
 							}
 						}
 					}
@@ -1198,7 +1196,7 @@ public class BattleManager : Singleton<BattleManager>
 				if (manager != null){
 					if (manager.myObjectStatus != ObjectStatusType.Destroyed && manager.myObjectStatus != ObjectStatusType.LeftBattle){
 						for (int j = 0; j < SingletonPersistent<Globals>.Instance.currentMission.teams.Length; j++){
-							if ((int)SingletonPersistent<Globals>.Instance.playerList[manager.myObjectStats.objectOwnerIndex].playerTeam == SingletonPersistent<Globals>.Instance.currentMission.teams[j]){
+							if (SingletonPersistent<Globals>.Instance.playerList[manager.myObjectStats.objectOwnerIndex].playerTeam == SingletonPersistent<Globals>.Instance.currentMission.teams[j]){
 								teamTotal[SingletonPersistent<Globals>.Instance.currentMission.teams[j]]++;
 							}
 						}
@@ -1312,12 +1310,12 @@ public class BattleManager : Singleton<BattleManager>
 					MatchId = Guid.NewGuid().ToString(),
 					MapName = SingletonPersistent<Globals>.Instance.currentMission.terrainName,
 					TurnLimit = SingletonPersistent<Globals>.Instance.battleTurnLimit,
-					Turns = (int)currentTurnNumber,
-					Prestige = (int)SingletonPersistent<Globals>.Instance.playerList[0].playerPrestigePoints,
+					Turns = currentTurnNumber,
+					Prestige = SingletonPersistent<Globals>.Instance.playerList[0].playerPrestigePoints,
 					EndedOn = DateTime.UtcNow,
 					StartedOn = LevelSetupManager.LastStart,
 					BattleLength = (int)(DateTime.UtcNow - LevelSetupManager.LastStart).TotalSeconds,
-					IsTie = (int)winningTeam == -1
+					IsTie = winningTeam == -1
 				};
 
 				var players = new List<TournamentPlayer>();
@@ -1327,7 +1325,7 @@ public class BattleManager : Singleton<BattleManager>
 						Faction = player.playerFaction,
 						UserId = player.playerName,
 						IsWinner = winningPlayerIndex == player.index,
-						PrestigeEarned = (int)prestigePointsEarnedByPlayer[player.index]
+						PrestigeEarned = prestigePointsEarnedByPlayer[player.index]
 					};
 
 					// A tie marks no winner and leaves WinnerId unset.

@@ -100,18 +100,18 @@ public class Globals : SingletonPersistent<Globals> {
   public TerritoryStats[] campaignMap;
   public TerritoryStats campaignOriginBattleTerritory;
 
-  private TerritoryStats _campaignCurrentBattTerritory;
+  private TerritoryStats _campaignCurrentBattleTerritory;
 
 
 
 
   public TerritoryStats campaignCurrentBattleTerritory {
       get {
-          return _campaignCurrentBattTerritory;
+          return _campaignCurrentBattleTerritory;
       }
       set {
-          if (_campaignCurrentBattTerritory == value) return;
-          _campaignCurrentBattTerritory = value;
+          if (_campaignCurrentBattleTerritory == value) return;
+          _campaignCurrentBattleTerritory = value;
       }
   }
 
@@ -148,7 +148,7 @@ public class Globals : SingletonPersistent<Globals> {
   public MultiplayerManager MultiplayerInstance;
 
   // ----------------GRAPHICS MANAGEMENT----------------
-  // Holds the usefowemwitter boolean
+  // Holds the useFOWEffect boolean
   public bool useFOWEffect;
 
   // For quality settings

@@ -48,9 +48,9 @@ public class LeaderboardManager : SingletonPersistent<LeaderboardManager>
         }
     }
 
-    private void OnReportScoreGC(bool r)
+    private void OnReportScoreGC(bool success)
     {
-        if (r == false)
+        if (success == false)
         {
             Debug.LogWarning("GameCenter Reporting Score Failed");
         }

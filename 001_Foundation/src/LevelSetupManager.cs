@@ -239,7 +239,7 @@ public class LevelSetupManager : MonoBehaviour {
                             newShip = SingletonPersistent<StatsManager>.Instance.CreateTankStats(TankClassType.Sherman, true, SingletonPersistent<Globals>.Instance.playerList[markers[k].playerIndex].playerFaction);
                         }
 
-                        newShip.objectOwnerIndex = markers[k].playerIndex; ;
+                        newShip.objectOwnerIndex = markers[k].playerIndex;
                         newShip.objectHasCaptain = true;
                         // Range(10, 100) with integers gives 10 to 99. This value later decides
                         // who moves first.
@@ -423,7 +423,7 @@ public class LevelSetupManager : MonoBehaviour {
                 BattleManager.Instance.currentExperienceLevel = highestExperienceLevel;
                 BattleManager.Instance.currentTurnObject = BattleManager.Instance.objectsInMission[i];
                 BattleManager.Instance.currentPlayerIndex = myStats.objectOwnerIndex;
-                BattleManager.Instance.currentTeamIndex = (int)SingletonPersistent<Globals>.Instance.playerList[myStats.objectOwnerIndex].playerTeam;
+                BattleManager.Instance.currentTeamIndex = SingletonPersistent<Globals>.Instance.playerList[myStats.objectOwnerIndex].playerTeam;
             }
         }
 

@@ -223,7 +223,7 @@ public class MultiplayerManager : LobbyBehaviour
                     IsConnectedToRoom = false ;
                     IsConnectedToRoomFailed = false ;
 
-                    var r = PhotonNetwork.JoinRoom( GameName ) ;
+                    PhotonNetwork.JoinRoom( GameName ) ;
 
                     while ( IsConnectedToRoom == false &&
                             IsConnectedToRoomFailed == false )
@@ -319,9 +319,9 @@ public class MultiplayerManager : LobbyBehaviour
     public void SyncGameState()
     {
         var battleManagerSyncState = new BattleManagerSyncStateDTO() ;
-        battleManagerSyncState.turnNumber = ( int ) BattleManager.Instance.currentTurnNumber ;
-        battleManagerSyncState.currentPlayerIndex = ( int ) BattleManager.Instance.currentPlayerIndex ;
-        battleManagerSyncState.currentExperiencePoints = ( int ) BattleManager.Instance.currentExperienceLevel ;
+        battleManagerSyncState.turnNumber = BattleManager.Instance.currentTurnNumber ;
+        battleManagerSyncState.currentPlayerIndex = BattleManager.Instance.currentPlayerIndex ;
+        battleManagerSyncState.currentExperiencePoints = BattleManager.Instance.currentExperienceLevel ;
 
         if ( BattleManager.Instance.currentSelectedObject != null )
         {
@@ -372,12 +372,12 @@ public class MultiplayerManager : LobbyBehaviour
             }
             else
             {
-                objectSyncState.objectCurrentHP = ( int ) objectManager.myObjectStats.objectCurrentHullHP ;
+                objectSyncState.objectCurrentHP = objectManager.myObjectStats.objectCurrentHullHP ;
                 objectSyncState.objectPosition = objectManager.myTransform.position ;
                 objectSyncState.objectRotation = objectManager.myTransform.rotation ;
                 objectSyncState.objectStatus = ( int ) objectManager.myObjectStatus ;
-                objectSyncState.shipMaxSpeed = ( int ) objectManager.myObjectStats.shipMaxSpeed ;
-                objectSyncState.shipMaxTurningRadius = ( int ) objectManager.myObjectStats.shipTurningRadius ;
+                objectSyncState.shipMaxSpeed = objectManager.myObjectStats.shipMaxSpeed ;
+                objectSyncState.shipMaxTurningRadius = objectManager.myObjectStats.shipTurningRadius ;
                 objectSyncState.objectDepth = ( int ) objectManager.submergedStatus ;
 
             }
@@ -406,7 +406,7 @@ public class MultiplayerManager : LobbyBehaviour
             else
             {
                 componentSyncState.componentStatus = ( int ) componentManager.myComponentStats.componentStatus ;
-                componentSyncState.componentHealth = ( int ) componentManager.myComponentStats.componentHealth ;
+                componentSyncState.componentHealth = componentManager.myComponentStats.componentHealth ;
             }
 
             componentSyncStates.Add(componentSyncState) ;
@@ -443,7 +443,7 @@ public class MultiplayerManager : LobbyBehaviour
 
         for ( var i = 0 ; i < BattleManager.Instance.prestigePointsEarnedByPlayer.Length ; i++ )
         {
-            prestigePoints[ i ] = ( int ) BattleManager.Instance.prestigePointsEarnedByPlayer[ i ] ;
+            prestigePoints[ i ] = BattleManager.Instance.prestigePointsEarnedByPlayer[ i ] ;
         }
 
         var battleManagerString = Serializer.Serialize(battleManagerSyncState) ;
@@ -514,34 +514,34 @@ public class MultiplayerManager : LobbyBehaviour
         }
 
 
-        if ( battleManagerSyncState.currentExperiencePoints != ( int ) BattleManager.Instance.currentExperienceLevel )
+        if ( battleManagerSyncState.currentExperiencePoints != BattleManager.Instance.currentExperienceLevel )
         {
             dirty = true ;
 
             Debug.LogWarning("Battlemanager experience level out of sync") ;
 
             BattleManager.Instance.currentExperienceLevel =
-                    ( ObscuredInt ) battleManagerSyncState.currentExperiencePoints ;
+                    battleManagerSyncState.currentExperiencePoints ;
         }
 
-        if ( battleManagerSyncState.turnNumber != ( int ) BattleManager.Instance.currentTurnNumber )
+        if ( battleManagerSyncState.turnNumber != BattleManager.Instance.currentTurnNumber )
         {
             dirty = true ;
 
             Debug.LogWarning("Battlemanager turn number out of sync") ;
 
-            BattleManager.Instance.currentTurnNumber = ( ObscuredInt ) battleManagerSyncState.turnNumber ;
+            BattleManager.Instance.currentTurnNumber = battleManagerSyncState.turnNumber ;
         }
 
-        if ( battleManagerSyncState.currentPlayerIndex != ( int ) BattleManager.Instance.currentPlayerIndex )
+        if ( battleManagerSyncState.currentPlayerIndex != BattleManager.Instance.currentPlayerIndex )
         {
             dirty = true ;
 
             Debug.LogWarning("Battlemanager current player out of sync") ;
 
-            BattleManager.Instance.currentPlayerIndex = ( ObscuredInt ) battleManagerSyncState.currentPlayerIndex ;
+            BattleManager.Instance.currentPlayerIndex = battleManagerSyncState.currentPlayerIndex ;
             BattleManager.Instance.currentFaction = Globals.Instance.playerList[ battleManagerSyncState.currentPlayerIndex ].playerFaction ;
-            BattleManager.Instance.currentTeamIndex = ( int ) Globals.Instance.playerList[ battleManagerSyncState.currentPlayerIndex ].playerTeam ;
+            BattleManager.Instance.currentTeamIndex = Globals.Instance.playerList[ battleManagerSyncState.currentPlayerIndex ].playerTeam ;
         }
 
         if ( battleManagerSyncState.currentSelectedObjectIndex != -1 )
@@ -634,14 +634,14 @@ public class MultiplayerManager : LobbyBehaviour
                     }
                 }
 
-                if ( objectSyncStates[ i ].objectCurrentHP != ( int ) objectManager.myObjectStats.objectCurrentHullHP )
+                if ( objectSyncStates[ i ].objectCurrentHP != objectManager.myObjectStats.objectCurrentHullHP )
                 {
                     dirty = true ;
 
                     Debug.LogWarning("object HP out of sync ID" + i + " " + objectManager.myObjectStats.objectName + " oldHP: " +
                                      objectManager.myObjectStats.objectCurrentHullHP + " newHP: " + objectSyncStates[ i ].objectCurrentHP) ;
 
-                    objectManager.myObjectStats.objectCurrentHullHP = ( ObscuredInt ) objectSyncStates[ i ].objectCurrentHP ;
+                    objectManager.myObjectStats.objectCurrentHullHP = objectSyncStates[ i ].objectCurrentHP ;
                 }
 
                 if ( objectSyncStates[ i ].objectPosition != objectManager.myTransform.position )
@@ -675,17 +675,17 @@ public class MultiplayerManager : LobbyBehaviour
                     objectManager.myObjectStatus = ( ObjectStatusType ) objectSyncStates[ i ].objectStatus ;
                 }
 
-                if ( objectSyncStates[ i ].shipMaxSpeed != ( int ) objectManager.myObjectStats.shipMaxSpeed )
+                if ( objectSyncStates[ i ].shipMaxSpeed != objectManager.myObjectStats.shipMaxSpeed )
                 {
                     dirty = true ;
 
                     Debug.LogWarning("object max speed out of sync ID" + i + " " + objectManager.myObjectStats.objectName + " oldSpeed: " +
                                      objectManager.myObjectStats.shipMaxSpeed + " newSpeed: " + objectSyncStates[ i ].shipMaxSpeed) ;
 
-                    objectManager.myObjectStats.shipMaxSpeed = ( ObscuredInt ) objectSyncStates[ i ].shipMaxSpeed ;
+                    objectManager.myObjectStats.shipMaxSpeed = objectSyncStates[ i ].shipMaxSpeed ;
                 }
 
-                if ( objectSyncStates[ i ].shipMaxTurningRadius != ( int ) objectManager.myObjectStats.shipTurningRadius )
+                if ( objectSyncStates[ i ].shipMaxTurningRadius != objectManager.myObjectStats.shipTurningRadius )
                 {
                     dirty = true ;
 
@@ -693,7 +693,7 @@ public class MultiplayerManager : LobbyBehaviour
                                      " oldTurning: " + objectManager.myObjectStats.shipTurningRadius + " newTurning: " +
                                      objectSyncStates[ i ].shipMaxTurningRadius) ;
 
-                    objectManager.myObjectStats.shipTurningRadius = ( ObscuredInt ) objectSyncStates[ i ].shipMaxTurningRadius ;
+                    objectManager.myObjectStats.shipTurningRadius = objectSyncStates[ i ].shipMaxTurningRadius ;
                 }
 
                 if ( objectSyncStates[ i ].objectDepth != ( int ) objectManager.submergedStatus )
@@ -729,13 +729,13 @@ public class MultiplayerManager : LobbyBehaviour
                             componentSyncStates[ i ].componentStatus ;
                 }
 
-                if ( ( int ) componentManager.myComponentStats.componentHealth != componentSyncStates[ i ].componentHealth )
+                if ( componentManager.myComponentStats.componentHealth != componentSyncStates[ i ].componentHealth )
                 {
                     dirty = true ;
 
                     Debug.LogWarning("component health out of sync ID " + i) ;
 
-                    componentManager.myComponentStats.componentHealth = ( ObscuredInt ) componentSyncStates[ i ].componentHealth ;
+                    componentManager.myComponentStats.componentHealth = componentSyncStates[ i ].componentHealth ;
                 }
             }
         }
@@ -800,13 +800,13 @@ public class MultiplayerManager : LobbyBehaviour
 
         for ( var i = 0 ; i < prestigePoints.Length && i < BattleManager.Instance.prestigePointsEarnedByPlayer.Length ; i++ )
         {
-            if ( ( int ) BattleManager.Instance.prestigePointsEarnedByPlayer[ i ] != prestigePoints[ i ] )
+            if ( BattleManager.Instance.prestigePointsEarnedByPlayer[ i ] != prestigePoints[ i ] )
             {
                 dirty = true ;
 
                 Debug.LogWarning("prestige earned out of sync for player " + i) ;
 
-                BattleManager.Instance.prestigePointsEarnedByPlayer[ i ] = ( ObscuredInt ) prestigePoints[ i ] ;
+                BattleManager.Instance.prestigePointsEarnedByPlayer[ i ] = prestigePoints[ i ] ;
             }
         }
     }

@@ -98,7 +98,7 @@ public class TankManager : ObjectManager
 
           // After firing every turret, Fire stays available only while flights launched this turn
           // are below the limit.
-          if ((int)objectFlightsLaunched < (int)myObjectStats.objectFlightsPerTurnLimit)
+          if (objectFlightsLaunched < myObjectStats.objectFlightsPerTurnLimit)
           {
             if (submergedStatus != SubmergedStatusType.Submerged)
             {
@@ -113,7 +113,7 @@ public class TankManager : ObjectManager
             mySelectionPackage.availableModes.Add(ObjectModeType.Fire);
           }
         }
-        else if ((int)objectFlightsLaunched < (int)myObjectStats.objectFlightsPerTurnLimit)
+        else if (objectFlightsLaunched < myObjectStats.objectFlightsPerTurnLimit)
         {
           if (submergedStatus != SubmergedStatusType.Submerged)
           {
@@ -136,21 +136,21 @@ public class TankManager : ObjectManager
       case ObjectModeType.Move:
         // Angles of 180 and above count as a left turn. With a turning radius of 60 the allowed
         // ranges are 330 to 360 and 0 to 30.
-        if ((float)(ObscuredFloat)order.angle >= 180)
+        if ((float)order.angle >= 180)
         {
-          minAngle = 360 - (ObscuredInt)myObjectStats.shipTurningRadius / 2f;
+          minAngle = 360 - myObjectStats.shipTurningRadius / 2f;
           maxAngle = 360;
         }
         else
         {
           minAngle = 0;
-          maxAngle = (ObscuredInt)myObjectStats.shipTurningRadius / 2f;
+          maxAngle = myObjectStats.shipTurningRadius / 2f;
         }
-        order.angle = Mathf.Clamp((float)(ObscuredFloat)order.angle, minAngle, maxAngle);
+        order.angle = Mathf.Clamp((float)order.angle, minAngle, maxAngle);
         break;
     }
 
-    HUDManager.Instance.AngleChanged((float)(ObscuredFloat)order.angle);
+    HUDManager.Instance.AngleChanged((float)order.angle);
 
     Singleton<BattleManager>.Instance.currentOrderPackage.angle = order.angle;
   }
@@ -159,7 +159,7 @@ public class TankManager : ObjectManager
   {
     // Power is a fraction of max speed, so power 0.5 with max speed 100 gives 50, or 25 when
     // submerged.
-    float distance = (ObscuredInt)myObjectStats.shipMaxSpeed * (float)Singleton<BattleManager>.Instance.currentOrderPackage.power;
+    float distance = myObjectStats.shipMaxSpeed * (float)Singleton<BattleManager>.Instance.currentOrderPackage.power;
 
     if (submergedStatus == SubmergedStatusType.Submerged)
     {
@@ -179,15 +179,15 @@ public class TankManager : ObjectManager
   {
     float distance = 0f;
 
-    if ((float)(ObscuredFloat)Singleton<BattleManager>.Instance.currentOrderPackage.powerDistance >= 0)
+    if ((float)Singleton<BattleManager>.Instance.currentOrderPackage.powerDistance >= 0)
     {
       if (submergedStatus == SubmergedStatusType.Submerged)
       {
-        distance = Mathf.Min((ObscuredInt)myObjectStats.shipMaxSpeed / 2f, (float)(ObscuredFloat)Singleton<BattleManager>.Instance.currentOrderPackage.powerDistance);
+        distance = Mathf.Min(myObjectStats.shipMaxSpeed / 2f, (float)Singleton<BattleManager>.Instance.currentOrderPackage.powerDistance);
       }
       else
       {
-        distance = Mathf.Min((ObscuredInt)myObjectStats.shipMaxSpeed, (float)(ObscuredFloat)Singleton<BattleManager>.Instance.currentOrderPackage.powerDistance);
+        distance = Mathf.Min(myObjectStats.shipMaxSpeed, (float)Singleton<BattleManager>.Instance.currentOrderPackage.powerDistance);
       }
 
       // Power is relative to the speed at this depth (half when submerged), as ReceivePower and
@@ -195,22 +195,22 @@ public class TankManager : ObjectManager
       Singleton<BattleManager>.Instance.currentOrderPackage.power = distance / myObjectStats.shipMaxSpeed * (submergedStatus == SubmergedStatusType.Submerged ? 2f : 1f);
       // Forward power fills the top three quarters of the slider: power 1 maps to 1.0 and power 0
       // to 0.25.
-      HUDManager.Instance.UpdatePowerBarSlider((float)(ObscuredFloat)Singleton<BattleManager>.Instance.currentOrderPackage.power * 0.75f + 0.25f);
+      HUDManager.Instance.UpdatePowerBarSlider((float)Singleton<BattleManager>.Instance.currentOrderPackage.power * 0.75f + 0.25f);
     }
     else
     {
       if (submergedStatus == SubmergedStatusType.Submerged)
       {
-        distance = Mathf.Max((ObscuredInt)myObjectStats.shipMaxSpeed / 4f * -1f, (float)(ObscuredFloat)Singleton<BattleManager>.Instance.currentOrderPackage.powerDistance);
+        distance = Mathf.Max(myObjectStats.shipMaxSpeed / 4f * -1f, (float)Singleton<BattleManager>.Instance.currentOrderPackage.powerDistance);
       }
       else
       {
-        distance = Mathf.Max((ObscuredInt)myObjectStats.shipMaxSpeed / 2f * -1f, (float)(ObscuredFloat)Singleton<BattleManager>.Instance.currentOrderPackage.powerDistance);
+        distance = Mathf.Max(myObjectStats.shipMaxSpeed / 2f * -1f, (float)Singleton<BattleManager>.Instance.currentOrderPackage.powerDistance);
       }
 
       Singleton<BattleManager>.Instance.currentOrderPackage.power = distance / myObjectStats.shipMaxSpeed * (submergedStatus == SubmergedStatusType.Submerged ? 2f : 1f);
       // Reverse power fills the bottom quarter: power -0.5 maps to 0 and power 0 to 0.25.
-      HUDManager.Instance.UpdatePowerBarSlider(0.25f + (float)(ObscuredFloat)Singleton<BattleManager>.Instance.currentOrderPackage.power * 2f * 0.25f);
+      HUDManager.Instance.UpdatePowerBarSlider(0.25f + (float)Singleton<BattleManager>.Instance.currentOrderPackage.power * 2f * 0.25f);
     }
   }
   
@@ -220,7 +220,7 @@ public class TankManager : ObjectManager
     {
       case ObjectModeType.Move:
         float turnDegrees = 0f;		// How much the ship turns
-        float distance = (float)order.power * (ObscuredInt)myObjectStats.shipMaxSpeed; // How far the ship moves
+        float distance = (float)order.power * myObjectStats.shipMaxSpeed; // How far the ship moves
 
         if (submergedStatus == SubmergedStatusType.Submerged)         // Submerged subs move slower
 				{
@@ -233,15 +233,15 @@ public class TankManager : ObjectManager
         {
           turnDegrees = 0f;
         }          
-        else if ((float)(ObscuredFloat)order.angle > 180)              // Determines which direction to make the movement in, and how much to rotate, depending on the angle
+        else if ((float)order.angle > 180)              // Determines which direction to make the movement in, and how much to rotate, depending on the angle
         {
           // The turn is negative for angles above 180. For example, an angle of 350 turns -10
           // degrees.
-          turnDegrees = Mathf.Clamp(360 - (float)(ObscuredFloat)order.angle, 0, (ObscuredInt)(myObjectStats.shipTurningRadius / 2)) * -1;
+          turnDegrees = Mathf.Clamp(360 - (float)order.angle, 0, (ObscuredInt)(myObjectStats.shipTurningRadius / 2)) * -1;
         }
         else
         {
-          turnDegrees = Mathf.Clamp((float)(ObscuredFloat)order.angle, 0, (ObscuredInt)(myObjectStats.shipTurningRadius / 2));
+          turnDegrees = Mathf.Clamp((float)order.angle, 0, (ObscuredInt)(myObjectStats.shipTurningRadius / 2));
         }
 
         RaycastHit hitInfo;                                // Collision detection along the direction of travel.  We don't want to move into the landmass.
@@ -299,7 +299,7 @@ public class TankManager : ObjectManager
         // Short moves are sped up to at least 50 and long ones capped at 200 before the game speed
         // is applied. A distance of 40 gives 80.
         moveSpeed = Mathf.Clamp(distance * 2, 50, 200) * SingletonPersistent<Globals>.Instance.gameSpeed;  // Makes sure the move speed is clamped.
-        iTween.MoveBy(base.gameObject, iTween.Hash("amount", new Vector3(0, 0, distance * SingletonPersistent<Globals>.Instance.distanceMultiplier), // This is the main move statement
+        iTween.MoveBy(gameObject, iTween.Hash("amount", new Vector3(0, 0, distance * SingletonPersistent<Globals>.Instance.distanceMultiplier), // This is the main move statement
                   "speed", moveSpeed, "easetype", "easeInOutQuad",
                   "onupdate", "UpdateMove", "oncomplete", "EndMove"));
 
@@ -321,7 +321,7 @@ public class TankManager : ObjectManager
           // move.
           float rotateTime = Mathf.Abs(distance * SingletonPersistent<Globals>.Instance.distanceMultiplier) / moveSpeed; // How long the rotation alone takes
 
-          iTween.RotateAdd(base.gameObject, iTween.Hash("y", turnDegrees, // This is the main turn statement
+          iTween.RotateAdd(gameObject, iTween.Hash("y", turnDegrees, // This is the main turn statement
                     "time", rotateTime, "easetype", "easeInOutQuad", "oncomplete", "FixZPosition"));
         }
 
@@ -353,9 +353,7 @@ public class TankManager : ObjectManager
 
   public override GameObject TurretSelected(int turretIndex)
   {
-    GameObject turretObject = base.TurretSelected(turretIndex);
-
-    return turretObject;
+    return base.TurretSelected(turretIndex);
   }
 
   /// <summary>
@@ -493,7 +491,7 @@ public class TankManager : ObjectManager
 
     // Damage scales with power, up to a quarter of max hull HP at full power. Power 0.5 on 400 HP
     // gives 50. Reverse power deals the same damage as forward power.
-    int collisionDamage = (int)(Mathf.Abs((float)Singleton<BattleManager>.Instance.currentOrderPackage.power) * ((ObscuredInt)myObjectStats.objectMaxHullHP / 4));		// 1/4 damage, but is affected by speed
+    int collisionDamage = (int)(Mathf.Abs((float)Singleton<BattleManager>.Instance.currentOrderPackage.power) * (myObjectStats.objectMaxHullHP / 4));		// 1/4 damage, but is affected by speed
 
     bool shakeCamera = true;
 
@@ -505,7 +503,7 @@ public class TankManager : ObjectManager
 
     if (other.CompareTag("Island"))
     {
-      damage.damagePosition = base.collider.ClosestPointOnBounds(other.transform.position);
+      damage.damagePosition = collider.ClosestPointOnBounds(other.transform.position);
       damage.damageObject = this.gameObject;
       
       Singleton<BattleManager>.Instance.SendDamage(damage);
@@ -566,7 +564,7 @@ public class TankManager : ObjectManager
   {
     // The damage amount doubles as the side length of the cube around the hit point; any component
     // inside it can be chosen.
-    Bounds testBounds = new Bounds((Vector3)position, new Vector3((int)damage, (int)damage, (int)damage));
+    Bounds testBounds = new Bounds(position, new Vector3((int)damage, (int)damage, (int)damage));
 
     BetterList<Transform> affectedComponents = new BetterList<Transform>();
 

@@ -93,7 +93,7 @@ namespace Foundation
 		}
 
 		[Subscribe]
-		public void OnLevelLoad(LevelLoading rpc)
+		public void OnLevelLoad(LevelLoading m)
 		{
 			IsLoading = true;
 		}

@@ -15,7 +15,7 @@ namespace Foundation
 		// MAIN SETTINGS
 		private string _language;
 		private GraphicsQuality _quality;
-		private bool _ismobile;
+		private bool _isMobile;
 		private bool _fowEffect;
 		private WaterQuality _waterQuality;
 		private float _music;
@@ -61,16 +61,16 @@ namespace Foundation
 		{
 			get
 			{
-				return this._ismobile;
+				return this._isMobile;
 			}
 
 			set
 			{
-				if (_ismobile == value)
+				if (_isMobile == value)
 				{
 					return;
 				}
-				_ismobile = value;
+				_isMobile = value;
 				this.NotifyProperty("IsMobile", value);
 			}
 		}

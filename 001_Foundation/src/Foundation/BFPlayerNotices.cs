@@ -33,12 +33,12 @@ namespace Foundation
 		[Mvvm.Subscribe]
 		public void OnProfileAdded(PlayerAdded m)
 		{
-			var Player = m.Player;
+			var player = m.Player;
 
-			if (Player == null || Player.IsSelf)
+			if (player == null || player.IsSelf)
 				return;
 
-			Notice.Custom(string.Format("[{0}]{1}[-]", Notice.EncodeColor(ConnectColor), string.Format(ConnectedText, Player.UserName)));
+			Notice.Custom(string.Format("[{0}]{1}[-]", Notice.EncodeColor(ConnectColor), string.Format(ConnectedText, player.UserName)));
 
 			if (ConnectedClip)
 			{
@@ -55,12 +55,12 @@ namespace Foundation
 		[Mvvm.Subscribe]
 		public void OnProfileRemoved(PlayerRemoved m)
 		{
-			var Player = m.Player;
+			var player = m.Player;
 
-			if (Player == null || Player.IsSelf)
+			if (player == null || player.IsSelf)
 				return;
 
-			Notice.Custom(string.Format("[{0}]{1}[-]", Notice.EncodeColor(DisconnectColor), string.Format(DiconnectedText, Player.UserName)));
+			Notice.Custom(string.Format("[{0}]{1}[-]", Notice.EncodeColor(DisconnectColor), string.Format(DiconnectedText, player.UserName)));
 
 			if (DisconnectedClip)
 			{

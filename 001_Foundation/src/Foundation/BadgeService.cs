@@ -36,12 +36,12 @@ namespace Foundation
         /// needs 0 prestige.
         /// </summary>
         [SerializeField]
-        public BadgeService.RankInfo[] Ranks = new BadgeService.RankInfo[] 
+        public RankInfo[] Ranks = new RankInfo[] 
             {
-                new BadgeService.RankInfo{ Name = "Bronze" },
-                new BadgeService.RankInfo{ Id = 1, Name = "Silver", Prestige = 200}, 
-                new BadgeService.RankInfo{ Id = 2, Name = "Gold", Prestige = 500}, 
-                new BadgeService.RankInfo{ Id = 3, Name = "Masters", Prestige = 1000}
+                new RankInfo{ Name = "Bronze" },
+                new RankInfo{ Id = 1, Name = "Silver", Prestige = 200}, 
+                new RankInfo{ Id = 2, Name = "Gold", Prestige = 500}, 
+                new RankInfo{ Id = 3, Name = "Masters", Prestige = 1000}
             };
 
 		/// <summary>
@@ -53,7 +53,7 @@ namespace Foundation
         /// </summary>
         /// <param name="rankId"></param>
         /// <returns></returns>
-        private BadgeService.RankInfo GetRank(int rankId)
+        private RankInfo GetRank(int rankId)
         {
             // Returns null when no rank has this id.
             return Ranks.FirstOrDefault(o => o.Id == rankId);
@@ -69,14 +69,14 @@ namespace Foundation
             // Picks the highest threshold not above points; e.g. 600 points gives Gold (500).
             // Points below every threshold fall back to index 0.
             int id = 0;
-            int lowestPrestige = 0;
+            int highestPrestige = 0;
             for (int i = 0; i < Ranks.Length; i++)
             {
                 if (Ranks[i].Prestige <= points &&
-                    Ranks[i].Prestige >= lowestPrestige)
+                    Ranks[i].Prestige >= highestPrestige)
                 {
                     id = i;
-                    lowestPrestige = Ranks[i].Prestige;                    
+                    highestPrestige = Ranks[i].Prestige;                    
                 }
             }
 

@@ -37,7 +37,7 @@ namespace Foundation
                 // Each entry is used as a regex pattern, case-insensitive; the match is replaced
                 // by the entry's first letter and asterisks.
                 var safeWordRegex = new Regex(word, RegexOptions.IgnoreCase);
-                text = safeWordRegex.Replace(text, ToAstrisk(word));
+                text = safeWordRegex.Replace(text, ToAsterisk(word));
             }
 
             return text;
@@ -74,7 +74,7 @@ namespace Foundation
             return true;
         }
 
-        private string ToAstrisk(string word)
+        private string ToAsterisk(string word)
         {
             // Keeps the first character and masks the rest; e.g. a 4-letter word becomes its first
             // letter and "***".

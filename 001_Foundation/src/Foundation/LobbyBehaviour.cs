@@ -91,11 +91,11 @@ namespace Foundation
         /// <summary>
         /// Tells the bindings of this object that a member changed.
         /// </summary>
-        protected void NotifyProperty(string memberName, object paramater)
+        protected void NotifyProperty(string memberName, object value)
         {
             if (OnBindingMessage != null)
             {
-                OnBindingMessage(new BindingMessage(memberName, paramater));
+                OnBindingMessage(new BindingMessage(memberName, value));
             }
         }
 

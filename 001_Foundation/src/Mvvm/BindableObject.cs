@@ -10,11 +10,11 @@ namespace Mvvm
     {
         public event Action<BindingMessage> OnBindingMessage;
 
-        protected void NotifyProperty(string memberName, object paramater)
+        protected void NotifyProperty(string memberName, object value)
         {
             if (OnBindingMessage != null)
             {
-                OnBindingMessage(new BindingMessage(memberName, paramater));
+                OnBindingMessage(new BindingMessage(memberName, value));
             }
         }
     }

@@ -64,7 +64,7 @@ namespace Foundation.Web
 				CaptainStats cstat = new CaptainStats
 				{
 					faction = ToFactionType(vals[0]),
-					captainExperience = (ObscuredInt) int.Parse(vals[1]),
+					captainExperience = int.Parse(vals[1]),
 					captainName = vals[2],
 					availableForSingleBattles = availableForSingleBattles
 				};
