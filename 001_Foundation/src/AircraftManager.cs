@@ -40,7 +40,7 @@ public class AircraftManager : MonoBehaviour {
 	private ObscuredFloat flakExplosionTimer = 0.0f;
 	private ObscuredFloat flakExplosionInterval = 0.0f;
 	
-	private ObscuredFloat[] shellOffestX;
+	private ObscuredFloat[] shellOffsetX;
 	private ObscuredFloat[] shellOffsetZ;
 	private ObscuredFloat[] shellDamageModifiers;
 	
@@ -281,7 +281,7 @@ public class AircraftManager : MonoBehaviour {
 		
 		float moveAmount = 0f;
 		float speed = 100f;
-		string endString = "UpdateAirstrike";
+		string updateFunction = "UpdateAirstrike";
 		string finishedFunction = "RemoveAircraft";
 		GameObject[] pathArray = airstrikePaths;
 		if( airstrikeSuccessful ){			
@@ -298,7 +298,7 @@ public class AircraftManager : MonoBehaviour {
 		}
 		else{
 			if( airAttackBomberHP <= 0 ){
-				moveAmount = 600 + 0;
+				moveAmount = 600;
 				finishedFunction = "RemoveAircraft";
 				pathArray = airstrikeFailedDestroyedPaths;
 			}
@@ -313,7 +313,7 @@ public class AircraftManager : MonoBehaviour {
 		// finalStrike is always true here, so the multi-plane branch below always runs.
 		if( finalStrike == false ){		
 			// Spawn and Move the Bomber forward at the appropriate speed
-			iTween.MoveBy(gameObject, iTween.Hash("z", moveAmount, "delay", 0.5f, "speed", speed, "easetype", "linear", "onupdate", endString, "onupdatetarget", gameObject, "oncomplete", finishedFunction, "oncompletetarget", gameObject ));
+			iTween.MoveBy(gameObject, iTween.Hash("z", moveAmount, "delay", 0.5f, "speed", speed, "easetype", "linear", "onupdate", updateFunction, "onupdatetarget", gameObject, "oncomplete", finishedFunction, "oncompletetarget", gameObject ));
 		}
 		else{
 			// Set double strike by spawning two bombers
@@ -323,7 +323,7 @@ public class AircraftManager : MonoBehaviour {
 				for( int k=0; k<planeArray.Length; k++ ){					
 					// Only the model whose index matches the current player's faction is shown;
 					// null slots are skipped.
-					if( k == (int)SingletonPersistent<Globals>.Instance.playerList[ (int)BattleManager.Instance.currentPlayerIndex ].playerFaction ){
+					if( k == (int)SingletonPersistent<Globals>.Instance.playerList[ BattleManager.Instance.currentPlayerIndex ].playerFaction ){
 						if( planeArray[ k ] != null ){
 							planeArray[ k ].SetActive( true );
 						}
@@ -376,7 +376,7 @@ public class AircraftManager : MonoBehaviour {
 			aaTargetPlane = planePaths[0].plane;
 			
 			// Spawn and Move the Bomber forward at the appropriate speed
-			iTween.MoveBy(gameObject, iTween.Hash("z", moveAmount, "delay", 0.2f, "speed", speed, "easetype", "linear", "onupdate", endString, "onupdatetarget", gameObject, "oncomplete", finishedFunction, "oncompletetarget", gameObject ));
+			iTween.MoveBy(gameObject, iTween.Hash("z", moveAmount, "delay", 0.2f, "speed", speed, "easetype", "linear", "onupdate", updateFunction, "onupdatetarget", gameObject, "oncomplete", finishedFunction, "oncompletetarget", gameObject ));
 		}
 			
 		// Fire the AA!

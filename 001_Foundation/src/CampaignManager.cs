@@ -543,7 +543,7 @@ public class CampaignManager : MonoBehaviour
         int income = Globals.campaignMap.Where(t => t.territoryOwnerIndex == current).Sum(t => t.territoryPrestigeValue);
         if (player.playerType == OwnerType.AI)
         {
-            income = (int)(income * (float)Globals.difficultyAICampaignPrestigeModifier[(int)Globals.difficulty]);
+            income = (int)(income * Globals.difficultyAICampaignPrestigeModifier[(int)Globals.difficulty]);
         }
         player.playerPrestigePoints += income;
         player.playerCampaignTotalPrestige += income;

@@ -303,8 +303,8 @@ public class FleetSetupUIManager : MonoBehaviour {
 	public void AddFlightButtons(FlightStats[] flights){
 		for (int i = 0; i <flights.Length; i++){
 			GameObject turretButton = NGUITools.AddChild(turretSelectorAnchor.gameObject, turretButtonPrefab);
-			ComponentStats fly = flights[i];
-			turretButton.transform.localPosition = new Vector3(fly.componentSelectorPosition.x, fly.componentSelectorPosition.y, turretButton.transform.localPosition.z);
+			ComponentStats flight = flights[i];
+			turretButton.transform.localPosition = new Vector3(flight.componentSelectorPosition.x, flight.componentSelectorPosition.y, turretButton.transform.localPosition.z);
 			// Flight buttons share turretButtonList with turret buttons but are named from zero
 			// again, so a name is a flight index, not a list position, when both sets are present.
 			turretButton.name = i.ToString();

@@ -116,7 +116,7 @@ public class HUDManager : MonoBehaviour
 
     private static PlayerStats Owner(ObjectManager manager)
     {
-        return SingletonPersistent<Globals>.Instance.playerList[(int)manager.myObjectStats.objectOwnerIndex];
+        return SingletonPersistent<Globals>.Instance.playerList[manager.myObjectStats.objectOwnerIndex];
     }
 
     /// <summary>Name, owner, class and hull, e.g. "Yamato (JP) - Battleship - Hull: 300/400".</summary>
@@ -303,15 +303,15 @@ public class HUDManager : MonoBehaviour
 
     public void AddTurretButtons(TurretManager[] turrets)
     {
-        string text = string.Join("\n", turrets.Select((t, i) => i + ". " + Get("turret" + t.myTurretStats.turretClass) + " (" + ((int)t.myTurretStats.turretOrientation == 0 ? "Fore" : t.myTurretStats.turretOrientation.ToString()) + ", " + Get("statsRange") + " " + t.myTurretStats.turretRange + "): "
+        string text = string.Join("\n", turrets.Select((t, i) => i + ". " + Get("turret" + t.myTurretStats.turretClass) + " (" + (t.myTurretStats.turretOrientation == TurretOrientationType.Fore ? "Fore" : t.myTurretStats.turretOrientation.ToString()) + ", " + Get("statsRange") + " " + t.myTurretStats.turretRange + "): "
             + (t.myTurretStats.componentStatus == ComponentStatus.Destroyed ? Get("damageDestroyed") : t.turretHasFired ? "reloading" : "ready")));
         Say("TurretButtons", LocalTurn && turrets.Length > 0, text);
     }
 
-    public void AddFlightButtons(FlightManager[] flights, bool flag)
+    public void AddFlightButtons(FlightManager[] flights, bool canLaunch)
     {
         string text = string.Join("\n", flights.Select((f, i) => i + ". " + Get("componentFlight") + " " + (f.myFlightStats != null ? f.myFlightStats.flightClass.ToString() : string.Empty) + ": "
-            + (f.myComponentStats.componentStatus == ComponentStatus.Destroyed ? Get("damageDestroyed") : flag && f.myFlightStatus == FlightStatus.Ready ? "ready" : "not available")));
+            + (f.myComponentStats.componentStatus == ComponentStatus.Destroyed ? Get("damageDestroyed") : canLaunch && f.myFlightStatus == FlightStatus.Ready ? "ready" : "not available")));
         Say("FlightButtons", LocalTurn && flights.Length > 0, text);
     }
 

@@ -86,11 +86,11 @@ public class ObjectHUD : MonoBehaviour
             if (isHidden || !isEnabled) { return; }
 
             currentPosition = gameCamera.WorldToViewportPoint(target.position);
-            // Despite the name, this is true only when the target is in front of the camera and
+            // True only when the target is in front of the camera and
             // inside the 0..1 viewport on both axes; false drives the edge arrow.
-            bool behindCamera = (currentPosition.z > 0) && (currentPosition.x > 0) && (currentPosition.x < 1) && (currentPosition.y > 0) && (currentPosition.y < 1);
-            if (isVisible != behindCamera)
-            { isVisible = behindCamera; }
+            bool onScreen = (currentPosition.z > 0) && (currentPosition.x > 0) && (currentPosition.x < 1) && (currentPosition.y > 0) && (currentPosition.y < 1);
+            if (isVisible != onScreen)
+            { isVisible = onScreen; }
             if (isVisible == false)
             {
                 // show outside arrow
@@ -222,7 +222,7 @@ public class ObjectHUD : MonoBehaviour
             { flightsPerTurnValueLabel.text = stats.objectFlightsPerTurnLimit.ToString(); }
             else { flightsPerTurnValueLabel.text = "NA"; }
             if (stats.canDetectSubs)
-            { sonarRangeValueLabel.text = SingletonPersistent<Globals>.Instance.subDetectionRadius[2].ToString(); }
+            { sonarRangeValueLabel.text = SingletonPersistent<Globals>.Instance.subDetectionRadius[(int)SubmergedStatusType.Submerged].ToString(); }
             else { sonarRangeValueLabel.text = "NA"; }
             if (stats.objectHasCaptain == true)
             {

@@ -91,14 +91,14 @@ public class ObjectManager : MonoBehaviour
 
 	protected virtual void Start()
 	{
-		float x = 2f;
+		float innerRange = 2f;
 		if (this.myObjectStats.objectType == ObjectType.Airfield || this.myObjectStats.objectType == ObjectType.Artillery)
 		{
-			x = 50f;
+			innerRange = 50f;
 		}
-		// x is the revealer's inner range; airfields and artillery get 50 instead of 2, and the
+		// innerRange is the revealer's inner range; airfields and artillery get 50 instead of 2, and the
 		// outer range is the unit's view range.
-		this.myFOWRevealer.range = new Vector2(x, (float)this.myObjectStats.objectViewRange);
+		this.myFOWRevealer.range = new Vector2(innerRange, this.myObjectStats.objectViewRange);
 		this.myTurrets = base.GetComponentsInChildren<TurretManager>();
 		this.myFlights = base.GetComponentsInChildren<FlightManager>();
 		this.myAAGuns = new ParticleSystem[this.aaGunPositions.Length];
@@ -176,8 +176,7 @@ public class ObjectManager : MonoBehaviour
 
 	private void DebugShowIndex()
 	{
-		UILabel nameLabel = this.myHUD.nameLabel;
-		nameLabel.text = nameLabel.text + " " + this.myObjectStats.objectIndex.ToString();
+		this.myHUD.nameLabel.text += " " + this.myObjectStats.objectIndex.ToString();
 	}
 
 	private void CameraZooming(float multiplier, float zoomLevel)
@@ -284,30 +283,30 @@ public class ObjectManager : MonoBehaviour
 		int mask = 1 << SingletonPersistent<Globals>.Instance.layerObject;
 		// The radius table is indexed by the submerged status value, so it needs one entry for
 		// each SubmergedStatusType.
-		float radius = (float)SingletonPersistent<Globals>.Instance.subDetectionRadius[(int)this.submergedStatus];
-		Collider[] array = Physics.OverlapSphere(this.myTransform.position, radius, mask);
-		bool flag = false;
-		if (array.Length > 0)
+		float radius = SingletonPersistent<Globals>.Instance.subDetectionRadius[(int)this.submergedStatus];
+		Collider[] colliders = Physics.OverlapSphere(this.myTransform.position, radius, mask);
+		bool detected = false;
+		if (colliders.Length > 0)
 		{
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < colliders.Length; i++)
 			{
 				// Colliders belonging to this unit's own hierarchy are skipped so a sub never
 				// detects itself.
-				if (array[i].CompareTag("Ship") && array[i].transform.root != this.myTransform)
+				if (colliders[i].CompareTag("Ship") && colliders[i].transform.root != this.myTransform)
 				{
-					ObjectManager component = array[i].transform.root.GetComponent<ObjectManager>();
-					if (component != null)
+					ObjectManager otherUnit = colliders[i].transform.root.GetComponent<ObjectManager>();
+					if (otherUnit != null)
 					{
-						if (SingletonPersistent<Globals>.Instance.playerList[(int)component.myObjectStats.objectOwnerIndex].playerTeam != SingletonPersistent<Globals>.Instance.playerList[(int)this.myObjectStats.objectOwnerIndex].playerTeam)
+						if (SingletonPersistent<Globals>.Instance.playerList[(int)otherUnit.myObjectStats.objectOwnerIndex].playerTeam != SingletonPersistent<Globals>.Instance.playerList[(int)this.myObjectStats.objectOwnerIndex].playerTeam)
 						{
-							if (component.myObjectStats.canDetectSubs)
+							if (otherUnit.myObjectStats.canDetectSubs)
 							{
-								flag = true;
+								detected = true;
 								break;
 							}
 							if (this.submergedStatus == SubmergedStatusType.Periscope || this.submergedStatus == SubmergedStatusType.Surfaced)
 							{
-								flag = true;
+								detected = true;
 								break;
 							}
 						}
@@ -316,8 +315,8 @@ public class ObjectManager : MonoBehaviour
 			}
 		}
 		// The HUD detected marker is updated on every check, whether the result is true or false.
-		this.myHUD.ChangeDetected(flag);
-		return flag;
+		this.myHUD.ChangeDetected(detected);
+		return detected;
 	}
 
 	private void MissionStart()
@@ -419,16 +418,16 @@ public class ObjectManager : MonoBehaviour
 		// that can no longer move and either cannot fire or has already fired a turret.
 		if (SingletonPersistent<Globals>.Instance.saveEndTurnMessage == 0 && Singleton<BattleManager>.Instance.isLocalPlayersTurn && !this.mySelectionPackage.availableModes.Contains(ObjectModeType.Move))
 		{
-			bool flag = false;
+			bool anyTurretFired = false;
 			for (int i = 0; i < this.myTurrets.Length; i++)
 			{
 				if (this.myTurrets[i].turretHasFired)
 				{
-					flag = true;
+					anyTurretFired = true;
 					break;
 				}
 			}
-			if (!this.mySelectionPackage.availableModes.Contains(ObjectModeType.Fire) || flag)
+			if (!this.mySelectionPackage.availableModes.Contains(ObjectModeType.Fire) || anyTurretFired)
 			{
 				SingletonPersistent<Globals>.Instance.saveEndTurnMessage = 1;
 				PlayerPrefs.SetInt("endTurnMessage", 1);
@@ -503,23 +502,23 @@ public class ObjectManager : MonoBehaviour
 		}
 		this.myHUD.ChangeEnabled(false);
 		HUDManager.Instance.AddTurretButtons(this.myTurrets);
-		bool flag = false;
+		bool canLaunch = false;
 		// Flights can launch only while under the per-turn limit and with a working flight deck,
 		// or when the unit has no flight deck component.
 		if (this.objectFlightsLaunched < this.myObjectStats.objectFlightsPerTurnLimit)
 		{
 			if (this.flightDeckComponent == null)
 			{
-				flag = true;
+				canLaunch = true;
 			}
 			else if (this.flightDeckComponent != null && this.flightDeckComponent.myComponentStats.componentStatus == ComponentStatus.Functional)
 			{
-				flag = true;
+				canLaunch = true;
 			}
 		}
 		if (this.myFlights.Length > 0)
 		{
-			HUDManager.Instance.AddFlightButtons(this.myFlights, flag);
+			HUDManager.Instance.AddFlightButtons(this.myFlights, canLaunch);
 		}
 	}
 
@@ -574,8 +573,8 @@ public class ObjectManager : MonoBehaviour
 			return null;
 		}
 		Singleton<BattleManager>.Instance.currentOrderPackage.angle = this.myTurrets[turretIndex].myTransform.localEulerAngles.y;
-		Singleton<BattleManager>.Instance.currentObjectAvailableArc = (float)this.myTurrets[turretIndex].myTurretStats.turretFiringArc;
-		Singleton<BattleManager>.Instance.currentObjectDefaultRotation = (float)this.myTurrets[turretIndex].myTurretStats.turretDefaultRotation;
+		Singleton<BattleManager>.Instance.currentObjectAvailableArc = this.myTurrets[turretIndex].myTurretStats.turretFiringArc;
+		Singleton<BattleManager>.Instance.currentObjectDefaultRotation = this.myTurrets[turretIndex].myTurretStats.turretDefaultRotation;
 		return this.myTurrets[turretIndex].gameObject;
 	}
 
@@ -659,7 +658,7 @@ public class ObjectManager : MonoBehaviour
 		}
 		// The copy carries only angle, power and mode, so turrets never act on the shared current
 		// order package.
-		OrderPackage value = new OrderPackage
+		OrderPackage turretOrder = new OrderPackage
 		{
 			angle = order.angle,
 			power = order.power,
@@ -669,12 +668,12 @@ public class ObjectManager : MonoBehaviour
 		{
 			for (int i = 0; i < this.myTurrets.Length; i++)
 			{
-				this.myTurrets[i].SendMessage("FireTurret", value);
+				this.myTurrets[i].SendMessage("FireTurret", turretOrder);
 			}
 		}
 		else
 		{
-			Singleton<BattleManager>.Instance.currentSelectedTurret.SendMessage("FireTurret", value);
+			Singleton<BattleManager>.Instance.currentSelectedTurret.SendMessage("FireTurret", turretOrder);
 		}
 	}
 
@@ -708,9 +707,9 @@ public class ObjectManager : MonoBehaviour
 		if (damageAmount > 0)
 		{
 			this.myObjectStats.objectCurrentHullHP -= (int)damageAmount;
-			ObscuredFloat obscuredFloat = (float)this.myObjectStats.objectCurrentHullHP / (float)this.myObjectStats.objectMaxHullHP;
-			this.myHUD.UpdateHP(obscuredFloat);
-			HUDManager.Instance.UpdateObjectOrderListHealthBar(this.myObjectStats.objectIndex, obscuredFloat);
+			ObscuredFloat hpFraction = (float)this.myObjectStats.objectCurrentHullHP / (float)this.myObjectStats.objectMaxHullHP;
+			this.myHUD.UpdateHP(hpFraction);
+			HUDManager.Instance.UpdateObjectOrderListHealthBar(this.myObjectStats.objectIndex, hpFraction);
 			Singleton<BattleManager>.Instance.damageTakenByPlayer[(int)this.myObjectStats.objectOwnerIndex] += (int)damageAmount;
 		}
 		// System damage is only applied to units that survive the hit.
@@ -735,9 +734,9 @@ public class ObjectManager : MonoBehaviour
 		}
 		// Repair is capped at max hull HP; e.g. 90 + 25 with a max of 100 gives 100.
 		this.myObjectStats.objectCurrentHullHP = Mathf.Min((int)this.myObjectStats.objectCurrentHullHP + (int)repairValue, (int)this.myObjectStats.objectMaxHullHP);
-		float num = (float)this.myObjectStats.objectCurrentHullHP / (float)this.myObjectStats.objectMaxHullHP;
-		this.myHUD.UpdateHP(num);
-		HUDManager.Instance.UpdateObjectOrderListHealthBar(this.myObjectStats.objectIndex, num);
+		float hpFraction = (float)this.myObjectStats.objectCurrentHullHP / (float)this.myObjectStats.objectMaxHullHP;
+		this.myHUD.UpdateHP(hpFraction);
+		HUDManager.Instance.UpdateObjectOrderListHealthBar(this.myObjectStats.objectIndex, hpFraction);
 	}
 
 	public virtual void ReceiveSabotage()
@@ -774,9 +773,7 @@ public class ObjectManager : MonoBehaviour
 			// current player's turn; e.g. a value of 300 with a divider of 10 gives 30 points.
 			if (this.myObjectStats.objectOwnerIndex != Singleton<BattleManager>.Instance.currentPlayerIndex)
 			{
-				ObscuredInt[] array = Singleton<BattleManager>.Instance.prestigePointsEarnedByPlayer;
-				int playerIndex = (int)Singleton<BattleManager>.Instance.currentPlayerIndex;
-				array[playerIndex] += this.myObjectStats.objectPrestigeValue / SingletonPersistent<Globals>.Instance.prestigeValueDivider;
+				Singleton<BattleManager>.Instance.prestigePointsEarnedByPlayer[(int)Singleton<BattleManager>.Instance.currentPlayerIndex] += this.myObjectStats.objectPrestigeValue / SingletonPersistent<Globals>.Instance.prestigeValueDivider;
 				HUDManager.Instance.UpdatePrestigePoints();
 				if (this.myObjectStats.objectType == ObjectType.Ship && Singleton<BattleManager>.Instance.isLocalPlayersTurn)
 				{
@@ -794,12 +791,12 @@ public class ObjectManager : MonoBehaviour
 			this.CustomDestroyedBehavior();
 			// Waits 1 s, or 3 s for ships, before checking for battle end so the destruction can
 			// play out first.
-			float num = 1f;
+			float deathCheckDelay = 1f;
 			if (this.myObjectStats.objectType == ObjectType.Ship)
 			{
-				num = 3f;
+				deathCheckDelay = 3f;
 			}
-			base.Invoke("DelayedDeathCheck", num);
+			base.Invoke("DelayedDeathCheck", deathCheckDelay);
 			return true;
 		}
 		return false;

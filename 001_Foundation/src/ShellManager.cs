@@ -16,7 +16,7 @@ public class ShellManager : MonoBehaviour
 	private Transform myTransform;
 	
 	private ObscuredFloat spreadRange = 0f;
-	private ObscuredFloat shellOffestX;
+	private ObscuredFloat shellOffsetX;
 	private ObscuredFloat shellOffsetZ;
 	private ObscuredFloat shellDamageModifier;
 	
@@ -83,7 +83,7 @@ public class ShellManager : MonoBehaviour
 			if(followThisShell)
 			{
 				// Offsets are 2D; y maps onto world Z, and both are halved.
-				shellOffestX = Singleton<BattleManager>.Instance.currentOrderPackage.shellOffsets[shellID].x / 2f;
+				shellOffsetX = Singleton<BattleManager>.Instance.currentOrderPackage.shellOffsets[shellID].x / 2f;
 				shellOffsetZ = Singleton<BattleManager>.Instance.currentOrderPackage.shellOffsets[shellID].y / 2f;
 			}
 			else
@@ -96,18 +96,18 @@ public class ShellManager : MonoBehaviour
 					nextShell = 0;
 				}
 				
-				shellOffestX = Singleton<BattleManager>.Instance.currentOrderPackage.shellOffsets[nextShell].x / 2f;
+				shellOffsetX = Singleton<BattleManager>.Instance.currentOrderPackage.shellOffsets[nextShell].x / 2f;
 				shellOffsetZ = Singleton<BattleManager>.Instance.currentOrderPackage.shellOffsets[nextShell].y / 2f;
 			}
 		}
 		else
 		{
-			shellOffestX = 0f;
+			shellOffsetX = 0f;
 			shellOffsetZ = 0f;
 		}
 
 		Vector3 shellTarget = myTransform.position + myTransform.forward * fireDistance;
-		shellTarget = new Vector3(shellTarget.x + shellOffestX, shellTarget.y, shellTarget.z + shellOffsetZ);
+		shellTarget = new Vector3(shellTarget.x + shellOffsetX, shellTarget.y, shellTarget.z + shellOffsetZ);
 		
 		string tweenType = "";
 		
@@ -218,7 +218,7 @@ public class ShellManager : MonoBehaviour
 		bool hitShip = false;
 		bool hitCloseShip = false;
 		bool hitIsland = false;
-		Collider hitShipCollider = null;
+		Collider hitCollider = null;
 		
 		ObscuredFloat explosionRadius = firingTurretStats.turretExplosionRadius;
 		// AI shots get a smaller blast; on Easy, human shots get a larger one.
@@ -242,19 +242,19 @@ public class ShellManager : MonoBehaviour
 			{
 				hitShip = true;
 				hitIsland = false;
-				hitShipCollider = col;
+				hitCollider = col;
 				break;
 			}
 			else if(col.CompareTag("Island"))
 			{
 				hitIsland = true;
-				hitShipCollider = col;
+				hitCollider = col;
 			}
 			
 		}
 		
 		// Falls back to the trigger collider when nothing lies in the direct range.
-		if(hitShipCollider == null)
+		if(hitCollider == null)
 		{
 			if(collidedObject != null)
 			{
@@ -262,12 +262,12 @@ public class ShellManager : MonoBehaviour
 				{
 					hitShip = true;
 					hitIsland = false;
-					hitShipCollider = collidedObject;
+					hitCollider = collidedObject;
 				}
 				else if(collidedObject.CompareTag("Island"))
 				{
 					hitIsland = true;
-					hitShipCollider = collidedObject;
+					hitCollider = collidedObject;
 				}
 			}
 		}
@@ -281,7 +281,7 @@ public class ShellManager : MonoBehaviour
 				{
 					hitCloseShip = true;
 					hitIsland = false;
-					hitShipCollider = col;
+					hitCollider = col;
 				}
 			}
 		}
@@ -289,7 +289,7 @@ public class ShellManager : MonoBehaviour
 		if(hitShip || hitCloseShip)
 		{
 			//check for damaging own ship
-			if(hitShipCollider.transform.root.gameObject != Singleton<BattleManager>.Instance.currentSelectedObject)
+			if(hitCollider.transform.root.gameObject != Singleton<BattleManager>.Instance.currentSelectedObject)
 			{
 				spawned = true;
 				ObscuredInt shellDamage = 0;
@@ -319,7 +319,7 @@ public class ShellManager : MonoBehaviour
 					{
 						//turn off AI control and zero in for this ship
 						AIControlManager.Instance.zeroedIn = true;
-						Singleton<BattleManager>.Instance.currentSelectedObject.GetComponent<ObjectManager>().zeroedInTargetShip = hitShipCollider.transform.root.gameObject;
+						Singleton<BattleManager>.Instance.currentSelectedObject.GetComponent<ObjectManager>().zeroedInTargetShip = hitCollider.transform.root.gameObject;
 					}
 					
 					//reset number of misses for AI
@@ -333,7 +333,7 @@ public class ShellManager : MonoBehaviour
 				dp.damageAmount = shellDamage;
 				dp.damagePosition = myTransform.position;
 				// Island damage uses the collider itself, not its root.
-				dp.damageObject = hitShipCollider.transform.root.gameObject;//use root since we may have hit the child collider
+				dp.damageObject = hitCollider.transform.root.gameObject;//use root since we may have hit the child collider
 				dp.damagedBasicType = BasicType.Objects;
 				dp.allowDamageMessage = true;
 				dp.allowDamageSmoke = true;
@@ -361,7 +361,7 @@ public class ShellManager : MonoBehaviour
 			// Islands take full turret damage, with no random roll or floor.
 			dp.damageAmount = firingTurretStats.turretDamage;
 			dp.damagePosition = myTransform.position;
-			dp.damageObject = hitShipCollider.gameObject;
+			dp.damageObject = hitCollider.gameObject;
 			dp.damagedBasicType = BasicType.Objects;
 			dp.allowDamageMessage = false;
 			dp.allowDamageSmoke = false;

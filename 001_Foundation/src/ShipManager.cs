@@ -213,7 +213,7 @@ public class ShipManager : ObjectManager {
 
 			//process movement here
 			float rotationAmount = 0;
-			float movementAmount = ((float)order.power * myObjectStats.shipMaxSpeed);
+			float movementAmount = order.power * myObjectStats.shipMaxSpeed;
 
 			//divide power if submerged
 			if (submergedStatus == SubmergedStatusType.Submerged)
@@ -606,7 +606,7 @@ public class ShipManager : ObjectManager {
 		if (other.CompareTag("Island")) {
 			
 			//self harm
-			package.damagePosition = (ObscuredVector3)GetComponent<Collider>().ClosestPointOnBounds(other.transform.position);
+			package.damagePosition = GetComponent<Collider>().ClosestPointOnBounds(other.transform.position);
 			package.damageObject = gameObject;
 			
 			//apply damage to this ship
@@ -636,7 +636,7 @@ public class ShipManager : ObjectManager {
 				}				
 			}
 			
-			package.damagePosition = (ObscuredVector3)other.ClosestPointOnBounds(myTransform.position);
+			package.damagePosition = other.ClosestPointOnBounds(myTransform.position);
 			package.damageObject = other.transform.root.gameObject;
 			
 			//apply damage
@@ -713,12 +713,12 @@ public class ShipManager : ObjectManager {
 		if (componentList.size > 0) {
 			// One component inside the box is chosen at random; none in range means no system
 			// damage.
-			int iNumber = Random.Range(0, componentList.size);
+			int hitIndex = Random.Range(0, componentList.size);
 			
 			//build damage package
 			DamagePackage package = new DamagePackage();
 			package.damageAmount = damage;
-			package.damageObject = componentList[iNumber].gameObject;
+			package.damageObject = componentList[hitIndex].gameObject;
 			package.damagedBasicType = BasicType.Components;
 			package.allowDamageMessage = true;
 			package.allowDamageSmoke = true;
@@ -727,7 +727,7 @@ public class ShipManager : ObjectManager {
 			Singleton<BattleManager>.Instance.SendDamage(package);
 			
 			//dual system hit
-			ComponentManager cm = componentList[iNumber].GetComponent<ComponentManager>();
+			ComponentManager cm = componentList[hitIndex].GetComponent<ComponentManager>();
 			switch (cm.myComponentStats.componentType) {
 			case ComponentTypes.Bridge:
 				if (cm.myComponentStats.componentStatus == ComponentStatus.Destroyed) {

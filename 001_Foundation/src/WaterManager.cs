@@ -29,10 +29,10 @@ public class WaterManager : MonoBehaviour
 
 	private void Start()
 	{
-		GameObject gameObject = GameObject.Find("SeaFloor");
-		if (gameObject != null)
+		GameObject seaFloor = GameObject.Find("SeaFloor");
+		if (seaFloor != null)
 		{
-			seaFloorMaterial = gameObject.GetComponent<Renderer>().material;
+			seaFloorMaterial = seaFloor.GetComponent<Renderer>().material;
 		}
 		// Quality 1 picks high-res water and sea floor; any other value falls back to low-res.
 		if (SingletonPersistent<Globals>.Instance.waterQuality == 1)
@@ -45,15 +45,15 @@ public class WaterManager : MonoBehaviour
 			{
 				highResWater.SetActive(true);
 				activeWater = highResWater;
-				Renderer componentInChildren = highResWater.GetComponentInChildren<Renderer>();
-				componentInChildren.castShadows = false;
+				Renderer highResRenderer = highResWater.GetComponentInChildren<Renderer>();
+				highResRenderer.castShadows = false;
 				// sharedMaterial changes the material asset, so every renderer that shares it is
 				// affected.
-				componentInChildren.sharedMaterial.SetColor("_TopColor", waterTopColor);
-				componentInChildren.sharedMaterial.SetInt("_SpecularRatio", specularRatio);
-				componentInChildren.sharedMaterial.SetFloat("_Tiling", waveScale);
+				highResRenderer.sharedMaterial.SetColor("_TopColor", waterTopColor);
+				highResRenderer.sharedMaterial.SetInt("_SpecularRatio", specularRatio);
+				highResRenderer.sharedMaterial.SetFloat("_Tiling", waveScale);
 			}
-			if (gameObject != null)
+			if (seaFloor != null)
 			{
 				seaFloorMaterial.mainTexture = highResSeaFloor;
 			}
@@ -63,11 +63,11 @@ public class WaterManager : MonoBehaviour
 			if (lowResWater != null)
 			{
 				lowResWater.SetActive(true);
-				Renderer componentInChildren2 = lowResWater.GetComponentInChildren<Renderer>();
-				componentInChildren2.castShadows = false;
-				componentInChildren2.sharedMaterial.SetColor("_TopColor", waterTopColor);
-				componentInChildren2.sharedMaterial.SetInt("_SpecularRatio", specularRatio);
-				componentInChildren2.sharedMaterial.SetFloat("_Tiling", waveScale);
+				Renderer lowResRenderer = lowResWater.GetComponentInChildren<Renderer>();
+				lowResRenderer.castShadows = false;
+				lowResRenderer.sharedMaterial.SetColor("_TopColor", waterTopColor);
+				lowResRenderer.sharedMaterial.SetInt("_SpecularRatio", specularRatio);
+				lowResRenderer.sharedMaterial.SetFloat("_Tiling", waveScale);
 				activeWater = lowResWater;
 			}
 			if (highResWater != null)
