@@ -176,13 +176,13 @@ public class CampaignUIManager : MonoBehaviour {
 	
 	public void SelectShip(bool isSelected, int shipIndex){
 		// mark ship as selected and change color on the UI
-		Color disabledColor = new Color(0.33f, 0.33f, 0.33f, 0.5f);
+		Color rowColor = new Color(0.33f, 0.33f, 0.33f, 0.5f);
 
 		if(isSelected){
-			disabledColor = new Color(0f, 1f, 0f, 0.75f);
+			rowColor = new Color(0f, 1f, 0f, 0.75f);
 		}
 
-		fleetMoveSelectionList[shipIndex].transform.Find("Background").GetComponent<UISprite>().color = disabledColor;
+		fleetMoveSelectionList[shipIndex].transform.Find("Background").GetComponent<UISprite>().color = rowColor;
 	}
 	
 	public void NextTurnWindow(bool show){
@@ -209,7 +209,7 @@ public class CampaignUIManager : MonoBehaviour {
 	public GameObject AddTerritoryStats(TerritoryManager manager){
 		// The panel is a child of the shared icon container and is anchored to the territory
 		// object so it follows it on screen. It is also tracked for FleetSetup hiding.
-		GameObject newItem = NGUITools.AddChild(campaignFleetIconContainer, campaignFleetIconPrefab) as GameObject;
+		GameObject newItem = NGUITools.AddChild(campaignFleetIconContainer, campaignFleetIconPrefab);
 		newItem.GetComponent<UIWidget>().SetAnchor(manager.gameObject);
 		UpdateTerritoryStats(manager, newItem);
 		territoryStatsList.Add(newItem);
@@ -318,7 +318,7 @@ public class CampaignUIManager : MonoBehaviour {
 	}
 	
 	private void AddTerritoryObjectListItem(ObjectStats stats){
-		GameObject newItem = NGUITools.AddChild(territoryObjectListGrid.gameObject, territoryObjectItemPrefab) as GameObject;
+		GameObject newItem = NGUITools.AddChild(territoryObjectListGrid.gameObject, territoryObjectItemPrefab);
 		// Zero-padded names keep the grid order equal to the add order, with ships first and then
 		// ground forces.
 		newItem.name = territoryObjectListList.size.ToString("000");
@@ -376,18 +376,18 @@ public class CampaignUIManager : MonoBehaviour {
 				fleetMoveSelectionEngageButtonLabel.text = LocalizationService.Instance.Get("bAttack");
 			}
 			
-			bool showUnknownGrid = false;
+			bool showDestinationGrid = false;
 			
 			// The destination grid is filled only for a move or for an attack on a reconned
 			// territory. Otherwise the enemy-force label is shown in its place, so an attacker who
 			// has not reconned never sees the enemy ships.
 			if(CampaignManager.Instance.currentTerritoryMode == TerritoryModeType.Move || (CampaignManager.Instance.currentTerritoryMode == TerritoryModeType.Attack && CampaignManager.Instance.destinationTerritoryManager.myTerritoryStats.territoryHasBeenReconed)){ 
-				showUnknownGrid = true;
+				showDestinationGrid = true;
 			} else {
-				showUnknownGrid = false;
+				showDestinationGrid = false;
 			}
 			
-			fleetMoveSelectionWindowEnemyForceLabel.enabled = !showUnknownGrid;
+			fleetMoveSelectionWindowEnemyForceLabel.enabled = !showDestinationGrid;
 			
 		
 			// The old rows are destroyed immediately rather than at frame end. Otherwise they
@@ -407,7 +407,7 @@ public class CampaignUIManager : MonoBehaviour {
 			}
 
 
-			if(showUnknownGrid){
+			if(showDestinationGrid){
 				for(int j = 0; j < CampaignManager.Instance.destinationTerritoryManager.shipsInTerritory.Count; j++){
 					AddShipToMovementGrid(CampaignManager.Instance.destinationTerritoryManager.shipsInTerritory[j], fleetMoveSelectionDestinationGrid.gameObject, false);
 				}
@@ -433,7 +433,7 @@ public class CampaignUIManager : MonoBehaviour {
 	}
 	
 	private void AddShipToMovementGrid(ObjectStats stats, GameObject parent, bool selectable){
-		GameObject newItem = NGUITools.AddChild(parent, fleetMoveSelectionItemPrefab) as GameObject;
+		GameObject newItem = NGUITools.AddChild(parent, fleetMoveSelectionItemPrefab);
 		// The name is the zero-padded current list count, for example "007", so that NGUI grid
 		// sorting by name keeps rows in insertion order.
 		newItem.name = fleetMoveSelectionList.size.ToString("000");
@@ -596,7 +596,7 @@ public class CampaignUIManager : MonoBehaviour {
 			
 			// create help items in display order
 			for(int i = 0; i < helpItemOrder.Length; i++){
-				GameObject newItem = NGUITools.AddChild(helpWindowTable.gameObject, helpWindowItemPrefab) as GameObject;
+				GameObject newItem = NGUITools.AddChild(helpWindowTable.gameObject, helpWindowItemPrefab);
 				UILabel newItemLabel = newItem.transform.Find("DescriptionLabel").GetComponent<UILabel>();
 				UILabel newItemTitle = newItem.transform.Find("TitleLabel").GetComponent<UILabel>();
 				string leadingZero = string.Empty;
@@ -619,8 +619,8 @@ public class CampaignUIManager : MonoBehaviour {
 		gameOverWindow.SetActive(true);
 		
 		// set faction data 
-		gameOverFlag.spriteName = "HUD_Flag_"+Globals.Instance.playerList[(int)winningPlayerIndex].playerFaction.ToString();
-		gameOverSubTitleLabel.text = LocalizationService.Instance.Get("m"+Globals.Instance.playerList[(int)winningPlayerIndex].playerFaction.ToString() + "Victory");
+		gameOverFlag.spriteName = "HUD_Flag_"+Globals.Instance.playerList[winningPlayerIndex].playerFaction.ToString();
+		gameOverSubTitleLabel.text = LocalizationService.Instance.Get("m"+Globals.Instance.playerList[winningPlayerIndex].playerFaction.ToString() + "Victory");
 		
 		
 		// set stats data
@@ -634,11 +634,11 @@ public class CampaignUIManager : MonoBehaviour {
 			// handlers.
 			UIEventListener.Get(gameOverCloseButton).onClick += CampaignManager.Instance.ShowVictoryCutscene;
 			gameOverTitleLabel.text = LocalizationService.Instance.Get("hVictory");
-			gameOverDescriptionLabel.text = LocalizationService.Instance.Get("mCampaignVictory"+Globals.Instance.playerList[(int)winningPlayerIndex].playerFaction.ToString());
+			gameOverDescriptionLabel.text = LocalizationService.Instance.Get("mCampaignVictory"+Globals.Instance.playerList[winningPlayerIndex].playerFaction.ToString());
 		} else { // on player defeat
 			// On defeat, the description key depends on whether the winner is US. Any other
 			// winning faction gets the US defeat text.
-			if(Globals.Instance.playerList[(int)winningPlayerIndex].playerFaction == FactionType.US){
+			if(Globals.Instance.playerList[winningPlayerIndex].playerFaction == FactionType.US){
 				gameOverDescriptionLabel.text = LocalizationService.Instance.Get("mCampaignDefeatJP");
 			} else {
 				gameOverDescriptionLabel.text = LocalizationService.Instance.Get("mCampaignDefeatUS");
@@ -650,7 +650,7 @@ public class CampaignUIManager : MonoBehaviour {
 		// populate ship grid
 		for(int i = 0; i < gameOverShipClasses.Length; i++){
 			// instantiate item
-			GameObject newItem = NGUITools.AddChild(gameOverShipGrid.gameObject, gameOverShipPrefab) as GameObject;
+			GameObject newItem = NGUITools.AddChild(gameOverShipGrid.gameObject, gameOverShipPrefab);
 			newItem.transform.Find("ShipClassLabel").GetComponent<UILabel>().text = LocalizationService.Instance.Get("ship"+gameOverShipClasses[i]);
 			UISprite profileSprite = newItem.transform.Find("Icon").GetComponent<UISprite>();
 		    profileSprite.spriteName = "HUD_Icon_"+gameOverShipClasses[i];

@@ -491,7 +491,7 @@ public class FleetSetupMenuManager : MonoBehaviour
 
 	public void CaptainCustomizeButtonPressed ()
 	{
-		int captainXP = (int)selectedShips [currentShipIndex].objectCaptain.captainExperience;
+		int captainXP = selectedShips [currentShipIndex].objectCaptain.captainExperience;
 		captainCustomizeXPValue = captainXP;
 		// Opening the editor refunds what the captain's current XP and perks cost, so the confirm
 		// step can charge the full new total. Example: 40 XP at 10 XP per point is a cost of 4.

@@ -23,68 +23,68 @@ public class ShipCreator : MonoBehaviour
 	private void Awake()
 	{
 		Instance = this;
-		Object.DontDestroyOnLoad(base.gameObject);
+		DontDestroyOnLoad(gameObject);
 	}
 
 	public GameObject CreateObjectAtPosition(ObjectType objectType, ObjectStats objectStats, Transform location, int objectIndex)
 	{
-		GameObject gameObject = null;
+		GameObject newObject = null;
 		switch (objectType)
 		{
 		case ObjectType.Ship:
 		{
 			// The ship prefab is picked by casting shipClass to an index, so shipPrefabs must
 			// follow the ShipClassType order.
-			gameObject = (GameObject)Object.Instantiate(shipPrefabs[(int)objectStats.shipClass]);
-			Transform transform = gameObject.transform.Find("ShipWake");
-			if (transform != null)
+			newObject = (GameObject)Instantiate(shipPrefabs[(int)objectStats.shipClass]);
+			Transform wakePosition = newObject.transform.Find("ShipWake");
+			if (wakePosition != null)
 			{
-				NGUITools.AddChild(transform.gameObject, shipWakePrefab);
+				NGUITools.AddChild(wakePosition.gameObject, shipWakePrefab);
 			}
 			else
 			{
-				Debug.LogError("Missing wake position on ship " + gameObject.name);
+				Debug.LogError("Missing wake position on ship " + newObject.name);
 			}
 			break;
 		}
 		case ObjectType.Artillery:
-			gameObject = (GameObject)Object.Instantiate(artilleryPrefab);
+			newObject = (GameObject)Instantiate(artilleryPrefab);
 			break;
 		case ObjectType.Airfield:
-			gameObject = (GameObject)Object.Instantiate(airfieldPrefab);
+			newObject = (GameObject)Instantiate(airfieldPrefab);
 			break;
 		case ObjectType.Tank:
-			gameObject = (GameObject)Object.Instantiate(tankPrefab);
+			newObject = (GameObject)Instantiate(tankPrefab);
 			break;
 		}
-		// An objectType with no case leaves gameObject null and this line throws.
-		gameObject.transform.position = location.position;
-		gameObject.transform.rotation = location.rotation;
-		ObjectManager component = gameObject.GetComponent<ObjectManager>();
-		component.myObjectStats = objectStats;
-		for (int i = 0; i < component.turretPositions.Length; i++)
+		// An objectType with no case leaves newObject null and this line throws.
+		newObject.transform.position = location.position;
+		newObject.transform.rotation = location.rotation;
+		ObjectManager objectManager = newObject.GetComponent<ObjectManager>();
+		objectManager.myObjectStats = objectStats;
+		for (int i = 0; i < objectManager.turretPositions.Length; i++)
 		{
 			// Slot class 0 means an empty slot, so no turret is built there; turretClasses must be
 			// at least as long as turretPositions.
-			if (objectStats.turretClasses[i] != 0)
+			if (objectStats.turretClasses[i] != TurretClassType.None)
 			{
-				AddTurretToObject(component.turretPositions[i], objectStats, i);
+				AddTurretToObject(objectManager.turretPositions[i], objectStats, i);
 			}
 		}
-		for (int j = 0; j < component.aaGunPositions.Length; j++)
+		for (int j = 0; j < objectManager.aaGunPositions.Length; j++)
 		{
 			// Every AA position always gets a gun; no stats entry decides it.
-			NGUITools.AddChild(component.aaGunPositions[j].gameObject, aaGunPrefab);
+			NGUITools.AddChild(objectManager.aaGunPositions[j].gameObject, aaGunPrefab);
 		}
-		for (int k = 0; k < component.flightPositions.Length; k++)
+		for (int k = 0; k < objectManager.flightPositions.Length; k++)
 		{
 			// Unlike turrets, every flight slot is filled, so flightClasses must cover every
 			// flight position.
-			AddFlightToObject(component.flightPositions[k], objectStats, k);
+			AddFlightToObject(objectManager.flightPositions[k], objectStats, k);
 		}
 		// Set last, on the same stats object that was assigned to the manager above.
-		component.myObjectStats.objectIndex = objectIndex;
-		return gameObject;
+		objectManager.myObjectStats.objectIndex = objectIndex;
+		return newObject;
 	}
 
 	/// <summary>
@@ -92,14 +92,14 @@ public class ShipCreator : MonoBehaviour
 	/// </summary>
 	public void AddTurretToObject(Transform parentObject, ObjectStats objectStats, int turretSlotIndex)
 	{
-		GameObject gameObject = NGUITools.AddChild(parentObject.gameObject, turretPrefabs[(int)objectStats.turretClasses[turretSlotIndex]]);
-		TurretManager component = gameObject.GetComponent<TurretManager>();
-		component.myComponentStats = SingletonPersistent<StatsManager>.Instance.CreateTurretStats(objectStats.turretClasses[turretSlotIndex]);
-		TurretStats turretStats = component.myComponentStats as TurretStats;
+		GameObject turretObject = NGUITools.AddChild(parentObject.gameObject, turretPrefabs[(int)objectStats.turretClasses[turretSlotIndex]]);
+		TurretManager turretManager = turretObject.GetComponent<TurretManager>();
+		turretManager.myComponentStats = SingletonPersistent<StatsManager>.Instance.CreateTurretStats(objectStats.turretClasses[turretSlotIndex]);
+		TurretStats turretStats = turretManager.myComponentStats as TurretStats;
 		turretStats.turretOrientation = objectStats.turretOrientations[turretSlotIndex];
 		// The orientation's enum value is used directly as degrees of yaw.
 		turretStats.turretDefaultRotation = (int)turretStats.turretOrientation;
-		gameObject.transform.localRotation = Quaternion.Euler(0f, turretStats.turretDefaultRotation, 0f);
+		turretObject.transform.localRotation = Quaternion.Euler(0f, turretStats.turretDefaultRotation, 0f);
 		// Zero means the stats gave no arc, so a default is chosen from the mount: 220 fore or
 		// aft, 170 on the beam, 90 centerline.
 		if (turretStats.turretFiringArc == 0f)
@@ -123,7 +123,7 @@ public class ShipCreator : MonoBehaviour
 		if (objectStats.objectType == ObjectType.Ship && objectStats.shipClass == ShipClassType.Submarine)
 		{
 			// Submarines never show damage smoke.
-			component.damageSmokePrefab = null;
+			turretManager.damageSmokePrefab = null;
 		}
 	}
 
@@ -131,12 +131,11 @@ public class ShipCreator : MonoBehaviour
 	{
 		// GetComponentsInChildren includes the parent itself, so it is skipped to keep the slot.
 		Transform[] componentsInChildren = parentObject.GetComponentsInChildren<Transform>();
-		Transform[] array = componentsInChildren;
-		foreach (Transform transform in array)
+		foreach (Transform child in componentsInChildren)
 		{
-			if (transform != parentObject)
+			if (child != parentObject)
 			{
-				Object.Destroy(transform.gameObject);
+				Destroy(child.gameObject);
 			}
 		}
 		// Destroy is deferred to the end of the frame, so the old turret stays briefly beside the
@@ -146,21 +145,20 @@ public class ShipCreator : MonoBehaviour
 
 	public void AddFlightToObject(Transform parentObject, ObjectStats objectStats, int flightSlotIndex)
 	{
-		GameObject gameObject = NGUITools.AddChild(parentObject.gameObject, flightPrefabs[(int)objectStats.flightClasses[flightSlotIndex]]);
-		FlightManager component = gameObject.GetComponent<FlightManager>();
-		component.myComponentStats = SingletonPersistent<StatsManager>.Instance.CreateFlightStats(objectStats.flightClasses[flightSlotIndex]);
-		component.myComponentStats.componentSelectorPosition = objectStats.flightSelectorPositions[flightSlotIndex];
+		GameObject flightObject = NGUITools.AddChild(parentObject.gameObject, flightPrefabs[(int)objectStats.flightClasses[flightSlotIndex]]);
+		FlightManager flightManager = flightObject.GetComponent<FlightManager>();
+		flightManager.myComponentStats = SingletonPersistent<StatsManager>.Instance.CreateFlightStats(objectStats.flightClasses[flightSlotIndex]);
+		flightManager.myComponentStats.componentSelectorPosition = objectStats.flightSelectorPositions[flightSlotIndex];
 	}
 
 	public void ReplaceFlightOnObject(Transform parentObject, ObjectStats objectStats, int flightSlotIndex)
 	{
 		Transform[] componentsInChildren = parentObject.GetComponentsInChildren<Transform>();
-		Transform[] array = componentsInChildren;
-		foreach (Transform transform in array)
+		foreach (Transform child in componentsInChildren)
 		{
-			if (transform != parentObject)
+			if (child != parentObject)
 			{
-				Object.Destroy(transform.gameObject);
+				Destroy(child.gameObject);
 			}
 		}
 		// Same deferred removal as for turrets; the new flight is added before the old one is

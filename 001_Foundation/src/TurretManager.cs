@@ -94,7 +94,7 @@ public class TurretManager : ComponentManager
         }
 
         // Clamps the input angle to the specific turrets limitations
-        if((int)this.myTurretStats.turretOrientation == 0)
+        if(this.myTurretStats.turretOrientation == TurretOrientationType.Fore)
         {
             // Fore arcs straddle 0, so the angle's side picks which end of the wrapped arc to
             // clamp against.
@@ -406,27 +406,27 @@ public class TurretManager : ComponentManager
     #region power swipe methods
     private void ReceivePower()
     {
-        float tempPower;
+        float powerDistance;
 
         // Power is kept between 0 and 1 before it is turned into a distance.
         BattleManager.Instance.currentOrderPackage.power = Mathf.Clamp((float)BattleManager.Instance.currentOrderPackage.power, 0f, 1f);
 
-        tempPower = this.myTurretStats.turretRange * BattleManager.Instance.currentOrderPackage.power * SingletonPersistent<Globals>.Instance.distanceMultiplier;
+        powerDistance = this.myTurretStats.turretRange * BattleManager.Instance.currentOrderPackage.power * SingletonPersistent<Globals>.Instance.distanceMultiplier;
 
-        BattleManager.Instance.currentOrderPackage.powerDistance = tempPower;
-        HUDManager.Instance.PowerChanged(tempPower);
+        BattleManager.Instance.currentOrderPackage.powerDistance = powerDistance;
+        HUDManager.Instance.PowerChanged(powerDistance);
     }
 
     private void ReceivePowerDistance()
     {
-        float tempPower;
+        float powerDistance;
 
         // The distance is capped at turretRange and then divided by it, so power stays between 0
         // and 1.
-        tempPower = Mathf.Clamp((float)BattleManager.Instance.currentOrderPackage.powerDistance, 0f, (float)this.myTurretStats.turretRange);
+        powerDistance = Mathf.Clamp((float)BattleManager.Instance.currentOrderPackage.powerDistance, 0f, (float)this.myTurretStats.turretRange);
 
-        BattleManager.Instance.currentOrderPackage.power = tempPower / this.myTurretStats.turretRange;
-        HUDManager.Instance.PowerChanged(tempPower);
+        BattleManager.Instance.currentOrderPackage.power = powerDistance / this.myTurretStats.turretRange;
+        HUDManager.Instance.PowerChanged(powerDistance);
         HUDManager.Instance.UpdatePowerBarSlider(BattleManager.Instance.currentOrderPackage.power);
     }
     #endregion

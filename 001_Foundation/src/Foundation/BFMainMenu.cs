@@ -580,7 +580,7 @@ namespace Foundation
         public void OpenOtherGames()
         {
             // Send
-            Upsight.sendContentRequest("more_games", true, true, (Dictionary<string, object>)null);
+            Upsight.sendContentRequest("more_games", true, true, null);
         }
 
         public IEnumerator OpenSubscribe()
@@ -908,7 +908,7 @@ namespace Foundation
             else
             {
                 // Random
-                ai.playerShips = StatsManager.Instance.CreateFleet(ai, StatsManager.Instance.selectableShipClasses, (int)ai.playerPrestigePoints / (int)Globals.Instance.captainXPPrestigeDivider, (int)ai.playerPrestigePoints);
+                ai.playerShips = StatsManager.Instance.CreateFleet(ai, StatsManager.Instance.selectableShipClasses, (int)ai.playerPrestigePoints / (int)Globals.Instance.captainXPPrestigeDivider, ai.playerPrestigePoints);
             }
             
             // Load level

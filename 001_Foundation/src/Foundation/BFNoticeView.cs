@@ -125,9 +125,9 @@ namespace Foundation
 		{
 			// Random.Range with int bounds excludes the upper bound, so this picks from style
 			// values 0 to 4.
-			var hz = (NoticeStyle)UnityEngine.Random.Range(0, 5);
+			var style = (NoticeStyle)UnityEngine.Random.Range(0, 5);
 
-			Notice.Raise(hz, "Hello World, Hello World" + DateTime.UtcNow.ToLongDateString(), null);
+			Notice.Raise(style, "Hello World, Hello World" + DateTime.UtcNow.ToLongDateString(), null);
 		}
 
 		[ContextMenu("Debug5")]

@@ -111,15 +111,15 @@ namespace Foundation
 if (mc.isErrored)
         {
 				var nodes = doc.GetElementsByTagName("code");
-				var s = 0;
+				var errorCode = 0;
 				if(nodes.Count > 0)
 				{
-					// int.Parse throws on text that is not a number; without a code node, s stays
+					// int.Parse throws on text that is not a number; without a code node, errorCode stays
 					// 0 and the general error is shown.
-					s = int.Parse(nodes[0].InnerText);
+					errorCode = int.Parse(nodes[0].InnerText);
 				}
 
-				switch (s)
+				switch (errorCode)
 				{
 					// Code 214 is shown as already subscribed; every other code gets the general
 					// error.

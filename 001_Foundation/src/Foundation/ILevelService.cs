@@ -48,6 +48,6 @@ namespace Foundation {
 
         void LoadMain();
         void ResetLevel();
-        void LoadLevel(ILevelInfo sceneId);
+        void LoadLevel(ILevelInfo level);
     }
 }

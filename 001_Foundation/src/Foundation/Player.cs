@@ -86,18 +86,18 @@ namespace Foundation
 
         public int Prestige
         {
-            get { return this._value; }
+            get { return this._prestige; }
             set
             {
-                if (this._value == value)
+                if (this._prestige == value)
                 {
                     return;
                 }
-                this._value = value;
+                this._prestige = value;
                 this.NotifyProperty("Prestige", value);
             }
         }
-        private int _value;
+        private int _prestige;
 
         /// <summary>
         /// Serialized with the player as it stands.

@@ -154,7 +154,7 @@ namespace Foundation
 		public void OnSyncRPC(PlayerSyncRPC m)
 		{
 		
-			Player p = Serializer.Deserialize<Player>(m.Data) as Player;
+			Player p = Serializer.Deserialize<Player>(m.Data);
 			p.CanKick = HostService.IsAuthority && !p.IsAuthority;
 			Player cached = GetPlayer(p.PlayerId);
 			if(cached==null)

@@ -84,26 +84,26 @@ namespace Foundation.Parse
         {
             var territories = new System.Collections.Generic.List<TerritoryStats>();
 
-            var list = CsvReader.ReadCSV(text);
+            var rows = CsvReader.ReadCSV(text);
             // The first CSV row is the header and is dropped; an empty file makes this throw,
             // since RemoveAt(0) needs at least one row.
-            list.RemoveAt(0);
-            foreach (var row in list)
+            rows.RemoveAt(0);
+            foreach (var row in rows)
             {
-                var array = row.ToArray();
+                var columns = row.ToArray();
                 // Column 8 is never read; starting ground forces come from column 9, so every row
                 // needs at least ten columns or indexing throws.
                 var t = new TerritoryStats
                 {
-                    territoryName = array[0],
-                    territoryIndex = ToInt(array[1]),
-                    territoryOwnerIndex = ToInt(array[2]),
-                    territoryPrestigeValue = ToInt(array[3]),
-                    aiSpecialImportanceValue = ToInt(array[4]),
-                    territoryNeighbors = ToIntArray(array[5]),
-                    territoryTerrainName = array[6],
-                    territoryHasBase = ToBool(array[7]),
-                    territoryStartingGroundForces = ToObjectType(array[9]),
+                    territoryName = columns[0],
+                    territoryIndex = ToInt(columns[1]),
+                    territoryOwnerIndex = ToInt(columns[2]),
+                    territoryPrestigeValue = ToInt(columns[3]),
+                    aiSpecialImportanceValue = ToInt(columns[4]),
+                    territoryNeighbors = ToIntArray(columns[5]),
+                    territoryTerrainName = columns[6],
+                    territoryHasBase = ToBool(columns[7]),
+                    territoryStartingGroundForces = ToObjectType(columns[9]),
                 };
                 territories.Add(t);
             }

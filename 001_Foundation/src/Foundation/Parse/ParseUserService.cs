@@ -130,7 +130,7 @@ namespace Foundation.Parse
                     UserName = Authentication.UserName,
                     IsSelf = true,
                     Prestige = 0,
-                    cD = (int)Globals.Instance.cD,
+                    cD = Globals.Instance.cD,
                     language = Application.systemLanguage.ToString()
                 };
 
@@ -327,7 +327,7 @@ namespace Foundation.Parse
         public void Save()
         {
             // update local stuff, cd
-            Profile.cD = (int)Globals.Instance.cD;
+            Profile.cD = Globals.Instance.cD;
             Profile.language  = Application.systemLanguage.ToString();
 
             // save it
