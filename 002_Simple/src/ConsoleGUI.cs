@@ -74,10 +74,10 @@ namespace Simple
                 return;
 
 
-            List<SimpleConsole.SuggestionObject> reversedList = SimpleConsole.commandSuggestions;
+            List<SimpleConsole.SuggestionObject> suggestions = SimpleConsole.commandSuggestions;
             if (reverse)
             {
-                reversedList.Reverse();
+                suggestions.Reverse();
 
             }
 
@@ -89,7 +89,7 @@ namespace Simple
 
             Color defaultColor = GUI.color;
 
-            foreach (SimpleConsole.SuggestionObject cmdSuggestion in reversedList)
+            foreach (SimpleConsole.SuggestionObject cmdSuggestion in suggestions)
             {
                 count++;
                 // Stops after the fifth suggestion.
@@ -131,10 +131,8 @@ namespace Simple
 		    GUILayout.BeginArea(s_position);
 		    
 			// Display the output
-		    Vector2 lastScroll = GUILayout.BeginScrollView(scrollPosition);
 			// Kept in a static so the scroll position carries over between frames.
-			scrollPosition.x = lastScroll.x;
-			scrollPosition.y = lastScroll.y;
+		    scrollPosition = GUILayout.BeginScrollView(scrollPosition);
 		    
 			GUILayout.BeginVertical();
 		    Color tempColor = GUI.contentColor;

@@ -953,9 +953,7 @@ namespace Simple {
                 {
                         Assembly info = Assembly.GetExecutingAssembly ();
                         // The version is read from the assembly file at Location.
-                        string version = "SimpleConsole\nVersion: " + AssemblyName.GetAssemblyName (info.Location).Version.ToString ();
-
-                        return version;
+                        return "SimpleConsole\nVersion: " + AssemblyName.GetAssemblyName (info.Location).Version.ToString ();
                 }
 
                 /**
@@ -968,8 +966,7 @@ namespace Simple {
                  */
                 public static string author(SimpleContainer args)
                 {
-                        string strReturn = "Author: Jordan Vale\nContact: jordanvale.example";
-                        return strReturn;
+                        return "Author: Jordan Vale\nContact: jordanvale.example";
                 }
 
                 /**
@@ -982,8 +979,7 @@ namespace Simple {
                  */
                 public static string copyright(SimpleContainer args)
                 {
-                        string strReturn = "Copyright 2013 Jordan Vale";
-                        return strReturn;
+                        return "Copyright 2013 Jordan Vale";
                 }
 
                 /**
@@ -1070,7 +1066,7 @@ namespace Simple {
                         UpdateConsoleSize ();
                         // Both axes start at int.MaxValue. This value is copied into
                         // scrollPosition whenever the console opens or a command runs.
-                        mCaretPosition = new Vector2 (2147483647f, 2147483647f);
+                        mCaretPosition = new Vector2 (int.MaxValue, int.MaxValue);
                         mCmdLineText = string.Empty;
                         cmdPosition = -1;
 
@@ -1193,7 +1189,7 @@ namespace Simple {
                         // Suggest a command and update the control caret
                         if (hasHitTab && isOpen && hasSuggestions (mCmdLineText)) {
                                 resetKeys ();
-                                System.Collections.Generic.List<SuggestionObject> so = getSuggestions (mCmdLineText);
+                                List<SuggestionObject> so = getSuggestions (mCmdLineText);
                                 foreach (SuggestionObject s in so) {
                                         mCmdLineText = s.cmdName;
                                         break;

@@ -17,7 +17,6 @@ namespace Simple {
                 public SimpleContainer(string args)
                 {
                         mFirst = new SimpleObject (args);
-                        mCurrent = mFirst;
                         mSize = 0;
                         for (SimpleObject obj = mFirst; obj != null && !obj.hasNoType (); obj = obj.next) {
                                 mSize++;
@@ -57,7 +56,6 @@ namespace Simple {
                 }
 
                 private SimpleObject mFirst;
-                private SimpleObject mCurrent;
                 private int mSize;
         }
 }

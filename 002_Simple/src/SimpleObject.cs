@@ -35,17 +35,17 @@ namespace Simple {
 				// Check to see if the first character is a '"' that has a closing '"'; an unclosed
 				// one is read as part of a plain argument
 				//
-				bool bractdone = args.Substring(0, 1).Equals("\"") && args.IndexOf("\"", 1) > 0;
-				string next_arg = String.Empty;
+				bool quoted = args.Substring(0, 1).Equals("\"") && args.IndexOf("\"", 1) > 0;
+				string quoted_arg = String.Empty;
 
 				//
 				// Pare off string surrounded by '"'
 				//
-				if( bractdone == true ) {
+				if( quoted == true ) {
 					// pos is the closing quote's index after the opening one, e.g. "ab c" 5 gives
 					// pos 4, argument ab c and remainder 5.
 					int pos = args.Substring(1, args.Length-1).IndexOf("\"");
-					next_arg = args.Substring(1, pos);
+					quoted_arg = args.Substring(1, pos);
 					args = args.Substring(pos+2, args.Length-(pos+2)).TrimStart(' ');	
 				}
 			
@@ -53,12 +53,12 @@ namespace Simple {
 				// Next argument and next command
 				//
 				string[] token = args.Split(' ');
-				if( token.Length > 1 || (bractdone == true && args.Length > 0) ) {
+				if( token.Length > 1 || (quoted == true && args.Length > 0) ) {
 					string next_command = String.Empty;
 					// Quoted input has already removed its argument, so every token passes on;
 					// otherwise token 0 is this argument.
-					for(int i = ((bractdone == true) ? 0 : 1); i < token.Length; i++) {
-						if( i > ((bractdone == true) ? 0 : 1) ) 
+					for(int i = ((quoted == true) ? 0 : 1); i < token.Length; i++) {
+						if( i > ((quoted == true) ? 0 : 1) ) 
 							next_command += " ";
 						next_command += token[i];
 					}
@@ -66,17 +66,17 @@ namespace Simple {
 					mNext = new SimpleObject(next_command);
 				}
 			
-				string iorf = (bractdone == true) ? next_arg : token[0];
+				string arg = (quoted == true) ? quoted_arg : token[0];
 
 				//
 				// Attempt integer conversion
 				//
 				if( hasNoType() == true ) {
 					int itryresult = 0;
-					Int32.TryParse(iorf, out itryresult);
+					Int32.TryParse(arg, out itryresult);
 					// TryParse also yields 0 on failure, so a zero counts only when the text is
 					// exactly "0".
-					if( iorf.Equals("0") == true && itryresult == 0 || itryresult != 0 ) {
+					if( arg.Equals("0") == true && itryresult == 0 || itryresult != 0 ) {
 						m_IData = itryresult;
 						mType = DataType.INT;
 					}
@@ -87,16 +87,15 @@ namespace Simple {
 				//
 				if( hasNoType() == true ) {
 					try {
-						float ftryresult = float.Parse(iorf, System.Globalization.CultureInfo.InvariantCulture);
-						m_FData = ftryresult;
+						m_FData = float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
 						mType = DataType.FLOAT;
 					} catch (Exception) {}
 				}
 			
 				if( hasNoType() == true ) {
 					// Consecutive spaces give empty tokens, which stay NOTYPE.
-					if( iorf.Equals(String.Empty) == false ) {
-						m_SData = iorf;
+					if( arg.Equals(String.Empty) == false ) {
+						m_SData = arg;
 						mType = DataType.STRING;						
 					} else {
 						mType = DataType.NOTYPE;
